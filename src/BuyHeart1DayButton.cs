@@ -1,0 +1,5 @@
+using UnityEngine;
+
+public class BuyHeart1DayButton : MonoBehaviour
+{
+}

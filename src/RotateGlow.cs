@@ -1,0 +1,17 @@
+using UnityEngine;
+
+public class RotateGlow : MonoBehaviour {
+
+    Vector3 euler;
+    public float speed;
+
+    void Start()
+    {
+        euler = transform.rotation.eulerAngles;
+    }
+	void Update () {
+        // speed is degrees per second about z. The stored z keeps growing without wrapping.
+        euler.z += Time.deltaTime * speed;
+        transform.localEulerAngles = euler;
+	}
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+[RequireComponent(typeof(StageManager))]
+public class Stage2Xml : MonoBehaviour
+{
+}

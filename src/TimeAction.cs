@@ -1,0 +1,210 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+
+/// <summary>
+/// Mutable struct: callers must update the stored field, not a copy, or the count is lost.
+/// </summary>
+public struct DelayAction
+{
+    float m_TimeCount;
+    float m_Time;
+
+    public DelayAction(float time)
+    {
+        m_TimeCount = 0;
+        m_Time = time;
+    }
+
+    public void Init(float time)
+    {
+        m_Time = time;
+        m_TimeCount = 0;
+    }
+
+    public bool Update(float deltaTime)
+    {
+        m_TimeCount += deltaTime;
+        // Strictly greater, and stays true on later calls until Init resets the count.
+        return m_TimeCount > m_Time;
+    }
+}
+
+public struct ImageColorAction
+{
+    Gradient m_Gradient;
+
+    Image m_Image;
+
+    float m_Time;
+
+    float m_TimeCount;
+
+    float m_Delay;
+
+    public ImageColorAction(Image image, Gradient gradient, float time, float delay)
+    {
+        m_Image = image;
+        m_Gradient = gradient;
+        m_Delay = delay;
+        m_Time = time;
+        m_TimeCount = 0;
+    }
+
+    public bool Update(float dt)
+    {
+        m_TimeCount += dt;
+
+        if (m_TimeCount < m_Delay)
+            return false;
+
+        // Time must be positive. E.g. time 2, delay 0.5, count 1.5 gives t = 0.5.
+        var t = (m_TimeCount - m_Delay) / m_Time;
+
+        m_Image.color = m_Gradient.Evaluate(t);
+
+        return t >= 1;
+    }
+}
+
+public struct CanvasGroupAlphaAction
+{
+    AnimationCurve m_Curve;
+
+    CanvasGroup m_Image;
+
+    float m_Time;
+
+    float m_TimeCount;
+
+    float m_Delay;
+
+    public CanvasGroupAlphaAction(CanvasGroup image, AnimationCurve curve, float time, float delay)
+    {
+        m_Image = image;
+        m_Curve = curve;
+        m_Delay = delay;
+        m_Time = time;
+        m_TimeCount = 0;
+    }
+
+    public bool Update(float dt)
+    {
+        m_TimeCount += dt;
+
+        if (m_TimeCount < m_Delay)
+            return false;
+
+        var t = (m_TimeCount - m_Delay) / m_Time;
+
+        m_Image.alpha = m_Curve.Evaluate(t);
+
+        return t >= 1;
+    }
+}
+
+
+/// <summary>
+/// Moves a transform from a fixed start to a target read once, on the first Update, even while
+/// still in the delay.
+/// </summary>
+public struct Move2TargetFixUI
+{
+    Transform m_Transf;
+    float m_TimeCount;
+    float m_Time;
+    Vector3 m_startPosition;
+    Vector3 m_targetPosition;
+    bool m_disableOnAnimFinish;
+    System.Action m_EndAction;
+    float m_Delay;
+    bool m_WorldSpace;
+
+    bool m_getPos;
+    System.Func<Vector3> m_getPosAction;
+
+    public Move2TargetFixUI(Transform transf, float time, Vector3 startPosition,System.Func<Vector3> getPos, bool disableOnAnimFinish, System.Action endAction, bool worldSpace = true, float delay = 0f)
+    {
+        m_Time = time;
+        m_Transf = transf;
+        m_TimeCount = 0;
+        m_startPosition = startPosition;
+        m_disableOnAnimFinish = disableOnAnimFinish;
+        m_EndAction = endAction;
+        m_WorldSpace = worldSpace;
+        m_Delay = delay;
+
+        m_getPosAction = getPos;
+        // Placeholder only; replaced on the first Update because m_getPos is true.
+        m_targetPosition = Vector3.zero;
+
+        m_getPos = true;
+    }
+
+    public void Init(Transform transf, float time, Vector3 startPosition, System.Func<Vector3> getPos, bool disableOnAnimFinish, System.Action endAction, bool worldSpace = true, float delay = 0f)
+    {
+        m_Time = time;
+        m_Transf = transf;
+        m_TimeCount = 0;
+        m_startPosition = startPosition;
+        m_disableOnAnimFinish = disableOnAnimFinish;
+        m_EndAction = endAction;
+        m_WorldSpace = worldSpace;
+       m_Delay = delay;
+
+        m_getPosAction = getPos;
+        // The target is not reset here; it is re-read on the next Update.
+        m_getPos = true;
+    }
+
+    void SetPos(Vector3 pos)
+    {
+        if (m_WorldSpace)
+            m_Transf.position = pos;
+        else
+            m_Transf.localPosition = pos;
+    }
+
+    public bool Update(float deltaTime)
+    {
+        if (m_getPos)
+        {
+            m_targetPosition = m_getPosAction();
+            m_getPos = false;
+        }
+
+        m_TimeCount += deltaTime;
+
+        if (m_TimeCount < m_Delay)
+        {
+            return false;
+        }
+
+        // Vector3.Lerp clamps t, so the last step lands exactly on the target.
+        Vector3 newPos = Vector3.Lerp(m_startPosition, m_targetPosition, ((m_TimeCount - m_Delay) / m_Time));
+
+        SetPos(newPos);
+
+        // An inactive object is shown once movement begins.
+        if (!m_Transf.gameObject.activeSelf)
+            m_Transf.gameObject.SetActive(true);
+
+        if ((m_TimeCount - m_Delay) > m_Time)
+        {
+            // Deactivation happens before endAction, so the callback can re-enable it.
+            if (m_disableOnAnimFinish)
+                m_Transf.gameObject.SetActive(false);
+            m_EndAction?.Invoke();
+            m_Transf = null;
+            m_EndAction = null;
+            return true;
+        }
+
+        return false;
+    }
+
+    public void OnRecycled()
+    {
+        m_Transf = null;
+    }
+}
