@@ -186,7 +186,7 @@ public class AdsManager : MonoBehaviour
 
 			// Unknown or failed privacy status means consent is unresolved, so initialisation
 			// waits on the EU check; any other status initialises right away.
-			if(status == UPConstant.UPAccessPrivacyInfoStatusEnum.UPAccessPrivacyInfoStatusUnknown ||
+			if(status == UPConstant.UPAccessPrivacyInfoStatusEnum.UPAccessPrivacyInfoStatusUnkown ||
 			   status == UPConstant.UPAccessPrivacyInfoStatusEnum.UPAccessPrivacyInfoStatusFailed)
 			{
 				Debug.Log("[AdsManager]isEuropeanUserCallback异步回调对象 ====> !!!!");

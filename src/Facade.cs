@@ -2404,7 +2404,7 @@ public class Facade : MonoBehaviour {
         uiManager.HideUnlockStagePanel();
     }
 
-    public void ShowMessagePanel(string msg, bool showCloseButton,bool toast,float keepTime = 3f)
+    public void ShowMessagePanel(string msg, bool showCloseButton = false,bool toast = true,float keepTime = 3f)
     {
         uiManager.ShowMessageCanvas(msg, showCloseButton, toast, keepTime);
     }
@@ -2569,7 +2569,7 @@ public class Facade : MonoBehaviour {
         }
     }
 
-    public void PlaySound(string name, bool checkSoundEffect)
+    public void PlaySound(string name, bool checkSoundEffect = true)
     {
         if (!checkSoundEffect || SoundEffect)
         {
@@ -2667,7 +2667,7 @@ public class Facade : MonoBehaviour {
     /// Applies the reward first and then shows the panel if asked. VIP players never see the
     /// congratulation panel. The data is kept for a possible double reward.
     /// </summary>
-    public void GetItem(ItemGetData data,bool showPanel,bool showRewardAdButton,Action closeAction = null)
+    public void GetItem(ItemGetData data,bool showPanel = true,bool showRewardAdButton = false,Action closeAction = null)
     {
         switch (data.type)
         {

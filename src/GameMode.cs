@@ -4,5 +4,6 @@
 public enum GameMode
 {
     Endless,
-    Normal
+    Normal,
+    CupMode
 }

@@ -20,6 +20,6 @@ public class GameOverPanelPopupBtn : MonoBehaviour
 
     public void ShowVIPPanel()
     {
-        Facade.Instance.ShowVipPanel(false, PayType.Homepage);
+        Facade.Instance.ShowVipPanel(false, (int)PayType.Homepage, buttonName);
     }
 }

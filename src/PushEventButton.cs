@@ -138,7 +138,7 @@ public class PushEventButton : MonoBehaviour
     /// name and parameters are queued in that service's setup lists instead, so both lists must
     /// stay the same length.
     /// </summary>
-    public static void PushEvent(string eventStr, Dictionary<string, string> dict)
+    public static void PushEvent(string eventStr, Dictionary<string, string> dict = null)
     {
         // A null dict becomes a dictionary holding only the user info under "u".
         if (dict == null)
@@ -455,6 +455,7 @@ public class PushEventButton : MonoBehaviour
         Click_Pause_Quit,
         Show_Pause,
         Click_207Unlock,//英雄解锁按钮
+        Show_201, Show_202, Show_203, UnlockAll, UnlockAllPaidStage,
     }
     /// <summary>
     /// The member name is the first part of the event name, so renaming a member changes the

@@ -37,7 +37,7 @@ public class StagePlayerPanel : MonoBehaviour
         if (cacheProgress != progress)
         {
             cacheProgress = progress;
-            if (StageManager.gameMode != StageManager.GameMode.CupMode)
+            if (StageManager.gameMode != GameMode.CupMode)
             {
                 progressText.text = cacheProgress + "%";
             }
@@ -114,7 +114,7 @@ public class StagePlayerPanel : MonoBehaviour
     {
         // Crown icons are the default; cup mode switches them through the ShowCupProgress event.
         ShowCrownProgress();
-        if (StageManager.gameMode == StageManager.GameMode.CupMode)
+        if (StageManager.gameMode == GameMode.CupMode)
         {
             progressText.gameObject.SetActive(false);
             progressSlider.gameObject.SetActive(true);

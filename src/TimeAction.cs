@@ -79,7 +79,7 @@ public struct CanvasGroupAlphaAction
 
     float m_Delay;
 
-    public CanvasGroupAlphaAction(CanvasGroup image, AnimationCurve curve, float time, float delay)
+    public CanvasGroupAlphaAction(CanvasGroup image, AnimationCurve curve, float time, float delay = 0f)
     {
         m_Image = image;
         m_Curve = curve;
@@ -206,5 +206,114 @@ public struct Move2TargetFixUI
     public void OnRecycled()
     {
         m_Transf = null;
+    }
+}
+
+/// <summary>
+/// Moves a transform from a fixed start to a fixed target, as Move2TargetFixUI does with a target
+/// read from a delegate. Without worldSpace the positions are local, as the UI callers pass them.
+/// </summary>
+public struct MoveAction
+{
+    Transform m_Transf;
+    float m_TimeCount;
+    float m_Time;
+    Vector3 m_startPosition;
+    Vector3 m_targetPosition;
+    bool m_disableOnAnimFinish;
+    System.Action m_EndAction;
+    float m_Delay;
+    bool m_WorldSpace;
+
+    public MoveAction(Transform transf, float time, Vector3 startPosition, Vector3 targetPosition, bool disableOnAnimFinish, System.Action endAction, bool worldSpace = false, float delay = 0f)
+    {
+        m_Transf = transf;
+        m_TimeCount = 0;
+        m_Time = time;
+        m_startPosition = startPosition;
+        m_targetPosition = targetPosition;
+        m_disableOnAnimFinish = disableOnAnimFinish;
+        m_EndAction = endAction;
+        m_Delay = delay;
+        m_WorldSpace = worldSpace;
+    }
+
+    public void Init(Transform transf, float time, Vector3 startPosition, Vector3 targetPosition, bool disableOnAnimFinish, System.Action endAction, bool worldSpace = false, float delay = 0f)
+    {
+        this = new MoveAction(transf, time, startPosition, targetPosition, disableOnAnimFinish, endAction, worldSpace, delay);
+    }
+
+    public bool Update(float deltaTime)
+    {
+        m_TimeCount += deltaTime;
+
+        if (m_TimeCount < m_Delay)
+            return false;
+
+        Vector3 newPos = Vector3.Lerp(m_startPosition, m_targetPosition, (m_TimeCount - m_Delay) / m_Time);
+        if (m_WorldSpace)
+            m_Transf.position = newPos;
+        else
+            m_Transf.localPosition = newPos;
+
+        if (!m_Transf.gameObject.activeSelf)
+            m_Transf.gameObject.SetActive(true);
+
+        if ((m_TimeCount - m_Delay) > m_Time)
+        {
+            if (m_disableOnAnimFinish)
+                m_Transf.gameObject.SetActive(false);
+            m_EndAction?.Invoke();
+            m_Transf = null;
+            m_EndAction = null;
+            return true;
+        }
+
+        return false;
+    }
+}
+
+/// <summary>
+/// After the delay, sets the target's x and y scale from the two curves over time (evaluated from 0
+/// to 1), then calls endAction.
+/// </summary>
+public struct ScaleAction
+{
+    float m_Time;
+    AnimationCurve m_CurveX;
+    AnimationCurve m_CurveY;
+    System.Action m_EndAction;
+    Transform m_Target;
+    float m_Delay;
+    float m_TimeCount;
+
+    public void Init(float time, AnimationCurve curveX, AnimationCurve curveY, System.Action endAction, Transform target, float delay = 0f)
+    {
+        m_Time = time;
+        m_CurveX = curveX;
+        m_CurveY = curveY;
+        m_EndAction = endAction;
+        m_Target = target;
+        m_Delay = delay;
+        m_TimeCount = 0;
+    }
+
+    public bool Update(float dt)
+    {
+        m_TimeCount += dt;
+
+        if (m_TimeCount < m_Delay)
+            return false;
+
+        var t = (m_TimeCount - m_Delay) / m_Time;
+
+        m_Target.localScale = new Vector3(m_CurveX.Evaluate(t), m_CurveY.Evaluate(t), m_Target.localScale.z);
+
+        if (t >= 1)
+        {
+            m_EndAction?.Invoke();
+            return true;
+        }
+        return false;
     }
 }

@@ -176,7 +176,7 @@ public class UIManager : MonoBehaviour
         BuyPlayerItem.CloseBuyItemPanel();
 
         // The player item bar is shown again only during play, with the revive item hidden.
-        if (Facade.Instance.gameState == GameState.PLAYING)
+        if (Facade.Instance.gameState == Facade.GameState.Play)
         {
             ShowPlayerItemPanelAndHideReviveItem();
         }

@@ -465,7 +465,7 @@ public class ZENMETROGameCenter : MonoBehaviour
         while (true)
         {
             yield return null;
-            if (Facade.Instance.inited && Facade.Instance.gameState == GameState.Playing)
+            if (Facade.Instance.inited && Facade.Instance.gameState == Facade.GameState.Play)
             {
                 Facade.Instance.CreateShortCut();
                 break;
@@ -478,7 +478,7 @@ public class ZENMETROGameCenter : MonoBehaviour
     {
         // The queue and auto-save only advance while playing. Tasks waiting outside play keep
         // their place.
-        if (Facade.Instance.gameState != GameState.Playing)
+        if (Facade.Instance.gameState != Facade.GameState.Play)
             return;
 
         if (nowDataHandleTaskState == DataHandleTaskState.None)

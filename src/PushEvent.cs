@@ -1,0 +1,6 @@
+/// <summary>
+/// Imported by AdsEvent and AndroidCallback; nothing in it is used.
+/// </summary>
+namespace PushEvent
+{
+}

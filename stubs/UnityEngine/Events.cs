@@ -1,0 +1,55 @@
+// Stand-in for UnityEngine.Events: UnityAction delegates and UnityEvent with runtime listeners.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine.Events
+{
+    public delegate void UnityAction();
+    public delegate void UnityAction<T0>(T0 arg0);
+    public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
+
+    // Listeners run in the order added; an Invoke works on a snapshot, so listeners added or
+    // removed while it runs take effect from the next Invoke, as in Unity.
+    [Serializable]
+    public abstract class UnityEventBase
+    {
+        List<Delegate> listeners;
+        List<Delegate> L => listeners ??= new List<Delegate>();
+
+        protected void Add(Delegate call) { L.Add(call); }
+        protected void Remove(Delegate call) { L.RemoveAll(d => d.Equals(call)); }
+        public void RemoveAllListeners() { L.Clear(); }
+
+        protected Delegate[] Snapshot() => L.ToArray();
+
+        // Used by Object.Instantiate: the clone's event gets the same listeners.
+        internal void CopyListenersFrom(UnityEventBase other)
+        {
+            listeners = new List<Delegate>(other.L);
+        }
+    }
+
+    [Serializable]
+    public class UnityEvent : UnityEventBase
+    {
+        public void AddListener(UnityAction call) => Add(call);
+        public void RemoveListener(UnityAction call) => Remove(call);
+        public void Invoke() { foreach (Delegate d in Snapshot()) ((UnityAction)d)(); }
+    }
+
+    [Serializable]
+    public class UnityEvent<T0> : UnityEventBase
+    {
+        public void AddListener(UnityAction<T0> call) => Add(call);
+        public void RemoveListener(UnityAction<T0> call) => Remove(call);
+        public void Invoke(T0 arg0) { foreach (Delegate d in Snapshot()) ((UnityAction<T0>)d)(arg0); }
+    }
+
+    [Serializable]
+    public class UnityEvent<T0, T1> : UnityEventBase
+    {
+        public void AddListener(UnityAction<T0, T1> call) => Add(call);
+        public void RemoveListener(UnityAction<T0, T1> call) => Remove(call);
+        public void Invoke(T0 arg0, T1 arg1) { foreach (Delegate d in Snapshot()) ((UnityAction<T0, T1>)d)(arg0, arg1); }
+    }
+}

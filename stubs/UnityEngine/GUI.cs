@@ -1,0 +1,35 @@
+// Stand-in for Unity's immediate-mode GUI (GUI, GUILayout, GUIStyle): nothing is drawn and no
+// GUI event ever clicks a button.
+namespace UnityEngine
+{
+    public enum TextAnchor
+    {
+        UpperLeft = 0, UpperCenter = 1, UpperRight = 2,
+        MiddleLeft = 3, MiddleCenter = 4, MiddleRight = 5,
+        LowerLeft = 6, LowerCenter = 7, LowerRight = 8
+    }
+
+    public class GUIStyleState
+    {
+        public Color textColor { get; set; } = Color.black;
+    }
+
+    public class GUIStyle
+    {
+        public TextAnchor alignment { get; set; } = TextAnchor.UpperLeft;
+        public int fontSize { get; set; }
+        public GUIStyleState normal { get; set; } = new GUIStyleState();
+    }
+
+    public sealed class GUILayoutOption { }
+
+    public class GUI
+    {
+        public static bool Button(Rect position, string text) => false;
+    }
+
+    public class GUILayout
+    {
+        public static void Label(string text, GUIStyle style, params GUILayoutOption[] options) { }
+    }
+}

@@ -1,0 +1,108 @@
+// Stand-in for Unity's Input (touches and keys) and the phone itself (Device): the host and tests feed
+// input for the next frame, and EngineLoop.FrameEnded moves it on.
+using System.Collections.Generic;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+namespace UnityEngine
+{
+    public enum TouchPhase { Began = 0, Moved = 1, Stationary = 2, Ended = 3, Canceled = 4 }
+
+    public enum KeyCode { None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32 }
+
+    public struct Touch
+    {
+        internal Vector2 m_Position;
+        internal TouchPhase m_Phase;
+
+        public Vector2 position => m_Position;
+        public TouchPhase phase => m_Phase;
+    }
+
+    // A tap is one finger that touches down in one frame (Began) and lifts in the next (Ended).
+    // Touch events wait in a queue, one per frame, so a tap right after another begins a frame later.
+    public static class Input
+    {
+        static readonly Queue<Touch> touches = new Queue<Touch>();
+        static readonly HashSet<KeyCode> keysDown = new HashSet<KeyCode>();
+
+        static Input()
+        {
+            EngineLoop.FrameEnded += EndFrame;
+            EngineLoop.Resetting += () => { touches.Clear(); keysDown.Clear(); };
+        }
+
+        internal static void AddTap(Vector2 position)
+        {
+            touches.Enqueue(new Touch { m_Position = position, m_Phase = TouchPhase.Began });
+            touches.Enqueue(new Touch { m_Position = position, m_Phase = TouchPhase.Ended });
+        }
+
+        internal static void AddKey(KeyCode key) { keysDown.Add(key); }
+
+        static void EndFrame()
+        {
+            if (touches.Count > 0) touches.Dequeue();
+            keysDown.Clear();
+        }
+
+        public static int touchCount => touches.Count > 0 ? 1 : 0;
+
+        public static Touch GetTouch(int index)
+        {
+            if (index != 0 || touches.Count == 0) throw new System.ArgumentException("Index out of bounds.");
+            return touches.Peek();
+        }
+
+        public static bool GetKeyDown(KeyCode key) => keysDown.Contains(key);
+    }
+
+    // The phone's input, for the next frame.
+    public static class Device
+    {
+        // A touch on the screen at pixel (x, y) that hits no UI: the UI selection is cleared, as the
+        // EventSystem does when a press lands outside the selected object.
+        public static void Tap(float x, float y)
+        {
+            if (EventSystem.current != null) EventSystem.current.SetSelectedGameObject(null);
+            Input.AddTap(new Vector2(x, y));
+        }
+
+        public static void Key(KeyCode key) { Input.AddKey(key); }
+
+        // A press and release on a UI object, as the EventSystem delivers it: the selection moves to
+        // the pressed Selectable (or is cleared), IPointerDownHandler then IPointerClickHandler run on
+        // the nearest object up the hierarchy that has one (Button.onClick, Toggle flip).
+        // False when the object is inactive or nothing there handles the press.
+        public static bool Click(GameObject go)
+        {
+            if (go == null || !go.activeInHierarchy) return false;
+            EventSystem es = EventSystem.current;
+            var data = new PointerEventData(es);
+            if (es != null && es.currentSelectedGameObject != Handler<Selectable>(go)) es.SetSelectedGameObject(null);
+            GameObject down = Handler<IPointerDownHandler>(go);
+            GameObject click = Handler<IPointerClickHandler>(go);
+            foreach (var h in Handlers<IPointerDownHandler>(down)) h.OnPointerDown(data);
+            if ((down ?? click) == click)
+                foreach (var h in Handlers<IPointerClickHandler>(click)) h.OnPointerClick(data);
+            return down != null || click != null;
+        }
+
+        // handlers on enabled components only
+        static List<T> Handlers<T>(GameObject go)
+        {
+            var list = new List<T>();
+            if (go == null) return list;
+            foreach (T h in go.GetComponents<T>())
+                if (!(h is Behaviour b) || b.isActiveAndEnabled) list.Add(h);
+            return list;
+        }
+
+        static GameObject Handler<T>(GameObject go)
+        {
+            for (Transform t = go.transform; t != null; t = t.parent)
+                if (Handlers<T>(t.gameObject).Count > 0) return t.gameObject;
+            return null;
+        }
+    }
+}

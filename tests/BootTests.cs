@@ -1,0 +1,26 @@
+using System;
+using System.IO;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+public class BootTests
+{
+    [Fact]
+    public void FirstLaunchBootsThroughTheHostToTheMenuWithTheStageTableAndTheGuide()
+    {
+        Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", Path.Combine(Path.GetTempPath(), "boot-" + Guid.NewGuid().ToString("N")));
+        EngineLoop.Reset();
+
+        GameHost.Boot();
+        GameHost.Execute("wait 10");
+
+        Assert.Equal("Menu", SceneManager.GetActiveScene().name);
+        Assert.True(Facade.Instance.inited);
+        Assert.Equal(new[] { 1, 2, 3, 5, 4, 6, 999 }, Facade.Instance.GetStageSceneNameList());
+        string screen = GameHost.Execute("screen");
+        Assert.Contains("\"Line Dance\"", screen);
+        Assert.Contains("pfb_GuidePanel(Clone)", screen);
+        Assert.DoesNotContain("Logo", screen);
+    }
+}

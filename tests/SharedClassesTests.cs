@@ -1,0 +1,96 @@
+using System;
+using System.Collections.Generic;
+using Xunit;
+
+public class SharedClassesTests
+{
+    [Fact]
+    public void EventBusDeliversTypedArgumentsToEveryListenerAndNoneAfterUnregistering()
+    {
+        var got = new List<string>();
+        Action<int, string> first = (i, s) => got.Add("a" + i + s);
+        Action<int, string> second = (i, s) => got.Add("b" + i + s);
+        EventHandler.RegisterEvent("test.bus", first);
+        EventHandler.RegisterEvent("test.bus", second);
+        EventHandler.RegisterEvent<int>("test.bus", i => got.Add("other type"));
+
+        EventHandler.ExecuteEvent("test.bus", 7, "x");
+        Assert.Equal(new[] { "a7x", "b7x" }, got);
+
+        EventHandler.UnregisterEvent("test.bus", first);
+        EventHandler.UnregisterEvent("test.bus", second);
+        got.Clear();
+        EventHandler.ExecuteEvent("test.bus", 8, "y");
+        Assert.Empty(got);
+    }
+
+    [Fact]
+    public void GameObjectKeyedEventReachesOnlyThatObjectsListeners()
+    {
+        var mine = new UnityEngine.GameObject();
+        var other = new UnityEngine.GameObject();
+        int calls = 0;
+        Action onPerfect = () => calls++;
+        EventHandler.RegisterEvent(mine, "SkinPerfect", onPerfect);
+
+        EventHandler.ExecuteEvent(other, "SkinPerfect");
+        EventHandler.ExecuteEvent(mine, "SkinPerfect");
+        EventHandler.UnregisterEvent(mine, "SkinPerfect", onPerfect);
+        EventHandler.ExecuteEvent(mine, "SkinPerfect");
+
+        Assert.Equal(1, calls);
+    }
+
+    [Fact]
+    public void ActionQueueRunsNodesInOrderAndChildrenTogetherAfterTheirParent()
+    {
+        var log = new List<string>();
+        Func<float, bool> Step(string name, int frames)
+        {
+            int count = 0;
+            return dt => { log.Add(name); return ++count == frames; };
+        }
+        var queue = new ActionQueue();
+        var parent = queue.PushAction(Step("p", 2));
+        parent.Attacth2SelfNextNode(new ActionQueue.Node().PushAction(Step("c1", 1)));
+        parent.Attacth2SelfNextNode(new ActionQueue.Node().PushAction(Step("c2", 2)));
+        queue.PushAction(Step("next", 1));
+
+        while (!queue.finished)
+            queue.Update();
+
+        Assert.Equal(new[] { "p", "p", "c1", "c2", "c2", "next" }, log);
+    }
+
+    [Fact]
+    public void PushTimeFinishesQueuedTimedActionsAtOnce()
+    {
+        var queue = new ActionQueue();
+        bool done = false;
+        var node = queue.PushAction(new DelayAction(2f).Update);
+        node.Attacth2SelfNextNode(new ActionQueue.Node().PushAction(new DelayAction(5f).Update)
+            .PushAction(_ => done = true));
+        queue.PushAction(new DelayAction(3f).Update);
+
+        queue.PushTime(10000f);
+
+        Assert.True(done);
+        Assert.True(queue.finished);
+    }
+
+    [Fact]
+    public void PureObjectPoolHandsOutRecycledObjectsAgain()
+    {
+        int created = 0, recycled = 0;
+        var pool = new PureObjectPool<object>(p => { created++; return new object(); }, (p, o) => recycled++);
+        pool.Spawn2Cache(1);
+        var a = pool.Allocate();
+        var b = pool.Allocate();
+        pool.Recycle(a);
+
+        Assert.Same(a, pool.Allocate());
+        Assert.NotSame(a, b);
+        Assert.Equal(2, created);
+        Assert.Equal(1, recycled);
+    }
+}
