@@ -38,6 +38,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using System.Text;
 using System.Text.Json;
 
@@ -123,7 +124,14 @@ namespace UnityEngine
             var obj = (Object)Serial.New(type);
             obj.m_Name = AssetName(path);
             string json = FileFor(path, ".json");
-            if (json != null && !(obj is TextAsset)) JsonUtility.Overwrite(File.ReadAllText(json), obj);
+            if (json != null && !(obj is TextAsset))
+            {
+                using var doc = JsonDocument.Parse(File.ReadAllText(json));
+                JsonUtility.ReadInto(doc.RootElement, obj, (s, t) => Load(s, t));
+            }
+            // Unity sends OnEnable to a ScriptableObject when it loads
+            if (obj is ScriptableObject)
+                obj.GetType().GetMethod("OnEnable", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)?.Invoke(obj, null);
             return obj;
         }
 
