@@ -9,11 +9,8 @@ public class BootTests
     [Fact]
     public void FirstLaunchBootsThroughTheHostToTheMenuWithTheStageTableAndTheGuide()
     {
-        Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", Path.Combine(Path.GetTempPath(), "boot-" + Guid.NewGuid().ToString("N")));
-        EngineLoop.Reset();
-
-        GameHost.Boot();
-        GameHost.Execute("wait 10");
+        TestGame.Fresh();
+        TestGame.BootToMenu();
 
         Assert.Equal("Menu", SceneManager.GetActiveScene().name);
         Assert.True(Facade.Instance.inited);

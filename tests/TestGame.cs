@@ -1,0 +1,57 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Runtime.CompilerServices;
+using System.IO;
+using System.Reflection;
+using UnityEngine;
+
+/// <summary>Each test plays a fresh launch, as a new process would: engine, game statics and data folder.</summary>
+public static class TestGame
+{
+    /// <summary>A new data folder (the phone's storage) and a clean engine and game; returns the folder.</summary>
+    public static string Fresh()
+    {
+        string folder = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+        Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", folder);
+        Restart();
+        return folder;
+    }
+
+    static List<(FieldInfo field, object value)> initial;
+
+    /// <summary>Ends the running game and puts every static of the game back as it was at launch, keeping the data folder.</summary>
+    [ModuleInitializer]
+    internal static void TakeLaunchValues()
+    {
+        initial = new List<(FieldInfo, object)>();
+        foreach (var type in typeof(Facade).Assembly.GetTypes())
+        {
+            if (type.IsGenericTypeDefinition) continue;
+            RuntimeHelpers.RunClassConstructor(type.TypeHandle);
+            foreach (var f in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                if (!f.IsLiteral) initial.Add((f, f.GetValue(null) is Array a ? a.Clone() : f.GetValue(null)));
+        }
+    }
+
+    public static void Restart()
+    {
+        EngineLoop.Reset();
+        foreach (var (f, value) in initial)
+        {
+            // collections start again empty (or as launched), everything else takes its launch value
+            if (value is Array a && f.IsInitOnly) Array.Copy(a, (Array)f.GetValue(null), a.Length);
+            else if (value is Array b) f.SetValue(null, b.Clone());
+            else if (value is ICollection c && c.Count == 0 && f.IsInitOnly) c.GetType().GetMethod("Clear")?.Invoke(c, null);
+            else if (value is ICollection e && e.Count == 0) f.SetValue(null, Activator.CreateInstance(e.GetType()));
+            else if (!f.IsInitOnly) f.SetValue(null, value);
+        }
+    }
+
+    /// <summary>Boots through the host, as `dotnet run --project host` does, and waits until the menu is up.</summary>
+    public static void BootToMenu()
+    {
+        GameHost.Boot();
+        GameHost.Execute("wait 10");
+    }
+}
