@@ -301,6 +301,8 @@ public class Facade : MonoBehaviour {
             stageManager = FindObjectOfType<StageManager>();
             if (stageManager == null)
             {
+                GameStageLoader.targetStage = stageConfig[NowStageID];
+                GameStageLoader.targetStage.sceneData = resourceManager.GetStageData(NowStageID);
                 stageManager = new GameObject("GameStageLoader").AddComponent<GameStageLoader>().Load();
             }
             if (stageManager != null)

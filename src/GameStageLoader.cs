@@ -33,8 +33,9 @@ public class GameStageLoader : MonoBehaviour
             }
         }
         sm.offsetTime = float.Parse(root.GetAttribute("OFFSET_TIME"));
-        sm.delayTime = float.Parse(root.GetAttribute("DELAY_TIME"));
+        sm.delayTime += float.Parse(root.GetAttribute("DELAY_TIME"));
         sm.controllers = controllers.ToArray();
+        controllers[0].gameObject.AddComponent<LineRecord>().Generate(root["LINE_RECORD"]);
         sm.InitStageManager();
         return sm;
     }

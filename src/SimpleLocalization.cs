@@ -202,6 +202,7 @@ public class SimpleLocalization : MonoBehaviour
                 m_languageListener(m_language);
 
             m_isLoad = true;
+            if (onLanguageChangeFinish != null) onLanguageChangeFinish(language);
             Debug.Log("[Localization] language change finished");
         }
     }

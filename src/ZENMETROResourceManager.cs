@@ -168,6 +168,14 @@ public class ZENMETROResourceManager : MonoBehaviour
         preLoadStageList.Clear();
     }
 
+    /// <summary>
+    /// The stage's XML (Resources "Stages/Stage_<id>"), which GameStageLoader builds the stage from.
+    /// </summary>
+    public string GetStageData(int stageID)
+    {
+        return Resources.Load<TextAsset>("Stages/Stage_" + stageID).text;
+    }
+
     public Sprite GetSprite(string key)
     {
         return Resources.Load<Sprite>(key);
