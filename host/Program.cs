@@ -138,7 +138,7 @@ public static class GameHost
     }
 
     /// <summary>
-    /// The active objects as a tree, root objects in the order they were made, with the text of their Texts.
+    /// The active objects as a tree, root objects in the order they were made, with the text of their Texts; then the labels OnGUI drew.
     /// </summary>
     static string Screen()
     {
@@ -149,6 +149,10 @@ public static class GameHost
             {
                 Print(sb, t, 0);
             }
+        }
+        foreach (string label in EngineLoop.GuiLabels)
+        {
+            sb.Append("GUI \"").Append(label).Append("\"\n");
         }
         return sb.ToString();
     }

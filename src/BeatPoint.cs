@@ -195,6 +195,7 @@ public class BeatPoint : MonoBehaviour, IBeatPointFinder
 		{
 			tapGo.SetActive(false);
 		}
+		onHitAction.Invoke();
 		srGlow.color = finishColor;
 		sr.enabled = false;
 		if (m_hitDir == 1)

@@ -1,17 +1,66 @@
-// Stand-in for Unity's Animator and ParticleSystem: no animation or particles, they keep their state.
+// Stand-in for Unity's Animator and ParticleSystem: no animation or particles, they keep their state; a playing
+// state's clip fires its animation events.
 using System;
+using System.Collections.Generic;
 
 namespace UnityEngine
 {
+    // The part of a clip the stand-in plays: its length and events (a state plays the clip of its name).
+    [Serializable]
+    public class AnimationClip
+    {
+        public string name;
+        public float length;
+        public AnimationEvent[] events = new AnimationEvent[0];
+    }
+
+    // At `time` seconds into the clip, `functionName` is called on every script of the Animator's object.
+    [Serializable]
+    public class AnimationEvent
+    {
+        public float time;
+        public string functionName;
+    }
+
     public class Animator : Behaviour
     {
         [SerializeField] float m_Speed = 1f;
+        [SerializeField] AnimationClip[] m_Clips = new AnimationClip[0];
         int stateHash;
         float stateTime;
 
+        static readonly List<Animator> s_Playing = new List<Animator>();
+
+        // the animation update of each frame (after the scripts' updates), where Unity fires animation events
+        static Animator()
+        {
+            EngineLoop.FrameEnded += () => { foreach (var a in s_Playing.ToArray()) a.Advance(); };
+            EngineLoop.Resetting += s_Playing.Clear;
+        }
+
         public float speed { get => m_Speed; set => m_Speed = value; }
 
-        public void Play(int stateNameHash, int layer, float normalizedTime) { stateHash = stateNameHash; stateTime = normalizedTime; }
+        public void Play(int stateNameHash, int layer, float normalizedTime)
+        {
+            stateHash = stateNameHash;
+            stateTime = normalizedTime;
+            if (!s_Playing.Contains(this)) s_Playing.Add(this);
+        }
+
+        // moves the state's time on by the frame (scaled by speed) and fires the events it passed; stops at the clip's end
+        void Advance()
+        {
+            AnimationClip clip = Array.Find(m_Clips, c => StringToHash(c.name) == stateHash);
+            if (m_Destroyed || clip == null || clip.length <= 0f) { s_Playing.Remove(this); return; }
+            if (!isActiveAndEnabled) return;
+            float from = stateTime * clip.length, to = from + Time.deltaTime * m_Speed;
+            stateTime = to / clip.length;
+            bool end = to >= clip.length;
+            if (end) s_Playing.Remove(this);
+            foreach (var e in clip.events)
+                if (e.time >= from && (e.time < to || end))
+                    foreach (var mb in m_GameObject.GetComponents<MonoBehaviour>()) Messages.Send(mb, e.functionName);
+        }
         public void Play(string stateName, int layer, float normalizedTime) => Play(StringToHash(stateName), layer, normalizedTime);
 
         // CRC-32 of the name, so a hash is the same in every run.

@@ -18,6 +18,10 @@ namespace UnityEngine
 
         public static bool QuitRequested { get; internal set; }
 
+        // the labels OnGUI drew in the last frame (the immediate-mode GUI's screen), for the host's screen
+        internal static readonly List<string> s_GuiLabels = new List<string>();
+        public static string[] GuiLabels => s_GuiLabels.ToArray();
+
         // hooks for the rest of the stand-in (input of one frame, statics to clear)
         internal static event Action FrameEnded;
         internal static event Action Resetting;
@@ -43,6 +47,9 @@ namespace UnityEngine
             Coroutines.Run(false);
             foreach (var mb in s_Behaviours.ToArray())
                 if (mb.m_Started && Live(mb) && mb.m_Enabled) Messages.Send(mb, "LateUpdate");
+            s_GuiLabels.Clear();
+            foreach (var mb in s_Behaviours.ToArray())
+                if (mb.m_Started && Live(mb) && mb.m_Enabled) Messages.Send(mb, "OnGUI");
             Coroutines.Run(true);
             FrameEnded?.Invoke();
             ProcessDestroys();
@@ -73,6 +80,7 @@ namespace UnityEngine
             s_Behaviours.Clear();
             s_PendingDestroy.Clear();
             s_Invokes.Clear();
+            s_GuiLabels.Clear();
             Coroutines.Clear();
             s_FirstFrameDone = false;
             s_QuitDone = false;

@@ -1,6 +1,7 @@
 // Stand-in for UnityEngine.Events: UnityAction delegates and UnityEvent with runtime listeners.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 
 namespace UnityEngine.Events
 {
@@ -22,6 +23,30 @@ namespace UnityEngine.Events
 
         protected Delegate[] Snapshot() => L.ToArray();
 
+        // Calls set in the inspector (prefab files): a public method of a target in the prefab, run before the
+        // listeners added in code, with the call's own argument or the event's.
+        List<PersistentCall> persistent;
+
+        internal void AddPersistent(Object target, string method, string arg)
+        {
+            (persistent ??= new List<PersistentCall>()).Add(new PersistentCall { target = target, method = method, arg = arg });
+        }
+
+        protected void InvokePersistent(params object[] args)
+        {
+            if (persistent == null) return;
+            foreach (var p in persistent.ToArray())
+            {
+                if (p.target == null) continue;
+                var m = Array.Find(p.target.GetType().GetMethods(), x => x.Name == p.method && x.GetParameters().Length <= 1);
+                var ps = m.GetParameters();
+                object a = ps.Length == 0 ? null : p.arg == null ? args[0]
+                    : ps[0].ParameterType.IsEnum ? Enum.Parse(ps[0].ParameterType, p.arg)
+                    : Convert.ChangeType(p.arg, ps[0].ParameterType, CultureInfo.InvariantCulture);
+                m.Invoke(p.target, ps.Length == 0 ? null : new[] { a });
+            }
+        }
+
         // Used by Object.Instantiate: the clone's event gets the same listeners.
         internal void CopyListenersFrom(UnityEventBase other)
         {
@@ -30,11 +55,19 @@ namespace UnityEngine.Events
     }
 
     [Serializable]
+    class PersistentCall
+    {
+        public Object target;
+        public string method;
+        public string arg;
+    }
+
+    [Serializable]
     public class UnityEvent : UnityEventBase
     {
         public void AddListener(UnityAction call) => Add(call);
         public void RemoveListener(UnityAction call) => Remove(call);
-        public void Invoke() { foreach (Delegate d in Snapshot()) ((UnityAction)d)(); }
+        public void Invoke() { InvokePersistent(); foreach (Delegate d in Snapshot()) ((UnityAction)d)(); }
     }
 
     [Serializable]
@@ -42,7 +75,7 @@ namespace UnityEngine.Events
     {
         public void AddListener(UnityAction<T0> call) => Add(call);
         public void RemoveListener(UnityAction<T0> call) => Remove(call);
-        public void Invoke(T0 arg0) { foreach (Delegate d in Snapshot()) ((UnityAction<T0>)d)(arg0); }
+        public void Invoke(T0 arg0) { InvokePersistent(arg0); foreach (Delegate d in Snapshot()) ((UnityAction<T0>)d)(arg0); }
     }
 
     [Serializable]
@@ -50,6 +83,6 @@ namespace UnityEngine.Events
     {
         public void AddListener(UnityAction<T0, T1> call) => Add(call);
         public void RemoveListener(UnityAction<T0, T1> call) => Remove(call);
-        public void Invoke(T0 arg0, T1 arg1) { foreach (Delegate d in Snapshot()) ((UnityAction<T0, T1>)d)(arg0, arg1); }
+        public void Invoke(T0 arg0, T1 arg1) { InvokePersistent(arg0, arg1); foreach (Delegate d in Snapshot()) ((UnityAction<T0, T1>)d)(arg0, arg1); }
     }
 }

@@ -1,5 +1,5 @@
-// Stand-in for Unity's immediate-mode GUI (GUI, GUILayout, GUIStyle): nothing is drawn and no
-// GUI event ever clicks a button.
+// Stand-in for Unity's immediate-mode GUI (GUI, GUILayout, GUIStyle): OnGUI runs once a frame, labels are
+// kept for the host's screen, and no GUI event ever clicks a button.
 namespace UnityEngine
 {
     public enum TextAnchor
@@ -30,6 +30,6 @@ namespace UnityEngine
 
     public class GUILayout
     {
-        public static void Label(string text, GUIStyle style, params GUILayoutOption[] options) { }
+        public static void Label(string text, GUIStyle style, params GUILayoutOption[] options) => EngineLoop.s_GuiLabels.Add(text);
     }
 }

@@ -82,10 +82,17 @@ namespace UnityEngine
             if (es != null && es.currentSelectedGameObject != Handler<Selectable>(go)) es.SetSelectedGameObject(null);
             GameObject down = Handler<IPointerDownHandler>(go);
             GameObject click = Handler<IPointerClickHandler>(go);
-            foreach (var h in Handlers<IPointerDownHandler>(down)) h.OnPointerDown(data);
+            foreach (var h in Handlers<IPointerDownHandler>(down)) Execute(() => h.OnPointerDown(data));
             if ((down ?? click) == click)
-                foreach (var h in Handlers<IPointerClickHandler>(click)) h.OnPointerClick(data);
+                foreach (var h in Handlers<IPointerClickHandler>(click)) Execute(() => h.OnPointerClick(data));
             return down != null || click != null;
+        }
+
+        // as ExecuteEvents.Execute: a handler's exception is logged and the press goes on
+        static void Execute(System.Action handler)
+        {
+            try { handler(); }
+            catch (System.Exception ex) { Debug.LogException(ex); }
         }
 
         // handlers on enabled components only

@@ -25,7 +25,10 @@
 //           "closeButton": "#Panel/Close",  a reference into this prefab: "#" is the root, "#a/b" a path; the
 //                                           field's type picks the GameObject, Transform or component there
 //           "icon": "spr_star",             any other string in a reference field: Resources.Load(path)
-//           "otherPanel": null } }          stays null (a field the file names is not filled in)
+//           "otherPanel": null,             stays null (a field the file names is not filled in)
+//           "m_OnClick": [ { "target": "#Panel", "type": "SignInManager", "method": "Close", "arg": "1" } ] } }
+//                                           a UnityEvent's calls set in the inspector: a public method of a
+//                                           component in the prefab, with an optional argument of its own
 //       { "type": "Transform", "fields": { "localPosition": {"x": 0, "y": 1, "z": 0} } }
 //     ],
 //     "children": [ { "name": "Panel", ... } ]
@@ -228,7 +231,7 @@ namespace UnityEngine
 
         static readonly Dictionary<string, Type> s_Types = new Dictionary<string, Type>();
 
-        static Type FindType(string name)
+        internal static Type FindType(string name)
         {
             if (s_Types.TryGetValue(name, out var found)) return found;
             foreach (var asm in AppDomain.CurrentDomain.GetAssemblies())

@@ -1,0 +1,115 @@
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+public class LanguageSettingsTests
+{
+    static string LocalizationFolder => Path.Combine(Application.persistentDataPath, "v" + Application.version, "Localization");
+
+    /// <summary>A fresh install opened twice: on the first launch the guide covers the menu.</summary>
+    public static void SecondLaunch()
+    {
+        TestGame.Fresh();
+        TestGame.BootToMenu();
+        TestGame.Restart();
+        TestGame.BootToMenu();
+    }
+
+    static void OpenSettings()
+    {
+        SecondLaunch();
+        GameHost.Execute("click SettingsTab");
+    }
+
+    static void RestartAndOpenSettings()
+    {
+        TestGame.Restart();
+        TestGame.BootToMenu();
+        GameHost.Execute("click SettingsTab");
+    }
+
+    static void ChooseLanguage(string name)
+    {
+        GameHost.Execute("click Bg/Chooses/Language");
+        GameHost.Execute("click Bg/Language/View/" + name + "/Button");
+        GameHost.Execute("wait 1");
+    }
+
+    // every active Text that a localization component fills, with what it shows
+    static (Text text, string shown)[] LocalizedTexts() =>
+        UnityEngine.Object.FindObjectsOfType<LocalizationComponent>()
+            .Select(c => c.GetComponent<Text>()).Where(t => t != null && t.text != string.Empty)
+            .Select(t => (t, t.text)).ToArray();
+
+    static Text NowLanguage => GameObject.Find("Bg/Chooses/Language/NowLanguage").GetComponent<Text>();
+
+    [Fact]
+    public void ChoosingFrenchCopiesItsXmlChangesEveryLocalizedTextAndIsKeptAfterARestart()
+    {
+        OpenSettings();
+        var english = LocalizedTexts();
+        Assert.NotEmpty(english);
+        Assert.False(File.Exists(Path.Combine(LocalizationFolder, "French.xml")));
+
+        ChooseLanguage("French");
+
+        Assert.True(File.Exists(Path.Combine(LocalizationFolder, "French.xml")));
+        Assert.All(english, e => Assert.NotEqual(e.shown, e.text.text));
+        Assert.Equal("Français", NowLanguage.text);
+        Assert.Equal("Sauvegarder les données", GameObject.Find("Bg/Chooses/Backup/Text").GetComponent<Text>().text);
+
+        RestartAndOpenSettings();
+        Assert.Equal(SystemLanguage.French, SimpleLocalization.Instance.Language);
+        Assert.Equal("Français", NowLanguage.text);
+    }
+
+    [Fact]
+    public void ArabicTextComesOutShapedAndRightToLeft()
+    {
+        OpenSettings();
+
+        ChooseLanguage("Arabic");
+
+        // "العربية" in presentation forms, last letter first: teh marbuta final ... alef isolated
+        Assert.Equal("\uFE94\uFEF4\uFE91\uFEAE\uFECC\uFEDF\uFE8D", NowLanguage.text);
+        Assert.Equal(ArabicSupport.ArabicFixer.Fix(SimpleLocalization.Instance.GetText("backup_data")), GameObject.Find("Bg/Chooses/Backup/Text").GetComponent<Text>().text);
+    }
+
+    [Fact]
+    public void ATextWhoseKeyIsMissingShowsError()
+    {
+        OpenSettings();
+        var go = new GameObject("Missing");
+        go.transform.SetParent(GameObject.Find("Bg/Chooses").transform);
+        go.AddComponent<Text>();
+        go.AddComponent<LocalizationText>().key = "no such key";
+
+        GameHost.Execute("wait 0.1");
+
+        Assert.Equal("[ERROR]", go.GetComponent<Text>().text);
+    }
+
+    [Fact]
+    public void SoundMusicAndVibrationSwitchesTakeEffectAndAreKeptAfterARestart()
+    {
+        OpenSettings();
+        Assert.False(Facade.Instance.backgroundAudioSource.mute);
+
+        GameHost.Execute("click Bg/Chooses/Sound");
+        GameHost.Execute("click Bg/Chooses/Music");
+        GameHost.Execute("click Bg/Chooses/Vibrate");
+
+        Assert.False(Facade.Instance.SoundEffect);
+        Assert.True(Facade.Instance.backgroundAudioSource.mute);
+        Assert.False(Vibration.enabled());
+
+        RestartAndOpenSettings();
+        Assert.True(Facade.Instance.backgroundAudioSource.mute);
+        Assert.False(GameObject.Find("Bg/Chooses/Sound").GetComponent<Toggle>().isOn);
+        Assert.False(GameObject.Find("Bg/Chooses/Music").GetComponent<Toggle>().isOn);
+        Assert.False(GameObject.Find("Bg/Chooses/Vibrate").GetComponent<Toggle>().isOn);
+    }
+}
