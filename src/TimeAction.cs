@@ -215,27 +215,11 @@ public struct Move2TargetFixUI
 /// </summary>
 public struct MoveAction
 {
-    Transform m_Transf;
-    float m_TimeCount;
-    float m_Time;
-    Vector3 m_startPosition;
-    Vector3 m_targetPosition;
-    bool m_disableOnAnimFinish;
-    System.Action m_EndAction;
-    float m_Delay;
-    bool m_WorldSpace;
+    Move2TargetFixUI m_Move;
 
     public MoveAction(Transform transf, float time, Vector3 startPosition, Vector3 targetPosition, bool disableOnAnimFinish, System.Action endAction, bool worldSpace = false, float delay = 0f)
     {
-        m_Transf = transf;
-        m_TimeCount = 0;
-        m_Time = time;
-        m_startPosition = startPosition;
-        m_targetPosition = targetPosition;
-        m_disableOnAnimFinish = disableOnAnimFinish;
-        m_EndAction = endAction;
-        m_Delay = delay;
-        m_WorldSpace = worldSpace;
+        m_Move = new Move2TargetFixUI(transf, time, startPosition, () => targetPosition, disableOnAnimFinish, endAction, worldSpace, delay);
     }
 
     public void Init(Transform transf, float time, Vector3 startPosition, Vector3 targetPosition, bool disableOnAnimFinish, System.Action endAction, bool worldSpace = false, float delay = 0f)
@@ -245,31 +229,7 @@ public struct MoveAction
 
     public bool Update(float deltaTime)
     {
-        m_TimeCount += deltaTime;
-
-        if (m_TimeCount < m_Delay)
-            return false;
-
-        Vector3 newPos = Vector3.Lerp(m_startPosition, m_targetPosition, (m_TimeCount - m_Delay) / m_Time);
-        if (m_WorldSpace)
-            m_Transf.position = newPos;
-        else
-            m_Transf.localPosition = newPos;
-
-        if (!m_Transf.gameObject.activeSelf)
-            m_Transf.gameObject.SetActive(true);
-
-        if ((m_TimeCount - m_Delay) > m_Time)
-        {
-            if (m_disableOnAnimFinish)
-                m_Transf.gameObject.SetActive(false);
-            m_EndAction?.Invoke();
-            m_Transf = null;
-            m_EndAction = null;
-            return true;
-        }
-
-        return false;
+        return m_Move.Update(deltaTime);
     }
 }
 

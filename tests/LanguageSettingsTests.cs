@@ -9,11 +9,18 @@ public class LanguageSettingsTests
 {
     static string LocalizationFolder => Path.Combine(Application.persistentDataPath, "v" + Application.version, "Localization");
 
-    /// <summary>A fresh install opened twice: on the first launch the guide covers the menu.</summary>
+    /// <summary>A fresh install opened, closed and opened again: on the first launch the guide covers the menu.</summary>
     public static void SecondLaunch()
     {
         TestGame.Fresh();
         TestGame.BootToMenu();
+        Relaunch();
+    }
+
+    /// <summary>The player closes the game and opens it again.</summary>
+    public static void Relaunch()
+    {
+        GameHost.Execute("quit");
         TestGame.Restart();
         TestGame.BootToMenu();
     }
@@ -26,8 +33,7 @@ public class LanguageSettingsTests
 
     static void RestartAndOpenSettings()
     {
-        TestGame.Restart();
-        TestGame.BootToMenu();
+        Relaunch();
         GameHost.Execute("click SettingsTab");
     }
 

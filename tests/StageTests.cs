@@ -211,8 +211,7 @@ public class StageTests
         void PlaysOn()
         {
             Assert.Equal(4.2f, Stage.clipTimeCount, 3);
-            GameObject.Find("pfb_ContinueWherePlayerInputPanel(Clone)").SetActive(false);
-            Facade.Instance.Continue();     // the continue panel's tap (wired in the inspector)
+            Do("click pfb_ContinueWherePlayerInputPanel(Clone)/ContinueButton");
             int score = Stage.score;
             TapAt(4.5f);
             Do("wait 0.3");
@@ -231,7 +230,7 @@ public class StageTests
         Data.Resurrection = 0;
         DieAfterTheRevivePoint();
         Assert.True(Shown(RevivePanel + "/continueByRewardButton"));
-        GameObject.Find(RevivePanel + "/continueByRewardButton").GetComponent<AdsEvent>().ShowReward_GameOverPanel_FreeRevive();
+        Press(RevivePanel + "/continueByRewardButton");
         Revived();
         Assert.Equal(0, Data.Resurrection);
         PlaysOn();

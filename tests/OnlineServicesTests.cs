@@ -1,0 +1,291 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Runtime.CompilerServices;
+using System.Text;
+using System.Threading.Tasks;
+using GooglePlayGames;
+using UnityEngine;
+using UnityEngine.SocialPlatforms;
+using UnityEngine.UI;
+using Xunit;
+
+public class OnlineServicesTests
+{
+    const string PlayLineDance = "click pfb_StageButtonUnlockedHot(Clone)/playButton";
+
+    static string Do(string line) => GameHost.Execute(line);
+    static PlayerData Data => Facade.Instance.playerData;
+
+    /// <summary>What the game and the stand-ins log while the action runs.</summary>
+    static string Logged(Action action)
+    {
+        var old = Console.Out;
+        var log = new StringWriter();
+        Console.SetOut(log);
+        try { action(); }
+        finally { Console.SetOut(old); }
+        return log.ToString();
+    }
+
+    static void WaitUntil(Func<bool> done, float seconds = 40f)
+    {
+        for (int i = 0; i < seconds * 60 && !done(); i++) EngineLoop.Frame();
+        Assert.True(done());
+    }
+
+    static bool Shown(string path) => GameObject.Find(path) != null;
+
+    /// <summary>A stage is started from the menu and left to fail (no taps), until its game-over panel is up.</summary>
+    static void PlayAndFail()
+    {
+        Do(PlayLineDance);
+        Do("wait 3");
+        Do("click pfb_StartByWaitPlayerInputPanel(Clone)");
+        WaitUntil(() => Shown("pfb_GameOverPanel(Clone)/quitButton"));
+        Do("wait 0.5");
+    }
+
+    static string SavedGame => Path.Combine(Application.persistentDataPath, "SavedGames", "default");
+
+    // ---- cloud save ----
+
+    [Fact]
+    public void BackupWaitsForAStageThenWritesTheSavedGameThroughPlayGames()
+    {
+        LanguageSettingsTests.SecondLaunch();
+        Do("click SettingsTab");
+        Do("click Bg/Chooses/Backup");
+        Do("wait 1");
+        Assert.False(File.Exists(SavedGame));
+
+        Do(PlayLineDance);
+        Do("wait 3");
+
+        string saved = File.ReadAllText(SavedGame);
+        Assert.Contains("StageUnlocked1\t1\n", saved);
+        Assert.Equal(Data.GenerateUpload(), saved);
+        Assert.Contains("\"Backup data :success\"", Do("screen"));
+    }
+
+    [Fact]
+    public void RestoreMergesTheSavedGameAndTheMenuShowsTheMergedCrowns()
+    {
+        LanguageSettingsTests.SecondLaunch();
+        Directory.CreateDirectory(Path.GetDirectoryName(SavedGame));
+        File.WriteAllText(SavedGame, "Crown1\t2\nCrown2\t3\nTopScore1\t500\n");
+        Do("click SettingsTab");
+        Do("click Bg/Chooses/Restore");
+
+        PlayAndFail();
+        Do("click pfb_GameOverPanel(Clone)/quitButton");
+        Do("wait 2");
+
+        Assert.Equal("Menu", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+        Assert.Equal("5", GameObject.Find("pfb_NewPlayerItemPanel(Clone)/Root/List/Crown/Text").GetComponent<Text>().text);
+        Assert.Equal(500, Data.GetTopScore("1"));
+    }
+
+    [Fact]
+    public void ALoadedSaveKeepsTheLargerOfEachValueAndUnlocksWhatTheMergedCrownsReach()
+    {
+        LanguageSettingsTests.SecondLaunch();
+        Assert.False(Facade.Instance.GetStageByID(3).unlocked);
+        void Load(string save) => EventHandler.ExecuteEvent("OnSaveLoaded", save.Split('\n').Select(l => l.Split('\t')).ToDictionary(p => p[0], p => p[1]));
+
+        Load("Crown1\t3\nTopScore1\t900\nStageProgress1\t80\nEndlessScore1\t700\nSkinBird\t1\nSkinGolden Star\t1");
+        Load("Crown1\t1\nTopScore1\t100\nStageProgress1\t20\nEndlessScore1\t50\nCrown2\t2\nTopScore2\t40");
+
+        Assert.Equal(new[] { 3, 900, 80, 700 }, new[] { Data.GetCrown("1"), Data.GetTopScore("1"), Data.GetStageProgress("1"), Data.GetEndlessScore("1") });
+        Assert.Equal(new[] { 2, 40 }, new[] { Data.GetCrown("2"), Data.GetTopScore("2") });
+        Assert.Equal(5, Facade.Instance.GetAllCrown());
+        Assert.Equal(1, Data.GetStageUnlocked("3"));    // Crown Road needs 3 crowns
+        Assert.Equal(1, Data.GetSkin("Bird"));
+        Assert.Equal(0, Data.GetSkin("Golden Star"));   // bought with money: never restored from a save
+    }
+
+    // ---- leaderboards ----
+
+    [Fact]
+    public void AStagesBestScoreIsPostedAtGameOverAndReadBack()
+    {
+        LanguageSettingsTests.SecondLaunch();
+        Data.SetTopScore("1", 1234);
+
+        PlayAndFail();
+
+        IScore[] scores = null;
+        Social.LoadScores("LB_1", s => scores = s);
+        Assert.Equal(1234, scores.Single().value);
+        string log = Logged(() => new GameObject().AddComponent<GMController>().OnGMInputFinish("hqhgphb"));
+        Assert.Contains("PlayGamesPlatform Got 1 scores", log);
+        Assert.Contains("player_1 0", log);
+    }
+
+    // ---- local notifications ----
+
+    [Fact]
+    public void QuittingSchedulesTheEnergyAndDailyNotificationsAndTheNextLaunchCancelsThem()
+    {
+        LanguageSettingsTests.SecondLaunch();
+        DateTime now = DateTime.Now;
+        Data.InstallTime = now.AddDays(-3).Ticks.ToString();
+        Data.EnergyPushFinishTime = now.AddDays(-2).Ticks.ToString();
+        Data.Energy = 5;
+
+        Do("key Escape");
+        Do("key Escape");
+
+        Assert.True(EngineLoop.QuitRequested);
+        var energy = LocalNotification.Scheduled.Single(n => n.id == NotificationTest.EnergyPushID);
+        Assert.Equal("Energy fully recovered!", energy.title);
+        Assert.InRange((energy.time - now).TotalSeconds, 300 * 10 - 5, 300 * 10 + 5);
+        var daily = LocalNotification.Scheduled.Single(n => n.id == NotificationTest.UniversalPushID);
+        DateTime six = now.Date.AddHours(18);
+        Assert.InRange(daily.time, (now.Hour < 18 ? six : six.AddDays(1)).AddSeconds(-5), (now.Hour < 18 ? six : six.AddDays(1)).AddSeconds(5));
+        Assert.Equal(TimeSpan.FromDays(1), daily.repeat);
+
+        // the phone keeps its notifications while the game is closed
+        var scheduled = LocalNotification.Scheduled.ToList();
+        TestGame.Restart();
+        LocalNotification.Scheduled.AddRange(scheduled);
+        TestGame.BootToMenu();
+        Assert.Empty(LocalNotification.Scheduled);
+    }
+
+    // ---- analytics ----
+
+    [Fact]
+    public void EventsReachFirebaseUmengAndAppsFlyerIncludingThoseSentBeforeTheyStarted()
+    {
+        TestGame.Fresh();
+        string log = Logged(() =>
+        {
+            PushEventButton.PushEvent("EarlyEvent", new Dictionary<string, string> { { "k", "v" } });
+            TestGame.BootToMenu();
+            var button = new GameObject("Pushed", typeof(Button)).AddComponent<PushEventButton>();
+            button.eventType = PushEventButton.PushEventType.Share;
+            button.panel = "203";
+            Do("wait 0.1");
+            Do("click Pushed");
+        });
+
+        foreach (string sdk in new[] { "[Firebase] LogEvent", "[Umeng] Event", "[AppsFlyer] trackRichEvent" })
+        {
+            Assert.Contains(sdk + " EarlyEvent k=v", log);
+            Assert.Contains(sdk + " Share p=203 a=1 u=", log);
+        }
+        Assert.True(log.IndexOf("[Umeng] Event EarlyEvent") > log.IndexOf("[Umeng] StartWithAppKeyAndChannelId"));
+    }
+
+    // ---- ads ----
+
+    [Theory]
+    [InlineData("r0")]
+    [InlineData("r_free_diamonds")]
+    [InlineData("r_free_heart")]
+    [InlineData("r1")]
+    [InlineData("r_gameover_pop_btn_revive")]
+    public void ARewardedAdGivesItsPlacementsReward(string placement)
+    {
+        LanguageSettingsTests.SecondLaunch();
+        var ads = AdsManager.Instance.GetComponent<AdsEvent>();
+        var start = new GameObject("AdButton").transform;
+        int diamond = Data.Diamond, energy = Data.Energy, revive = Data.Resurrection;
+
+        switch (placement)
+        {
+            case "r0": ads.ShowReward_GameOverPanel_20Diamonds(start); break;
+            case "r_free_diamonds": ads.ShowReward_FreeDiamonds(start); break;
+            case "r_free_heart": ads.PushHeartStartTransf(start); ads.ShowReward_FreeHearts(); break;
+            case "r1": ads.PushReviveStartTransf(start); ads.ShowReward_BuyItemPanel_FreeRevive(); break;
+            case "r_gameover_pop_btn_revive": ads.ShowReward_GameOverPanel_PopBtnRevive(start); break;
+        }
+        Do("wait 3");
+
+        var got = new Dictionary<string, (int, int, int)>
+        {
+            ["r0"] = (20, 0, 0), ["r_free_diamonds"] = (30, 0, 0), ["r_free_heart"] = (0, 10, 0),
+            ["r1"] = (0, 0, 4), ["r_gameover_pop_btn_revive"] = (0, 0, 2),
+        };
+        Assert.Equal(got[placement], (Data.Diamond - diamond, Data.Energy - energy, Data.Resurrection - revive));
+    }
+
+    [Fact]
+    public void TheAdUnlockButtonOnAHomeCardUnlocksTheStageAndPlaysIt()
+    {
+        LanguageSettingsTests.SecondLaunch();
+        string log = Logged(() =>
+        {
+            Do("click pfb_StageButtonUnlcokByADHot(Clone)/unlockWithADButton");
+            Do("wait 4");
+        });
+
+        Assert.Contains("[UPSDK] showRewardAd unlock_stage", log);
+        Assert.Equal(1, Data.GetStageUnlocked("6"));
+        Assert.Equal(6, Facade.Instance.loadingStageID);
+    }
+
+    [Fact]
+    public void InterstitialsFollowTheCountsTheIntervalAndRemoveAds()
+    {
+        LanguageSettingsTests.SecondLaunch();
+        bool Try(int plays) { Data.Count4Ins = plays; return Facade.Instance.TryShowIns(); }
+
+        // first session: the first after more than 5 plays, then after more than 3
+        Data.OpenGameCount = 1;
+        Assert.False(Try(5));
+        string log = Logged(() => Assert.True(Try(6)));
+        Assert.Contains("[UPSDK] showIntersitialAd Interstitial", log);
+        Assert.Equal(0, Data.Count4Ins);
+        Assert.False(Try(3));
+        Assert.True(Try(4));
+
+        // later sessions: after more than 3 plays, or once the interval time has passed
+        Data.OpenGameCount = 2;
+        Assert.False(Try(3));
+        Assert.True(Try(4));
+        Data.OldUserInsIntervalTime = 0;
+        Assert.True(Try(0));
+
+        // never while ads are removed or the ad-free time runs
+        Data.RemovePopAds = 1;
+        Assert.False(Try(10));
+        Data.RemovePopAds = 0;
+        Facade.Instance.UpdateExpirationTime4Ad(1);
+        Assert.False(Try(10));
+    }
+
+    // ---- share ----
+
+    [Fact]
+    public void TheGameOverShareButtonSendsTheShareTextToNativeShare()
+    {
+        LanguageSettingsTests.SecondLaunch();
+        PlayAndFail();
+
+        string log = Logged(() => GameObject.Find("pfb_GameOverPanel(Clone)").GetComponentsInChildren<NativeShareScript>()[0].ShareBtnPress());
+
+        Assert.Contains("[NativeShare] Share title=Dot n Beat text=Amazing Game!! Let's play together!!https://share.example/app", log);
+    }
+
+    // ---- net time and IP lookup: every request goes to the proxy on 127.0.0.1, never out ----
+
+    static readonly int ProxyPort;
+
+    [ModuleInitializer]
+    internal static void SendAllHttpToTheLocalProxy()
+    {
+        var probe = new TcpListener(IPAddress.Loopback, 0);
+        probe.Start();
+        Volatile.Write(ref Unsafe.AsRef(in ProxyPort), ((IPEndPoint)probe.LocalEndpoint).Port);
+        probe.Stop();
+        foreach (string name in new[] { "http_proxy", "HTTP_PROXY" })
+            Environment.SetEnvironmentVariable(name, "http://127.0.0.1:" + ProxyPort);
+        foreach (string name in new[] { "no_proxy", "NO_PROXY" })
+            Environment.SetEnvironmentVariable(name, null);
+    }
+}
