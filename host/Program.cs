@@ -56,7 +56,7 @@ public static class GameHost
             Reward("sign_double", adsEvent.OnDidGiven_Sign_Double, null),
             Reward("r0", adsEvent.OnDidGiven_GameOverPanel_20Diamonds, null),
             Reward("r_free_diamonds", () => adsEvent.OnDidGive_FreeDiamonds(30), null),
-            Reward("r3", adsEvent.UpdateWelcomeBackPanelCount, null),
+            Reward("r3", () => { adsEvent.OnDidGive_FreeDiamonds(30); adsEvent.UpdateWelcomeBackPanelCount(); }, null),
             Reward("r_free_heart", adsEvent.OnDidGiven_BuyItemPanel_FreeHearts, null),
             Reward("r_free_revive", adsEvent.OnDidGiven_GameOverPanel_FreeRevive, adsEvent.OnAbandon_GameOverPanel_FreeReive),
             Reward("r_gameover_pop_btn_revive", adsEvent.OnDidGiven_GameOverPanel_PopBtnRevive, null),
@@ -80,7 +80,8 @@ public static class GameHost
         var appsFlyer = Inactive("AppsFlyerSetup").AddComponent<AppsFlyerSetup>();
         var facebook = Inactive("FacebookSetup").AddComponent<FacebookSetup>();
         var gameCenter = Inactive("ZENMETROGameCenter").AddComponent<ZENMETROGameCenter>();
-        Inactive("EventSystem").AddComponent<EventSystem>();
+        // kept for the menu and the stages: their UI reads the selection (skin buttons, stage input)
+        UnityEngine.Object.DontDestroyOnLoad(Inactive("EventSystem").AddComponent<EventSystem>());
 
         facade.onSetupFinish.AddListener(umeng.Init);
         facade.onSetupFinish.AddListener(appsFlyer.Init);

@@ -2705,7 +2705,7 @@ public class Facade : MonoBehaviour {
     #region 任务模块
     public void SaveMissionGotState(string missionName)
     {
-        playerData.SetMissionProssage(missionName, 1);
+        playerData.SetMissionGot(missionName, 1);
     }
 
     #endregion
@@ -4111,6 +4111,7 @@ public class Facade : MonoBehaviour {
                 Debug.Log("[AdsManager]reset reward count");
             }
             playerData.DayCount++;
+            MissionProssageUP("LoginReward", 1);
             playerData.RewardCount4Day = 0;
             playerData.ShouldShowVIPPanel = 1;
         }
@@ -4883,6 +4884,7 @@ public class Facade : MonoBehaviour {
                 Debug.Log("[AdsManager]reset reward count");
             }
             playerData.DayCount++;
+            MissionProssageUP("LoginReward", 1);
             playerData.RewardCount4Day = 0;
             playerData.PopVIPPanel1Day = 0;
             playerData.ShouldShowVIPPanel = 1;

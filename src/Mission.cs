@@ -29,9 +29,7 @@ public class Mission : MonoBehaviour
         getBonusButton = transform.Find("GetBonusButton").GetComponent<Button>();
         getBonusButton.onClick.AddListener(() => {
             Facade.Instance.GetItem(bonusData);
-            // This assigns the got parameter captured by the lambda, not this.got. The saved state
-            // and the disabled button are what mark the claim.
-            got = true;
+            this.got = true;
             Facade.Instance.SaveMissionGotState(MissionName);
             OnGotBonusFinish();
         });

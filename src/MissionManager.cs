@@ -14,7 +14,7 @@ public class MissionManager : MonoBehaviour
 
     public void Init(PlayerData playerData)
     {
-        Mission[] missions = transform.Find("DailyMissionsList/Viewport/MissionNode").GetComponentsInChildren<Mission>();
+        Mission[] missions = transform.Find("DailyMissionsList/Viewport/MissionNode").GetComponentsInChildren<Mission>(true);
 
 
 
@@ -32,7 +32,7 @@ public class MissionManager : MonoBehaviour
             }
         }
 
-        missions = transform.Find("MissionsList/Viewport/MissionNode").GetComponentsInChildren<Mission>();
+        missions = transform.Find("MissionsList/Viewport/MissionNode").GetComponentsInChildren<Mission>(true);
 
         foreach (Mission m in missions)
         {

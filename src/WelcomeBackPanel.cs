@@ -7,22 +7,19 @@ using UnityEngine.UI;
 /// Facade.ShowWelcomeBackPanel. Receive asks for the rewarded ad of the daily diamonds (AdsEvent,
 /// "r3"); when the ad gives the reward, AdsEvent.UpdateWelcomeBackPanelCount calls OnGiven, which
 /// keeps today as the day of the welcome diamonds and swaps Receive for the closing button
-/// (pushEventButton, which also logs its event). The close button leaves without the reward.
+/// (pushEventButton, which also logs its event).
 /// </summary>
 public class WelcomeBackPanel : MonoBehaviour
 {
     public Button Receive;
     public PushEventButton pushEventButton;
     public Text Top;
-    [SerializeField]
-    Button closeButton;
 
     private void Awake()
     {
         // AdsEvent reaches the panel through this static when the ad's reward arrives.
         AdsEvent.welcomeBackPanel = this;
         pushEventButton.GetComponent<Button>().onClick.AddListener(() => gameObject.SetActive(false));
-        closeButton.onClick.AddListener(() => gameObject.SetActive(false));
     }
 
     public void OnGiven()

@@ -58,16 +58,18 @@ public class OnlineServicesTests
     {
         LanguageSettingsTests.SecondLaunch();
         Do("click SettingsTab");
+        string progress = Data.GenerateUpload();
         Do("click Bg/Chooses/Backup");
         Do("wait 1");
         Assert.False(File.Exists(SavedGame));
 
+        Do("click HomeTab");
         Do(PlayLineDance);
         Do("wait 3");
 
         string saved = File.ReadAllText(SavedGame);
         Assert.Contains("StageUnlocked1\t1\n", saved);
-        Assert.Equal(Data.GenerateUpload(), saved);
+        Assert.Equal(progress, saved);
         Assert.Contains("\"Backup data :success\"", Do("screen"));
     }
 
@@ -79,6 +81,7 @@ public class OnlineServicesTests
         File.WriteAllText(SavedGame, "Crown1\t2\nCrown2\t3\nTopScore1\t500\n");
         Do("click SettingsTab");
         Do("click Bg/Chooses/Restore");
+        Do("click HomeTab");
 
         PlayAndFail();
         Do("click pfb_GameOverPanel(Clone)/quitButton");
@@ -119,8 +122,10 @@ public class OnlineServicesTests
 
         IScore[] scores = null;
         Social.LoadScores("LB_1", s => scores = s);
-        Assert.Equal(1234, scores.Single().value);
-        string log = Logged(() => new GameObject().AddComponent<GMController>().OnGMInputFinish("hqhgphb"));
+        Assert.Equal("1234", scores.Single().formattedValue);
+        Do("click pfb_GameOverPanel(Clone)/quitButton");
+        Do("click SettingsTab");
+        string log = Logged(() => GameObject.Find("Bg/Chooses/Version").GetComponent<GMController>().OnGMInputFinish("hqhgphb"));
         Assert.Contains("PlayGamesPlatform Got 1 scores", log);
         Assert.Contains("player_1 0", log);
     }
@@ -166,7 +171,9 @@ public class OnlineServicesTests
         {
             PushEventButton.PushEvent("EarlyEvent", new Dictionary<string, string> { { "k", "v" } });
             TestGame.BootToMenu();
-            var button = new GameObject("Pushed", typeof(Button)).AddComponent<PushEventButton>();
+            var go = new GameObject("Pushed");
+            go.AddComponent<Button>();
+            var button = go.AddComponent<PushEventButton>();
             button.eventType = PushEventButton.PushEventType.Share;
             button.panel = "203";
             Do("wait 0.1");
@@ -200,8 +207,8 @@ public class OnlineServicesTests
         {
             case "r0": ads.ShowReward_GameOverPanel_20Diamonds(start); break;
             case "r_free_diamonds": ads.ShowReward_FreeDiamonds(start); break;
-            case "r_free_heart": ads.PushHeartStartTransf(start); ads.ShowReward_FreeHearts(); break;
-            case "r1": ads.PushReviveStartTransf(start); ads.ShowReward_BuyItemPanel_FreeRevive(); break;
+            case "r_free_heart": ads.PushHeartStartTransf(start); ads.PushHeartTargetTransf(start); ads.ShowReward_FreeHearts(); break;
+            case "r1": ads.PushReviveStartTransf(start); ads.PushReviveTargetTransf(start); ads.ShowReward_BuyItemPanel_FreeRevive(); break;
             case "r_gameover_pop_btn_revive": ads.ShowReward_GameOverPanel_PopBtnRevive(start); break;
         }
         Do("wait 3");
@@ -218,9 +225,21 @@ public class OnlineServicesTests
     public void TheAdUnlockButtonOnAHomeCardUnlocksTheStageAndPlaysIt()
     {
         LanguageSettingsTests.SecondLaunch();
+        // the player scrolls the home list down until the ad card shows (the list's scroll handler, wired in the inspector)
+        var home = UnityEngine.Object.FindObjectOfType<HomePanelStageButtonPool>();
+        Transform content = GameObject.Find("pfb_NewHomePanel(Clone)/Root/StageList/Viewport/Content").transform;
+        StageButtonUnlockByAD card = null;
+        for (int y = 0; card == null && y < 10000; y += 500)
+        {
+            content.localPosition = new Vector3(0, y, 0);
+            home.OnScrollRectValueChange(Vector2.zero);
+            card = UnityEngine.Object.FindObjectsOfType<StageButtonUnlockByAD>().FirstOrDefault(c => c.myStageElement != null && c.myStageElement.id == 6);
+        }
+        Assert.Equal("Ad Break", card.nameText.text);
+
         string log = Logged(() =>
         {
-            Do("click pfb_StageButtonUnlcokByADHot(Clone)/unlockWithADButton");
+            Device.Click(card.unlockWithADButton.gameObject);
             Do("wait 4");
         });
 
@@ -255,7 +274,7 @@ public class OnlineServicesTests
         Data.RemovePopAds = 1;
         Assert.False(Try(10));
         Data.RemovePopAds = 0;
-        Facade.Instance.UpdateExpirationTime4Ad(1);
+        Facade.Instance.UpdateExpirationTime4Ad(TimeSpan.FromHours(1).Ticks);
         Assert.False(Try(10));
     }
 
@@ -272,20 +291,163 @@ public class OnlineServicesTests
         Assert.Contains("[NativeShare] Share title=Dot n Beat text=Amazing Game!! Let's play together!!https://share.example/app", log);
     }
 
-    // ---- net time and IP lookup: every request goes to the proxy on 127.0.0.1, never out ----
+    // ---- GM commands and debug displays ----
 
-    static readonly int ProxyPort;
+    [Fact]
+    public void GMCommandsTypedAfterTenTapsOnTheVersionChangeTheGame()
+    {
+        LanguageSettingsTests.SecondLaunch();
+        Do("click SettingsTab");
+        for (int i = 0; i < 10; i++) Do("click Bg/Chooses/Version");
+        Assert.True(Shown("Bg/Chooses/Version/GMInput"));
+        var gm = GameObject.Find("Bg/Chooses/Version").GetComponent<GMController>();
+        int diamond = Data.Diamond, revive = Data.Resurrection;
+
+        foreach (string command in new[] { "zs@100", "fhb@3", "qrjl", "endless@0", "dv@4", "jsqbcj", "hg2@5", "wd" })
+            gm.OnGMInputFinish(command);
+
+        Assert.False(Shown("Bg/Chooses/Version/GMInput"));
+        Assert.Equal((diamond + 100, revive + 3, 7, 0, 4), (Data.Diamond, Data.Resurrection, Data.SignInCount, Data.Endless, BeatPoint.delay4Vibration));
+        Assert.True(GMController.stageAutoMode);
+
+        // auto mode plays a stage through without a tap, and keeps its score off the records
+        PlayAndFail();
+        Assert.True(StageManager.Instance.isFinish > 0);
+        Assert.Equal(0, Data.GetTopScore("1"));
+
+        LanguageSettingsTests.Relaunch();
+        Assert.All(Facade.Instance.GetStageSceneNameList(), id => Assert.Equal(1, Data.GetStageUnlocked(id.ToString())));
+        Assert.Equal(5, Facade.Instance.GetAllCrown());
+    }
+
+    [Fact]
+    public void TheFpsDisplayShowsTheFrameRateAndRecordsItAndTenQuickTapsOpenTheAdDebugView()
+    {
+        LanguageSettingsTests.SecondLaunch();
+        Do("click SettingsTab");
+        GameObject.Find("Bg/Chooses/Version").GetComponent<GMController>().OnGMInputFinish("fps");
+        Do("wait 2");
+        Assert.EndsWith("GUI \"60.00\"\n", Do("screen"));
+        EventHandler.ExecuteEvent("StartRecordFPS");
+        Do("wait 2");
+        EventHandler.ExecuteEvent("EndRecordFPS");
+        string recorded = File.ReadAllText(Directory.GetFiles(Path.Combine(Application.persistentDataPath, "Fps")).Single());
+        Assert.All(recorded.Split('\n', StringSplitOptions.RemoveEmptyEntries), fps => Assert.Equal("60.00", fps));
+        Assert.InRange(recorded.Length, 3 * 6, 4 * 6);
+
+        new GameObject("AdsDebug").AddComponent<AdsDebug>();
+        string log = Logged(() => { for (int i = 0; i < 10; i++) Do("click AdsDebug"); });
+        Assert.Contains("[UPSDK] showRewardDebugView", log);
+    }
+
+    // ---- net time and IP lookup: every request of the test run goes to a proxy on 127.0.0.1 ----
+
+    static int proxyPort;
 
     [ModuleInitializer]
     internal static void SendAllHttpToTheLocalProxy()
     {
         var probe = new TcpListener(IPAddress.Loopback, 0);
         probe.Start();
-        Volatile.Write(ref Unsafe.AsRef(in ProxyPort), ((IPEndPoint)probe.LocalEndpoint).Port);
+        proxyPort = ((IPEndPoint)probe.LocalEndpoint).Port;
         probe.Stop();
         foreach (string name in new[] { "http_proxy", "HTTP_PROXY" })
-            Environment.SetEnvironmentVariable(name, "http://127.0.0.1:" + ProxyPort);
+            Environment.SetEnvironmentVariable(name, "http://127.0.0.1:" + proxyPort);
         foreach (string name in new[] { "no_proxy", "NO_PROXY" })
             Environment.SetEnvironmentVariable(name, null);
+    }
+
+    /// <summary>
+    /// The proxy: answers each requested address with reply(url), or 404 when that is null. (An HttpListener on
+    /// 127.0.0.1 answers only requests for 127.0.0.1, and a proxy is asked for the outside address.)
+    /// </summary>
+    static TcpListener Serve(Func<string, string> reply)
+    {
+        var server = new TcpListener(IPAddress.Loopback, proxyPort);
+        server.Start();
+        Task.Run(async () =>
+        {
+            while (true)
+            {
+                TcpClient client;
+                try { client = await server.AcceptTcpClientAsync(); } catch { return; }
+                using (client)
+                using (var stream = client.GetStream())
+                {
+                    var reader = new StreamReader(stream);
+                    string url = reader.ReadLine().Split(' ')[1];
+                    while (reader.ReadLine() != "") { }
+                    string body = reply(url);
+                    byte[] bytes = Encoding.UTF8.GetBytes(body ?? "");
+                    string head = (body == null ? "HTTP/1.1 404 Not Found" : "HTTP/1.1 200 OK") + "\r\nContent-Length: " + bytes.Length + "\r\nConnection: close\r\n\r\n";
+                    stream.Write(Encoding.ASCII.GetBytes(head));
+                    stream.Write(bytes);
+                }
+            }
+        });
+        return server;
+    }
+
+    static void RunUntil(Func<bool> done)
+    {
+        var clock = System.Diagnostics.Stopwatch.StartNew();
+        while (!done() && clock.Elapsed.TotalSeconds < 10)
+        {
+            EngineLoop.Frame();
+            System.Threading.Thread.Sleep(1);
+        }
+        Assert.True(done());
+    }
+
+    [Fact]
+    public void NetTimeReadsTheServerTimeAndKeepsItsOffset()
+    {
+        TestGame.Fresh();
+        DateTime server = DateTime.Now.AddHours(1);
+        var asked = new System.Collections.Concurrent.ConcurrentQueue<string>();
+        bool? answered = null;
+        using (Serve(url => { asked.Enqueue(url); return url.Contains("suning") ? "{\"sysTime1\":\"" + server.ToString("yyyyMMddHHmmss") + "\"}" : null; }))
+        {
+            NetTime.GetTime((success, now) => answered = success);
+            RunUntil(() => answered != null);
+        }
+
+        Assert.Equal(new[] { "http://worldtimeapi.org/api/ip", "http://quan.suning.com/getSysTime.do" }, asked);
+        Assert.InRange(new TimeSpan(long.Parse(PlayerPrefs.GetString("TimeOffset"))).TotalMinutes, 59, 61);
+    }
+
+    [Fact]
+    public void IPLookupReadsTheCountry()
+    {
+        TestGame.Fresh();
+        (bool, string)? answer = null;
+        using (Serve(url => url == "http://ip-api.com/json/" ? "{\"countryCode\":\"FR\",\"country\":\"France\"}" : null))
+        {
+            IPTool.GetCountryCode((ok, code) => answer = (ok, code));
+            RunUntil(() => answer != null);
+        }
+
+        Assert.Equal((true, "FR"), answer);
+    }
+
+    [Fact]
+    public void WithNoServerOrABadReplyTheLookupsFailAsTheCodeSays()
+    {
+        TestGame.Fresh();
+        TestGame.BootToMenu();
+        (bool, string)? country = null;
+        bool? time = null;
+        IPTool.GetCountryCode((ok, code) => country = (ok, code));
+        NetTime.GetTime((success, now) => time = success);
+        RunUntil(() => country != null && time != null);
+        Assert.Equal((false, "null"), country);
+        Assert.True(time);    // the callback always reports success with the device clock
+        Assert.Equal("", PlayerPrefs.GetString("TimeOffset"));
+
+        time = null;
+        string log;
+        using (Serve(url => "not json"))
+            log = Logged(() => { NetTime.GetTime((success, now) => time = success); RunUntil(() => time != null); });
+        Assert.Contains("[Firebase] LogEvent NetTimeFailed r=wta+not json", log);
     }
 }

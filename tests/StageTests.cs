@@ -27,7 +27,8 @@ public class StageTests
     /// <summary>Frames run until the song is at clipTime, then a finger taps the screen.</summary>
     static void TapAt(float clipTime)
     {
-        while (Stage.clipTimeCount + 1f / 60f < clipTime) EngineLoop.Frame();
+        for (int i = 0; i < 1200 && Stage.clipTimeCount + 1f / 60f < clipTime; i++) EngineLoop.Frame();
+        Assert.True(Stage.clipTimeCount + 1f / 60f >= clipTime, "the song stopped before " + clipTime);
         Do("tap 540 960");
     }
 
@@ -90,6 +91,23 @@ public class StageTests
         Assert.Equal((30, 0), (Stage.score, Stage.combo));
         Assert.Contains("scoreText  \"30\"", Do("screen"));
         Assert.False(Dead);
+    }
+
+    [Fact]
+    public void LineStageGradeFallsWithTheHitsDistanceFromTheLinesMiddleOnBothSides()
+    {
+        PlayStage(LineStageButton);
+        var scores = new System.Collections.Generic.List<int>();
+        float[] offsets = { 0.1f, 0.14f, 0.18f, -0.1f, -0.14f, -0.18f };  // late hits land high, early ones low
+        for (int i = 0; i < offsets.Length; i++)
+        {
+            int before = Stage.score;
+            TapAt(1.5f + i + offsets[i]);
+            Do("wait 0.3");
+            scores.Add(Stage.score - before);
+        }
+        Assert.Equal(new[] { 8, 4, 2, 8, 4, 2 }, scores);
+        Assert.Equal(0, Stage.combo);
     }
 
     [Fact]
@@ -211,7 +229,7 @@ public class StageTests
         void PlaysOn()
         {
             Assert.Equal(4.2f, Stage.clipTimeCount, 3);
-            Do("click pfb_ContinueWherePlayerInputPanel(Clone)/ContinueButton");
+            Press("pfb_ContinueWherePlayerInputPanel(Clone)/ContinueButton");
             int score = Stage.score;
             TapAt(4.5f);
             Do("wait 0.3");

@@ -19,18 +19,24 @@ public static class TestGame
     }
 
     static List<(FieldInfo field, object value)> initial;
+    // collections that were empty at launch (their count is read then: the launch value is the same object)
+    static HashSet<FieldInfo> emptyAtLaunch;
 
     /// <summary>Ends the running game and puts every static of the game back as it was at launch, keeping the data folder.</summary>
     [ModuleInitializer]
     internal static void TakeLaunchValues()
     {
         initial = new List<(FieldInfo, object)>();
+        emptyAtLaunch = new HashSet<FieldInfo>();
         foreach (var type in typeof(Facade).Assembly.GetTypes())
         {
             if (type.IsGenericTypeDefinition) continue;
             RuntimeHelpers.RunClassConstructor(type.TypeHandle);
             foreach (var f in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+            {
                 if (!f.IsLiteral) initial.Add((f, f.GetValue(null) is Array a ? a.Clone() : f.GetValue(null)));
+                if (f.GetValue(null) is ICollection c && c.Count == 0) emptyAtLaunch.Add(f);
+            }
         }
     }
 
@@ -42,8 +48,8 @@ public static class TestGame
             // collections start again empty (or as launched), everything else takes its launch value
             if (value is Array a && f.IsInitOnly) Array.Copy(a, (Array)f.GetValue(null), a.Length);
             else if (value is Array b) f.SetValue(null, b.Clone());
-            else if (value is ICollection c && c.Count == 0 && f.IsInitOnly) c.GetType().GetMethod("Clear")?.Invoke(c, null);
-            else if (value is ICollection e && e.Count == 0) f.SetValue(null, Activator.CreateInstance(e.GetType()));
+            else if (value is ICollection c && emptyAtLaunch.Contains(f) && f.IsInitOnly) c.GetType().GetMethod("Clear")?.Invoke(c, null);
+            else if (value is ICollection e && emptyAtLaunch.Contains(f)) f.SetValue(null, Activator.CreateInstance(e.GetType()));
             else if (!f.IsInitOnly) f.SetValue(null, value);
         }
     }

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -14,12 +15,11 @@ public class ZzScratch
         try
         {
             LanguageSettingsTests.SecondLaunch();
-            sw.WriteLine("A " + GameHost.Execute("click SettingsTab"));
-            sw.WriteLine("B " + GameHost.Execute("click Bg/Chooses/Sound"));
-            sw.WriteLine("C " + GameHost.Execute("click Bg/Chooses/Language"));
-            sw.WriteLine("D " + GameHost.Execute("click Bg/Language/View/French/Button"));
-            GameHost.Execute("wait 1");
-            sw.WriteLine(GameHost.Execute("screen"));
+            var home = UnityEngine.Object.FindObjectOfType<HomePanelStageButtonPool>();
+            var list = (System.Collections.IList)typeof(HomePanelStageButtonPool).GetField("stageElementList", System.Reflection.BindingFlags.Instance|System.Reflection.BindingFlags.Public|System.Reflection.BindingFlags.NonPublic).GetValue(home);
+            foreach (var e in list) sw.WriteLine("EL " + string.Join(" ", e.GetType().GetFields().Select(f => f.Name + "=" + f.GetValue(e))));
+            Transform content = GameObject.Find("pfb_NewHomePanel(Clone)/Root/StageList/Viewport/Content").transform;
+            sw.WriteLine("CONTENT " + content + " " + content.localPosition + " inited=" + home.inited);
         }
         finally { Console.SetOut(old); File.WriteAllText("/tmp/scratch/out.txt", sw.ToString()); }
     }

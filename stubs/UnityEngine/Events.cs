@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.Reflection;
 
 namespace UnityEngine.Events
 {
@@ -27,10 +28,13 @@ namespace UnityEngine.Events
         // listeners added in code, with the call's own argument or the event's.
         List<PersistentCall> persistent;
 
-        internal void AddPersistent(Object target, string method, string arg)
+        internal void AddPersistent(Object target, string method, string arg, Object objectArg)
         {
-            (persistent ??= new List<PersistentCall>()).Add(new PersistentCall { target = target, method = method, arg = arg });
+            (persistent ??= new List<PersistentCall>()).Add(new PersistentCall { target = target, method = method, arg = arg, objectArg = objectArg });
         }
+
+        internal static MethodInfo FindMethod(Type type, string name) =>
+            Array.Find(type.GetMethods(), x => x.Name == name && x.GetParameters().Length <= 1);
 
         protected void InvokePersistent(params object[] args)
         {
@@ -38,9 +42,10 @@ namespace UnityEngine.Events
             foreach (var p in persistent.ToArray())
             {
                 if (p.target == null) continue;
-                var m = Array.Find(p.target.GetType().GetMethods(), x => x.Name == p.method && x.GetParameters().Length <= 1);
+                var m = FindMethod(p.target.GetType(), p.method);
                 var ps = m.GetParameters();
                 object a = ps.Length == 0 ? null : p.arg == null ? args[0]
+                    : typeof(Object).IsAssignableFrom(ps[0].ParameterType) ? p.objectArg
                     : ps[0].ParameterType.IsEnum ? Enum.Parse(ps[0].ParameterType, p.arg)
                     : Convert.ChangeType(p.arg, ps[0].ParameterType, CultureInfo.InvariantCulture);
                 m.Invoke(p.target, ps.Length == 0 ? null : new[] { a });
@@ -60,6 +65,7 @@ namespace UnityEngine.Events
         public Object target;
         public string method;
         public string arg;
+        public Object objectArg;
     }
 
     [Serializable]

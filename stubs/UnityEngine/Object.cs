@@ -80,7 +80,7 @@ namespace UnityEngine
             go.m_Scene = SceneManager.s_Active.handle;
             if (!IsNull(parent)) t.SetParentNoNotify(parent, worldStays);
             if (position.HasValue) { t.position = position.Value; t.rotation = rotation.Value; }
-            EngineLoop.RegisterTree(go);
+            if (!go.m_Registered) EngineLoop.RegisterTree(go);     // a registered parent has registered it already
             if (go.activeInHierarchy) EngineLoop.Activated(go);
             return (T)map[original];
         }

@@ -28,7 +28,8 @@
 //           "otherPanel": null,             stays null (a field the file names is not filled in)
 //           "m_OnClick": [ { "target": "#Panel", "type": "SignInManager", "method": "Close", "arg": "1" } ] } }
 //                                           a UnityEvent's calls set in the inspector: a public method of a
-//                                           component in the prefab, with an optional argument of its own
+//                                           component (or "GameObject") in the prefab, with an optional argument
+//                                           of its own ("#path" for an object argument)
 //       { "type": "Transform", "fields": { "localPosition": {"x": 0, "y": 1, "z": 0} } }
 //     ],
 //     "children": [ { "name": "Panel", ... } ]

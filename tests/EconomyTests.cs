@@ -1,0 +1,357 @@
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.Purchasing;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>Issue 7: hearts, items, unlocking songs, the song lists, the store, purchases and VIP, through the host.</summary>
+public class EconomyTests
+{
+    const string PlayerItems = "pfb_NewPlayerItemPanel(Clone)/Root/List/";
+    const string TopPlay = "pfb_NewHomePanel(Clone)/Root/StageList/Viewport/AllChanggedUI/Play";
+
+    static string Do(string line) => GameHost.Execute(line);
+    static PlayerData Data => Facade.Instance.playerData;
+    static long NowSeconds => DateTime.Now.Ticks / TimeSpan.TicksPerSecond;
+    static bool Shown(string path) => GameObject.Find(path) != null;
+    static string TextOf(string path) => GameObject.Find(path).GetComponent<Text>().text;
+
+    /// <summary>A fresh install opened a second time: the first launch's guide is gone and the menu is up.</summary>
+    static void Launch()
+    {
+        TestGame.Fresh();
+        TestGame.BootToMenu();
+        Relaunch();
+    }
+
+    /// <summary>The game is closed, its saved data changed as the time while closed would change it, and opened again.</summary>
+    static void Relaunch(Action whileClosed = null)
+    {
+        Do("quit");
+        TestGame.Restart();
+        whileClosed?.Invoke();
+        TestGame.BootToMenu();
+    }
+
+    /// <summary>The song card of stage id that the open list shows.</summary>
+    static T Card<T>(int id) where T : StageButtonUI =>
+        UnityEngine.Object.FindObjectsOfType<T>().Single(c => c.myStageElement != null && c.myStageElement.id == id);
+
+    /// <summary>A finger presses the object (as the host's click does), then a frame runs.</summary>
+    static void Press(Component c)
+    {
+        Assert.True(Device.Click(c.gameObject));
+        EngineLoop.Frame();
+    }
+
+    /// <summary>What the game and its stand-ins print while the action runs.</summary>
+    static string Log(Action action)
+    {
+        var old = Console.Out;
+        var log = new StringWriter();
+        Console.SetOut(log);
+        try { action(); }
+        finally { Console.SetOut(old); }
+        return log.ToString();
+    }
+
+    [Fact]
+    public void PlayingSpendsAHeartWhoseRefillCountsDownAfterARestartAndNoHeartsOpensTheEnergyShop()
+    {
+        Launch();
+        Assert.Equal("15", TextOf(PlayerItems + "Energy/Text"));
+        Assert.False(Shown(PlayerItems + "Energy/TimeCount"));
+
+        Do("click " + TopPlay);
+        Do("wait 0.6");
+        Assert.Equal(14, Data.Energy);
+        Relaunch();
+
+        Assert.Equal("14/15", TextOf(PlayerItems + "Energy/Text"));
+        Assert.Matches("0[45]:[0-5][0-9]", TextOf(PlayerItems + "Energy/TimeCount/Text"));
+
+        Data.Energy = 0;
+        Do("click " + TopPlay);
+        Do("wait 0.6");
+        Assert.Equal("Menu", SceneManager.GetActiveScene().name);
+        Assert.True(Shown("pfb_BuyPlayerItemPanel(Clone)/TabCanvas/EnergyCanvas/40hearts"));
+    }
+
+    [Fact]
+    public void RefillAddsOneHeartPerWholeIntervalWhileClosedAndStopsAtTheMaximum()
+    {
+        Launch();
+        Relaunch(() =>
+        {
+            PlayerPrefs.SetInt("Energy", 10);
+            PlayerPrefs.SetString("ReplyEnergyTime", (NowSeconds - 2 * 300 - 30).ToString());
+        });
+        Assert.Equal(12, Data.Energy);
+        Assert.Equal("12/15", TextOf(PlayerItems + "Energy/Text"));
+        Assert.Matches("04:(30|29)", TextOf(PlayerItems + "Energy/TimeCount/Text"));
+
+        Relaunch(() => PlayerPrefs.SetString("ReplyEnergyTime", (NowSeconds - 10 * 300).ToString()));
+        Assert.Equal(15, Data.Energy);
+        Assert.False(Shown(PlayerItems + "Energy/TimeCount"));
+    }
+
+    [Fact]
+    public void UnlimitedHeartsAndRevivesCountDownKeepHeartsWhilePlayingAndExpire()
+    {
+        Launch();
+        Facade.Instance.GetItem(new ItemGetData { type = ItemType.InfHeart, value = 1 });
+        Facade.Instance.GetItem(new ItemGetData { type = ItemType.InfRevive, value = 1 });
+        Do("wait 0.1");
+        Assert.Matches("2[34]:[0-5][0-9]:[0-5][0-9]", TextOf(PlayerItems + "Energy/TimeCount/Text"));
+        Assert.True(Shown(PlayerItems + "Energy/Unlimited"));
+
+        Relaunch(() =>
+        {
+            PlayerPrefs.SetString("ExpirationTime4Heart", DateTime.Now.AddSeconds(1.5).Ticks.ToString());
+            PlayerPrefs.SetString("ExpirationTime4Revive", DateTime.Now.AddSeconds(1.5).Ticks.ToString());
+        });
+        Assert.Equal("00:00:01", TextOf(PlayerItems + "Energy/TimeCount/Text"));
+        var end = DateTime.Now.AddSeconds(2);
+        while (DateTime.Now < end) EngineLoop.Frame();
+        Assert.False(Shown(PlayerItems + "Energy/Unlimited"));
+        Assert.Equal("15", TextOf(PlayerItems + "Energy/Text"));
+        Assert.True(Facade.Instance.HeartIsExpiration && Facade.Instance.ReviveIsExpiration);
+    }
+
+    [Fact]
+    public void GetItemAddsDiamondsHeartsRevivesAndTimedItemsWithTheCongratulationOrTheDoublePanel()
+    {
+        Launch();
+        var diamonds = new ItemGetData { type = ItemType.Diamond, value = 30 };
+        Facade.Instance.GetItem(diamonds);
+        Do("wait 0.1");
+        Assert.Equal(30, Data.Diamond);
+        Assert.Equal("30", TextOf(PlayerItems + "Diamond/Text"));
+        string screen = Do("screen");
+        Assert.Contains("CongratulationText  \"DIAMOND\"", screen);
+        Assert.Contains("GetNum  \"30\"", screen);
+        Do("click pfb_CongratulationPanel(Clone)/CloseButton");
+        Assert.False(Shown("pfb_CongratulationPanel(Clone)"));
+
+        Facade.Instance.ShowDoubleRewardPanel(diamonds);
+        Do("wait 0.6");
+        Do("click pfb_DoubleRewardPanel(Clone)/YesButton");
+        Assert.Equal(60, Data.Diamond);
+        Assert.False(Shown("pfb_DoubleRewardPanel(Clone)"));
+        Assert.False(Shown("pfb_CongratulationPanel(Clone)"));
+
+        Facade.Instance.GetItem(new ItemGetData { type = ItemType.Energy, value = 5 });
+        Facade.Instance.GetItem(new ItemGetData { type = ItemType.Revive, value = 3 });
+        Facade.Instance.GetItem(new ItemGetData { type = ItemType.InfRevive, value = 1 });
+        Do("wait 0.1");
+        Assert.Equal((20, 5), (Data.Energy, Data.Resurrection));
+        Assert.Equal(1.0, (new DateTime(Facade.Instance.ExpirationTime4Revive) - DateTime.Now).TotalHours, 2);
+        Assert.Contains("GetNum  \"1h\"", Do("screen"));
+    }
+
+    static (int, int, int, bool, bool, bool) Wallet() => (Data.Diamond, Data.Energy, Data.Resurrection, !Facade.Instance.HeartIsExpiration, !Facade.Instance.ReviveIsExpiration, Facade.Instance.RemovePopAds);
+
+    [Fact]
+    public void EveryProductButtonFailsUnpaidAndACompletedPurchaseGrantsExactlyThatProduct()
+    {
+        Launch();
+        Do("click " + PlayerItems + "Diamond");
+        var products = UnityEngine.Object.FindObjectsOfType<IAPButton>();
+        Assert.Superset(new[] { "40hearts", "90hearts", "24h_infinite_hearts", "3h_package", "200diamonds", "460diamonds", "1000diamonds",
+            "remove_popup_ad", "30revive", "50revive", "70revive", "1h_infinite_revive", "7_day_vip" }.ToHashSet(),
+            products.Select(p => p.productId).ToHashSet());
+        var before = Wallet();
+        foreach (var product in products)
+        {
+            string log = Log(() => { Press(product); EngineLoop.Frame(); });
+            Assert.Contains("[IAP] purchase of " + product.productId + " failed: PaymentDeclined", log);
+        }
+        Assert.Equal(before, Wallet());
+
+        var expected = new (string id, (int, int, int, bool, bool, bool) wallet)[]
+        {
+            ("200diamonds", (200, 15, 2, false, false, false)),
+            ("460diamonds", (660, 15, 2, false, false, false)),
+            ("40hearts", (660, 55, 2, false, false, false)),
+            ("30revive", (660, 55, 32, false, false, false)),
+            ("remove_popup_ad", (660, 55, 32, false, false, true)),
+            ("24h_infinite_hearts", (660, 55, 32, true, false, true)),
+            ("1h_infinite_revive", (660, 55, 32, true, true, true)),
+        };
+        foreach (var (id, wallet) in expected)
+        {
+            CodelessIAPStoreListener.Instance.CompletePurchaseForTest(id);
+            EngineLoop.Frame();
+            Assert.Equal(wallet, Wallet());
+        }
+    }
+
+    static void WaitUntil(Func<bool> done, float seconds = 20f)
+    {
+        for (int i = 0; i < seconds * 60 && !done(); i++) EngineLoop.Frame();
+        Assert.True(done());
+    }
+
+    [Fact]
+    public void ACrownWonInAStageUnlocksTheCrownStageWithTheUnlockPanelWhosePlayButtonStartsIt()
+    {
+        Launch();
+        Relaunch(() => PlayerPrefs.SetInt("Crown2", 2));    // two crowns of the three Crown Road needs
+        Assert.Equal(0, Data.GetStageUnlocked("3"));
+
+        Do("click pfb_StageButtonUnlockedHot(Clone)/playButton");
+        Do("wait 3");
+        Do("click pfb_StartByWaitPlayerInputPanel(Clone)");
+        foreach (float beat in new[] { 1.5f, 2.5f, 3.5f, 4.5f, 5.5f })
+        {
+            while (StageManager.Instance.clipTimeCount + 1f / 60f < beat) EngineLoop.Frame();
+            Do("tap 540 960");
+        }
+        Do("wait 0.3");
+        Assert.Equal(1, StageManager.Instance.crown);
+        WaitUntil(() => Shown("pfb_StagePanelRevivePanel(Clone)/skipButton"));
+        Do("wait 0.2");
+        Do("click pfb_StagePanelRevivePanel(Clone)/skipButton");
+        WaitUntil(() => Shown("pfb_GameOverPanel(Clone)/quitButton"));
+        Do("wait 0.2");
+        Do("click pfb_GameOverPanel(Clone)/quitButton");
+        WaitUntil(() => Shown("pfb_UnlockStagePanel(Clone)"), 5f);
+
+        Assert.Equal(1, Data.GetStageUnlocked("3"));
+        string screen = Do("screen");
+        Assert.Contains("\"Crown Road\"", screen.Substring(screen.IndexOf("pfb_UnlockStagePanel(Clone)")));
+        Assert.False(Shown("pfb_UnlockStagePanel(Clone)/Stages/Stage1"));
+        Do("click pfb_UnlockStagePanel(Clone)/Stages/Stage0/UnLockPanel/PlayButton");
+        Assert.False(Shown("pfb_UnlockStagePanel(Clone)"));
+        WaitUntil(() => SceneManager.GetActiveScene().name == "Stage_3", 5f);
+    }
+
+    [Fact]
+    public void LockedCardsUnlockWithDiamondsRefusingWhenShortOrWithAnAdThatStartsTheStage()
+    {
+        Launch();
+        Do("click MusicListTab");
+        Facade.Instance.DiamondUP(99);                        // Diamond Sky costs 100
+
+        Press(Card<StageButtonUnlockByDiamondUI>(4).buyButton);
+        Assert.Equal((99, 0), (Data.Diamond, Data.GetStageUnlocked("4")));
+        Assert.True(Shown("pfb_BuyPlayerItemPanel(Clone)/TabCanvas/DiamondCanvas/200diamonds"));
+        Do("click pfb_BuyPlayerItemPanel(Clone)/TabCanvas/CloseButton");
+
+        Facade.Instance.DiamondUP(21);
+        Press(Card<StageButtonUnlockByDiamondUI>(4).buyButton);
+        Assert.Equal((20, 1), (Data.Diamond, Data.GetStageUnlocked("4")));
+        Assert.Equal("Diamond Sky", Card<StageButtonUnlockedUI>(4).nameText.text);
+
+        Press(Card<StageButtonUnlockByAD>(6).unlockWithADButton);
+        WaitUntil(() => SceneManager.GetActiveScene().name == "Stage_6", 5f);
+        Assert.Equal((1, 15), (Data.GetStageUnlocked("6"), Data.Energy));
+    }
+
+    /// <summary>The songs the open list shows, top to bottom.</summary>
+    static string[] Listed() => UnityEngine.Object.FindObjectsOfType<StageButtonUI>().Where(c => c.myStageElement != null)
+        .OrderByDescending(c => c.transform.localPosition.y).Select(c => c.nameText.text).ToArray();
+
+    [Fact]
+    public void TheHomeListGroupsCrownStagesUnderTheirCrownsAndTheMusicListTabsKeepFavouritesAcrossARestart()
+    {
+        Launch();
+        var home = Facade.Instance.uiManager.stageMenuPanel.newHomePanel;
+        var group = home.groupElementList.Single();
+        Assert.Contains("crownNumText  \"3\"", Do("screen"));
+        Assert.Equal((3, group.top), (group.id, group.ui.transform.localPosition.y));
+        home.transform.Find("Root/StageList/Viewport/Content").localPosition = new Vector3(0, 600);
+        home.OnScrollRectValueChange(Vector2.zero);            // the list's ScrollRect calls it as it scrolls
+        Assert.InRange(Card<StageButtonUnlockByCrownUI>(3).transform.localPosition.y, group.buttom, group.top);
+
+        Do("click MusicListTab");
+        Assert.Equal(new[] { "VIP Lounge", "Line Dance", "Snake Walk", "Crown Road", "Diamond Sky", "Ad Break" }, Listed());
+        Do("click pfb_MusicListPanel(Clone)/Tabs/Recommended");
+        Assert.Equal(new[] { "Snake Walk", "Ad Break" }, Listed());
+        Do("click pfb_MusicListPanel(Clone)/Tabs/VIP");
+        Assert.Equal(new[] { "VIP Lounge" }, Listed());
+        Do("click pfb_MusicListPanel(Clone)/Tabs/Favourites");
+        Assert.Empty(Listed());
+        Do("click pfb_MusicListPanel(Clone)/Tabs/All");
+        Press(Card<StageButtonUnlockedUI>(1).collectButton);
+        Do("click pfb_MusicListPanel(Clone)/Tabs/Favourites");
+        Assert.Equal(new[] { "Line Dance" }, Listed());
+
+        Relaunch();
+        Do("click MusicListTab");
+        Do("click pfb_MusicListPanel(Clone)/Tabs/Favourites");
+        Assert.Equal(new[] { "Line Dance" }, Listed());
+    }
+
+    [Fact]
+    public void SkinsAreBoughtWithDiamondsOrAnAdAndTheEquippedSkinPlaysInTheNextStage()
+    {
+        Launch();
+        Do("click StoreTab");
+        Do("click Bird/NoHaving/Diamond");                       // 200 diamonds, none owned
+        Assert.Equal(0, Data.GetSkin("Bird"));
+        Assert.True(Shown("pfb_BuyPlayerItemPanel(Clone)/TabCanvas/DiamondCanvas/200diamonds"));
+        Do("click pfb_BuyPlayerItemPanel(Clone)/TabCanvas/CloseButton");
+
+        Facade.Instance.DiamondUP(200);
+        Do("click Bird/NoHaving/Diamond");
+        Assert.Equal((0, 1), (Data.Diamond, Data.GetSkin("Bird")));
+        Do("click Comet/Free");
+        Do("wait 1");
+        Assert.Equal(1, Data.GetSkin("Comet"));
+
+        Do("click Bird/Having/Equipped");
+        Assert.Equal("Bird", Data.SelectedSkin);
+        Assert.Equal("Equipped", TextOf("Bird/Having/Equipped/Text"));
+        Assert.Equal("Equip", TextOf("Shining  Dot/Having/Equipped/Text"));
+        Do("click HomeTab");
+        Do("click " + TopPlay);
+        WaitUntil(() => SceneManager.GetActiveScene().name == "Stage_999", 5f);
+        Assert.NotNull(StageManager.Instance.controllers[0].skinGO.GetComponent<BirdSkin>());
+    }
+
+    [Fact]
+    public void TheVipPanelOpensFromTheDailyOfferTheStoreTheMoneySkinAndTheVipSongCard()
+    {
+        Launch();
+        foreach (var entry in new Action[]
+        {
+            () => { },                                           // the daily offer of the second launch
+            () => { Do("click StoreTab"); Do("click pfb_StorePanelRoot(Clone)/ToVIP"); },
+            () => Do("click Golden Star/Money"),
+            () => { Do("click MusicListTab"); Press(Card<StageButtonUnlockByVIPUI>(5).subscriptionButton); },
+        })
+        {
+            entry();
+            Assert.True(Shown("pfb_VIPPanelRoot(Clone)"));
+            Do("click pfb_VIPPanelRoot(Clone)/CloseButton");
+            Assert.False(Shown("pfb_VIPPanelRoot(Clone)"));
+        }
+    }
+
+    [Fact]
+    public void VipStagesOpenOnlyUnderVipAndAnUnpaidVipIsCancelledByTheSetupCheck()
+    {
+        Launch();
+        Do("click MusicListTab");
+        Card<StageButtonUnlockByVIPUI>(5);
+        Facade.Instance.UnlockStage(5);                          // no other unlock opens a VIP song
+        Assert.Equal("VIP Lounge", Card<StageButtonUnlockByVIPUI>(5).nameText.text);
+
+        CodelessIAPStoreListener.Instance.CompletePurchaseForTest("7_day_vip");
+        Do("wait 0.1");
+        Assert.True(Shown("pfb_VIPGETPanel(Clone)"));
+        Assert.Equal((1, 72, 1, 1), (Data.VIP, Data.Resurrection, Data.GetStageUnlocked("5"), Data.GetSkin("Golden Star")));
+        Assert.Equal("VIP Lounge", Card<StageButtonUnlockedUI>(5).nameText.text);
+        Assert.Equal("Diamond Sky", Card<StageButtonUnlockedUI>(4).nameText.text);
+
+        Relaunch();                                              // the store holds no receipt for it
+        Do("click MusicListTab");
+        Assert.Equal((0, 2, 0, 0), (Data.VIP, Data.Resurrection, Data.GetStageUnlocked("5"), Data.GetSkin("Golden Star")));
+        Assert.Equal("VIP Lounge", Card<StageButtonUnlockByVIPUI>(5).nameText.text);
+        Assert.Equal("Diamond Sky", Card<StageButtonUnlockByDiamondUI>(4).nameText.text);
+    }
+}
