@@ -14,6 +14,7 @@ public class EconomyTests
     const string TopPlay = "pfb_NewHomePanel(Clone)/Root/StageList/Viewport/AllChanggedUI/Play";
 
     static string Do(string line) => GameHost.Execute(line);
+    static void Click(string path) => Assert.Equal("", Do("click " + path));
     static PlayerData Data => Facade.Instance.playerData;
     static long NowSeconds => DateTime.Now.Ticks / TimeSpan.TicksPerSecond;
     static bool Shown(string path) => GameObject.Find(path) != null;
@@ -65,7 +66,7 @@ public class EconomyTests
         Assert.Equal("15", TextOf(PlayerItems + "Energy/Text"));
         Assert.False(Shown(PlayerItems + "Energy/TimeCount"));
 
-        Do("click " + TopPlay);
+        Click(TopPlay);
         Do("wait 0.6");
         Assert.Equal(14, Data.Energy);
         Relaunch();
@@ -74,7 +75,7 @@ public class EconomyTests
         Assert.Matches("0[45]:[0-5][0-9]", TextOf(PlayerItems + "Energy/TimeCount/Text"));
 
         Data.Energy = 0;
-        Do("click " + TopPlay);
+        Click(TopPlay);
         Do("wait 0.6");
         Assert.Equal("Menu", SceneManager.GetActiveScene().name);
         Assert.True(Shown("pfb_BuyPlayerItemPanel(Clone)/TabCanvas/EnergyCanvas/40hearts"));
@@ -107,18 +108,24 @@ public class EconomyTests
         Do("wait 0.1");
         Assert.Matches("2[34]:[0-5][0-9]:[0-5][0-9]", TextOf(PlayerItems + "Energy/TimeCount/Text"));
         Assert.True(Shown(PlayerItems + "Energy/Unlimited"));
+        Click(TopPlay);
+        Do("wait 0.6");
+        Assert.Equal(15, Data.Energy);
 
         Relaunch(() =>
         {
+            PlayerPrefs.SetInt("Energy", 14);
+            PlayerPrefs.SetString("ReplyEnergyTime", NowSeconds.ToString());
             PlayerPrefs.SetString("ExpirationTime4Heart", DateTime.Now.AddSeconds(1.5).Ticks.ToString());
             PlayerPrefs.SetString("ExpirationTime4Revive", DateTime.Now.AddSeconds(1.5).Ticks.ToString());
         });
         Assert.Equal("00:00:01", TextOf(PlayerItems + "Energy/TimeCount/Text"));
         var end = DateTime.Now.AddSeconds(2);
         while (DateTime.Now < end) EngineLoop.Frame();
-        Assert.False(Shown(PlayerItems + "Energy/Unlimited"));
-        Assert.Equal("15", TextOf(PlayerItems + "Energy/Text"));
         Assert.True(Facade.Instance.HeartIsExpiration && Facade.Instance.ReviveIsExpiration);
+        Assert.False(Shown(PlayerItems + "Energy/Unlimited"));
+        Assert.Equal("14/15", TextOf(PlayerItems + "Energy/Text"));        // the refill goes on
+        Assert.Matches("04:5[0-9]", TextOf(PlayerItems + "Energy/TimeCount/Text"));
     }
 
     [Fact]
@@ -133,12 +140,12 @@ public class EconomyTests
         string screen = Do("screen");
         Assert.Contains("CongratulationText  \"DIAMOND\"", screen);
         Assert.Contains("GetNum  \"30\"", screen);
-        Do("click pfb_CongratulationPanel(Clone)/CloseButton");
+        Click("pfb_CongratulationPanel(Clone)/CloseButton");
         Assert.False(Shown("pfb_CongratulationPanel(Clone)"));
 
         Facade.Instance.ShowDoubleRewardPanel(diamonds);
         Do("wait 0.6");
-        Do("click pfb_DoubleRewardPanel(Clone)/YesButton");
+        Click("pfb_DoubleRewardPanel(Clone)/YesButton");
         Assert.Equal(60, Data.Diamond);
         Assert.False(Shown("pfb_DoubleRewardPanel(Clone)"));
         Assert.False(Shown("pfb_CongratulationPanel(Clone)"));
@@ -158,7 +165,7 @@ public class EconomyTests
     public void EveryProductButtonFailsUnpaidAndACompletedPurchaseGrantsExactlyThatProduct()
     {
         Launch();
-        Do("click " + PlayerItems + "Diamond");
+        Click(PlayerItems + "Diamond");
         var products = UnityEngine.Object.FindObjectsOfType<IAPButton>();
         Assert.Superset(new[] { "40hearts", "90hearts", "24h_infinite_hearts", "3h_package", "200diamonds", "460diamonds", "1000diamonds",
             "remove_popup_ad", "30revive", "50revive", "70revive", "1h_infinite_revive", "7_day_vip" }.ToHashSet(),
@@ -202,9 +209,9 @@ public class EconomyTests
         Relaunch(() => PlayerPrefs.SetInt("Crown2", 2));    // two crowns of the three Crown Road needs
         Assert.Equal(0, Data.GetStageUnlocked("3"));
 
-        Do("click pfb_StageButtonUnlockedHot(Clone)/playButton");
+        Click("pfb_StageButtonUnlockedHot(Clone)/playButton");
         Do("wait 3");
-        Do("click pfb_StartByWaitPlayerInputPanel(Clone)");
+        Click("pfb_StartByWaitPlayerInputPanel(Clone)");
         foreach (float beat in new[] { 1.5f, 2.5f, 3.5f, 4.5f, 5.5f })
         {
             while (StageManager.Instance.clipTimeCount + 1f / 60f < beat) EngineLoop.Frame();
@@ -214,17 +221,17 @@ public class EconomyTests
         Assert.Equal(1, StageManager.Instance.crown);
         WaitUntil(() => Shown("pfb_StagePanelRevivePanel(Clone)/skipButton"));
         Do("wait 0.2");
-        Do("click pfb_StagePanelRevivePanel(Clone)/skipButton");
+        Click("pfb_StagePanelRevivePanel(Clone)/skipButton");
         WaitUntil(() => Shown("pfb_GameOverPanel(Clone)/quitButton"));
         Do("wait 0.2");
-        Do("click pfb_GameOverPanel(Clone)/quitButton");
+        Click("pfb_GameOverPanel(Clone)/quitButton");
         WaitUntil(() => Shown("pfb_UnlockStagePanel(Clone)"), 5f);
 
         Assert.Equal(1, Data.GetStageUnlocked("3"));
         string screen = Do("screen");
         Assert.Contains("\"Crown Road\"", screen.Substring(screen.IndexOf("pfb_UnlockStagePanel(Clone)")));
         Assert.False(Shown("pfb_UnlockStagePanel(Clone)/Stages/Stage1"));
-        Do("click pfb_UnlockStagePanel(Clone)/Stages/Stage0/UnLockPanel/PlayButton");
+        Click("pfb_UnlockStagePanel(Clone)/Stages/Stage0/UnLockPanel/PlayButton");
         Assert.False(Shown("pfb_UnlockStagePanel(Clone)"));
         WaitUntil(() => SceneManager.GetActiveScene().name == "Stage_3", 5f);
     }
@@ -233,13 +240,13 @@ public class EconomyTests
     public void LockedCardsUnlockWithDiamondsRefusingWhenShortOrWithAnAdThatStartsTheStage()
     {
         Launch();
-        Do("click MusicListTab");
+        Click("MusicListTab");
         Facade.Instance.DiamondUP(99);                        // Diamond Sky costs 100
 
         Press(Card<StageButtonUnlockByDiamondUI>(4).buyButton);
         Assert.Equal((99, 0), (Data.Diamond, Data.GetStageUnlocked("4")));
         Assert.True(Shown("pfb_BuyPlayerItemPanel(Clone)/TabCanvas/DiamondCanvas/200diamonds"));
-        Do("click pfb_BuyPlayerItemPanel(Clone)/TabCanvas/CloseButton");
+        Click("pfb_BuyPlayerItemPanel(Clone)/TabCanvas/CloseButton");
 
         Facade.Instance.DiamondUP(21);
         Press(Card<StageButtonUnlockByDiamondUI>(4).buyButton);
@@ -267,22 +274,22 @@ public class EconomyTests
         home.OnScrollRectValueChange(Vector2.zero);            // the list's ScrollRect calls it as it scrolls
         Assert.InRange(Card<StageButtonUnlockByCrownUI>(3).transform.localPosition.y, group.buttom, group.top);
 
-        Do("click MusicListTab");
+        Click("MusicListTab");
         Assert.Equal(new[] { "VIP Lounge", "Line Dance", "Snake Walk", "Crown Road", "Diamond Sky", "Ad Break" }, Listed());
-        Do("click pfb_MusicListPanel(Clone)/Tabs/Recommended");
+        Click("pfb_MusicListPanel(Clone)/Tabs/Recommended");
         Assert.Equal(new[] { "Snake Walk", "Ad Break" }, Listed());
-        Do("click pfb_MusicListPanel(Clone)/Tabs/VIP");
+        Click("pfb_MusicListPanel(Clone)/Tabs/VIP");
         Assert.Equal(new[] { "VIP Lounge" }, Listed());
-        Do("click pfb_MusicListPanel(Clone)/Tabs/Favourites");
+        Click("pfb_MusicListPanel(Clone)/Tabs/Favourites");
         Assert.Empty(Listed());
-        Do("click pfb_MusicListPanel(Clone)/Tabs/All");
+        Click("pfb_MusicListPanel(Clone)/Tabs/All");
         Press(Card<StageButtonUnlockedUI>(1).collectButton);
-        Do("click pfb_MusicListPanel(Clone)/Tabs/Favourites");
+        Click("pfb_MusicListPanel(Clone)/Tabs/Favourites");
         Assert.Equal(new[] { "Line Dance" }, Listed());
 
         Relaunch();
-        Do("click MusicListTab");
-        Do("click pfb_MusicListPanel(Clone)/Tabs/Favourites");
+        Click("MusicListTab");
+        Click("pfb_MusicListPanel(Clone)/Tabs/Favourites");
         Assert.Equal(new[] { "Line Dance" }, Listed());
     }
 
@@ -290,25 +297,25 @@ public class EconomyTests
     public void SkinsAreBoughtWithDiamondsOrAnAdAndTheEquippedSkinPlaysInTheNextStage()
     {
         Launch();
-        Do("click StoreTab");
-        Do("click Bird/NoHaving/Diamond");                       // 200 diamonds, none owned
+        Click("StoreTab");
+        Click("Bird/NoHaving/Diamond");                       // 200 diamonds, none owned
         Assert.Equal(0, Data.GetSkin("Bird"));
         Assert.True(Shown("pfb_BuyPlayerItemPanel(Clone)/TabCanvas/DiamondCanvas/200diamonds"));
-        Do("click pfb_BuyPlayerItemPanel(Clone)/TabCanvas/CloseButton");
+        Click("pfb_BuyPlayerItemPanel(Clone)/TabCanvas/CloseButton");
 
         Facade.Instance.DiamondUP(200);
-        Do("click Bird/NoHaving/Diamond");
+        Click("Bird/NoHaving/Diamond");
         Assert.Equal((0, 1), (Data.Diamond, Data.GetSkin("Bird")));
-        Do("click Comet/Free");
+        Click("Comet/Free");
         Do("wait 1");
         Assert.Equal(1, Data.GetSkin("Comet"));
 
-        Do("click Bird/Having/Equipped");
+        Click("Bird/Having/Equipped");
         Assert.Equal("Bird", Data.SelectedSkin);
         Assert.Equal("Equipped", TextOf("Bird/Having/Equipped/Text"));
         Assert.Equal("Equip", TextOf("Shining  Dot/Having/Equipped/Text"));
-        Do("click HomeTab");
-        Do("click " + TopPlay);
+        Click("HomeTab");
+        Click(TopPlay);
         WaitUntil(() => SceneManager.GetActiveScene().name == "Stage_999", 5f);
         Assert.NotNull(StageManager.Instance.controllers[0].skinGO.GetComponent<BirdSkin>());
     }
@@ -320,14 +327,14 @@ public class EconomyTests
         foreach (var entry in new Action[]
         {
             () => { },                                           // the daily offer of the second launch
-            () => { Do("click StoreTab"); Do("click pfb_StorePanelRoot(Clone)/ToVIP"); },
-            () => Do("click Golden Star/Money"),
-            () => { Do("click MusicListTab"); Press(Card<StageButtonUnlockByVIPUI>(5).subscriptionButton); },
+            () => { Click("StoreTab"); Click("pfb_StorePanelRoot(Clone)/ToVIP"); },
+            () => Click("Golden Star/Money"),
+            () => { Click("MusicListTab"); Press(Card<StageButtonUnlockByVIPUI>(5).subscriptionButton); },
         })
         {
             entry();
             Assert.True(Shown("pfb_VIPPanelRoot(Clone)"));
-            Do("click pfb_VIPPanelRoot(Clone)/CloseButton");
+            Click("pfb_VIPPanelRoot(Clone)/CloseButton");
             Assert.False(Shown("pfb_VIPPanelRoot(Clone)"));
         }
     }
@@ -336,20 +343,20 @@ public class EconomyTests
     public void VipStagesOpenOnlyUnderVipAndAnUnpaidVipIsCancelledByTheSetupCheck()
     {
         Launch();
-        Do("click MusicListTab");
-        Card<StageButtonUnlockByVIPUI>(5);
+        Click("MusicListTab");
         Facade.Instance.UnlockStage(5);                          // no other unlock opens a VIP song
         Assert.Equal("VIP Lounge", Card<StageButtonUnlockByVIPUI>(5).nameText.text);
 
         CodelessIAPStoreListener.Instance.CompletePurchaseForTest("7_day_vip");
         Do("wait 0.1");
-        Assert.True(Shown("pfb_VIPGETPanel(Clone)"));
+        Click("pfb_VIPGETPanel(Clone)/CloseButton");
+        Assert.False(Shown("pfb_VIPGETPanel(Clone)"));
         Assert.Equal((1, 72, 1, 1), (Data.VIP, Data.Resurrection, Data.GetStageUnlocked("5"), Data.GetSkin("Golden Star")));
         Assert.Equal("VIP Lounge", Card<StageButtonUnlockedUI>(5).nameText.text);
         Assert.Equal("Diamond Sky", Card<StageButtonUnlockedUI>(4).nameText.text);
 
         Relaunch();                                              // the store holds no receipt for it
-        Do("click MusicListTab");
+        Click("MusicListTab");
         Assert.Equal((0, 2, 0, 0), (Data.VIP, Data.Resurrection, Data.GetStageUnlocked("5"), Data.GetSkin("Golden Star")));
         Assert.Equal("VIP Lounge", Card<StageButtonUnlockByVIPUI>(5).nameText.text);
         Assert.Equal("Diamond Sky", Card<StageButtonUnlockByDiamondUI>(4).nameText.text);

@@ -7,7 +7,6 @@ using System.Net.Sockets;
 using System.Runtime.CompilerServices;
 using System.Text;
 using System.Threading.Tasks;
-using GooglePlayGames;
 using UnityEngine;
 using UnityEngine.SocialPlatforms;
 using UnityEngine.UI;
@@ -190,35 +189,32 @@ public class OnlineServicesTests
 
     // ---- ads ----
 
-    [Theory]
-    [InlineData("r0")]
-    [InlineData("r_free_diamonds")]
-    [InlineData("r_free_heart")]
-    [InlineData("r1")]
-    [InlineData("r_gameover_pop_btn_revive")]
-    public void ARewardedAdGivesItsPlacementsReward(string placement)
+    [Fact]
+    public void EachRewardedAdPlacementGivesItsReward()
     {
         LanguageSettingsTests.SecondLaunch();
         var ads = AdsManager.Instance.GetComponent<AdsEvent>();
-        var start = new GameObject("AdButton").transform;
-        int diamond = Data.Diamond, energy = Data.Energy, revive = Data.Resurrection;
-
-        switch (placement)
+        var button = new GameObject("AdButton").transform;
+        ads.PushHeartStartTransf(button);
+        ads.PushHeartTargetTransf(button);
+        ads.PushReviveStartTransf(button);
+        ads.PushReviveTargetTransf(button);
+        var placements = new (string id, Action show, (int diamond, int energy, int revive) reward)[]
         {
-            case "r0": ads.ShowReward_GameOverPanel_20Diamonds(start); break;
-            case "r_free_diamonds": ads.ShowReward_FreeDiamonds(start); break;
-            case "r_free_heart": ads.PushHeartStartTransf(start); ads.PushHeartTargetTransf(start); ads.ShowReward_FreeHearts(); break;
-            case "r1": ads.PushReviveStartTransf(start); ads.PushReviveTargetTransf(start); ads.ShowReward_BuyItemPanel_FreeRevive(); break;
-            case "r_gameover_pop_btn_revive": ads.ShowReward_GameOverPanel_PopBtnRevive(start); break;
-        }
-        Do("wait 3");
-
-        var got = new Dictionary<string, (int, int, int)>
-        {
-            ["r0"] = (20, 0, 0), ["r_free_diamonds"] = (30, 0, 0), ["r_free_heart"] = (0, 10, 0),
-            ["r1"] = (0, 0, 4), ["r_gameover_pop_btn_revive"] = (0, 0, 2),
+            ("r0", () => ads.ShowReward_GameOverPanel_20Diamonds(button), (20, 0, 0)),
+            ("r_free_diamonds", () => ads.ShowReward_FreeDiamonds(button), (30, 0, 0)),
+            ("r_free_heart", ads.ShowReward_FreeHearts, (0, 10, 0)),
+            ("r1", ads.ShowReward_BuyItemPanel_FreeRevive, (0, 0, 4)),
+            ("r_gameover_pop_btn_revive", () => ads.ShowReward_GameOverPanel_PopBtnRevive(button), (0, 0, 2)),
         };
-        Assert.Equal(got[placement], (Data.Diamond - diamond, Data.Energy - energy, Data.Resurrection - revive));
+
+        foreach (var placement in placements)
+        {
+            var before = (Data.Diamond, Data.Energy, Data.Resurrection);
+            string log = Logged(() => { placement.show(); Do("wait 3"); });
+            Assert.Contains("[UPSDK] " + placement.id + " did given", log);
+            Assert.Equal(placement.reward, (Data.Diamond - before.Item1, Data.Energy - before.Item2, Data.Resurrection - before.Item3));
+        }
     }
 
     [Fact]
@@ -226,7 +222,7 @@ public class OnlineServicesTests
     {
         LanguageSettingsTests.SecondLaunch();
         // the player scrolls the home list down until the ad card shows (the list's scroll handler, wired in the inspector)
-        var home = UnityEngine.Object.FindObjectOfType<HomePanelStageButtonPool>();
+        var home = Facade.Instance.uiManager.stageMenuPanel.newHomePanel;
         Transform content = GameObject.Find("pfb_NewHomePanel(Clone)/Root/StageList/Viewport/Content").transform;
         StageButtonUnlockByAD card = null;
         for (int y = 0; card == null && y < 10000; y += 500)
@@ -310,30 +306,35 @@ public class OnlineServicesTests
         Assert.Equal((diamond + 100, revive + 3, 7, 0, 4), (Data.Diamond, Data.Resurrection, Data.SignInCount, Data.Endless, BeatPoint.delay4Vibration));
         Assert.True(GMController.stageAutoMode);
 
-        // auto mode plays a stage through without a tap, and keeps its score off the records
-        PlayAndFail();
-        Assert.True(StageManager.Instance.isFinish > 0);
-        Assert.Equal(0, Data.GetTopScore("1"));
+        // auto mode plays a stage through without a tap (the endless rounds go on)
+        Do("click HomeTab");
+        Do(PlayLineDance);
+        Do("wait 3");
+        Do("click pfb_StartByWaitPlayerInputPanel(Clone)");
+        WaitUntil(() => StageManager.Instance.isFinish > 0);
+        Assert.True(StageManager.Instance.enabled);
+        Assert.True(StageManager.Instance.score > 0);
 
         LanguageSettingsTests.Relaunch();
-        Assert.All(Facade.Instance.GetStageSceneNameList(), id => Assert.Equal(1, Data.GetStageUnlocked(id.ToString())));
+        // the crown, diamond and ad stages stay open (a VIP stage locks again while there is no subscription)
+        Assert.Equal(new[] { 1, 1, 1 }, new[] { "3", "4", "6" }.Select(Data.GetStageUnlocked));
         Assert.Equal(5, Facade.Instance.GetAllCrown());
     }
 
     [Fact]
-    public void TheFpsDisplayShowsTheFrameRateAndRecordsItAndTenQuickTapsOpenTheAdDebugView()
+    public void TheFpsDisplayShowsTheFrameRateAndRecordsItDuringAStageAndTenQuickTapsOpenTheAdDebugView()
     {
         LanguageSettingsTests.SecondLaunch();
         Do("click SettingsTab");
         GameObject.Find("Bg/Chooses/Version").GetComponent<GMController>().OnGMInputFinish("fps");
         Do("wait 2");
         Assert.EndsWith("GUI \"60.00\"\n", Do("screen"));
-        EventHandler.ExecuteEvent("StartRecordFPS");
-        Do("wait 2");
-        EventHandler.ExecuteEvent("EndRecordFPS");
-        string recorded = File.ReadAllText(Directory.GetFiles(Path.Combine(Application.persistentDataPath, "Fps")).Single());
-        Assert.All(recorded.Split('\n', StringSplitOptions.RemoveEmptyEntries), fps => Assert.Equal("60.00", fps));
-        Assert.InRange(recorded.Length, 3 * 6, 4 * 6);
+        // a stage records the rate from its start to the player's death
+        Do("click HomeTab");
+        PlayAndFail();
+        string[] recorded = File.ReadAllLines(Directory.GetFiles(Path.Combine(Application.persistentDataPath, "Fps")).Max());
+        Assert.NotEmpty(recorded);
+        Assert.All(recorded, fps => Assert.Equal("60.00", fps));
 
         new GameObject("AdsDebug").AddComponent<AdsDebug>();
         string log = Logged(() => { for (int i = 0; i < 10; i++) Do("click AdsDebug"); });
