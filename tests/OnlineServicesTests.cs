@@ -134,11 +134,17 @@ public class OnlineServicesTests
     [Fact]
     public void QuittingSchedulesTheEnergyAndDailyNotificationsAndTheNextLaunchCancelsThem()
     {
-        LanguageSettingsTests.SecondLaunch();
+        // installed three days ago, the last energy notification two days ago, 5 hearts left
+        TestGame.Fresh();
+        TestGame.BootToMenu();
+        Do("quit");
+        TestGame.Restart();
         DateTime now = DateTime.Now;
-        Data.InstallTime = now.AddDays(-3).Ticks.ToString();
-        Data.EnergyPushFinishTime = now.AddDays(-2).Ticks.ToString();
-        Data.Energy = 5;
+        PlayerPrefs.SetString("InstallTime", now.AddDays(-3).Ticks.ToString());
+        PlayerPrefs.SetString("EnergyPushFinishTime", now.AddDays(-2).Ticks.ToString());
+        PlayerPrefs.SetInt("Energy", 5);
+        TestGame.BootToMenu();
+        Assert.False(Facade.Instance.IsInstallDay);
 
         Do("key Escape");
         Do("key Escape");
