@@ -13,16 +13,6 @@ public class BootTests
     static string Do(string line) => GameHost.Execute(line);
     static bool Shown(string path) => GameObject.Find(path) != null;
 
-    static string Logged(Action action)
-    {
-        var old = Console.Out;
-        var log = new StringWriter();
-        Console.SetOut(log);
-        try { action(); }
-        finally { Console.SetOut(old); }
-        return log.ToString();
-    }
-
     [Fact]
     public void FirstLaunchBootsThroughTheHostToTheMenuWithTheStageTableAndTheGuide()
     {
@@ -42,7 +32,7 @@ public class BootTests
     public void TheGuideLeadsToTheMenuWhoseTopPlayStartsTheLastSongWithTheHomePanelHiddenUntilBack()
     {
         TestGame.Fresh();
-        string log = Logged(() =>
+        string log = TestGame.Logged(() =>
         {
             TestGame.BootToMenu();
             Assert.False(Shown("pfb_StageMenuPanelRoot(Clone)"));
@@ -73,9 +63,7 @@ public class BootTests
         TestGame.Fresh();
         TestGame.BootToMenu();
         string installTime = Facade.Instance.playerData.InstallTime;
-        Do("quit");
-        TestGame.Restart();
-        TestGame.BootToMenu();
+        TestGame.Relaunch();
 
         Assert.Equal(2, Facade.Instance.playerData.OpenGameCount);
         Assert.Equal(installTime, Facade.Instance.playerData.InstallTime);
@@ -102,7 +90,7 @@ public class BootTests
             if (launch == 0)
             {
                 Assert.Contains("labelText  \"New version\"", Do("screen"));
-                Assert.Contains("OpenURL", Logged(() => Do("click pfb_UpdateHintPanel(Clone)/UpdateButton")));
+                Assert.Contains("OpenURL", TestGame.Logged(() => Do("click pfb_UpdateHintPanel(Clone)/UpdateButton")));
                 Do("click pfb_UpdateHintPanel(Clone)/CloseButton");
                 Do("wait 10");
             }

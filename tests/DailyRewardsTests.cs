@@ -29,16 +29,16 @@ public class DailyRewardsTests
     /// <summary>The player closes the game and opens it again, days later: every saved time moves back that many days.</summary>
     static void Relaunch(int daysLater = 0)
     {
-        Do("quit");
-        TestGame.Restart();
-        string file = Path.Combine(folder, "PlayerPrefs.json");
-        var prefs = JsonNode.Parse(File.ReadAllText(file));
-        var strings = prefs["strings"].AsObject();
-        foreach (var (key, value) in strings.ToList())
-            if (long.TryParse((string)value, out long ticks) && ticks > new DateTime(2000, 1, 1).Ticks)
-                strings[key] = (ticks - daysLater * TimeSpan.TicksPerDay).ToString();
-        File.WriteAllText(file, prefs.ToJsonString());
-        TestGame.BootToMenu();
+        TestGame.Relaunch(() =>
+        {
+            string file = Path.Combine(folder, "PlayerPrefs.json");
+            var prefs = JsonNode.Parse(File.ReadAllText(file));
+            var strings = prefs["strings"].AsObject();
+            foreach (var (key, value) in strings.ToList())
+                if (long.TryParse((string)value, out long ticks) && ticks > new DateTime(2000, 1, 1).Ticks)
+                    strings[key] = (ticks - daysLater * TimeSpan.TicksPerDay).ToString();
+            File.WriteAllText(file, prefs.ToJsonString());
+        });
     }
 
     /// <summary>Line Dance is started and left from the pause panel, back to the menu.</summary>
@@ -57,22 +57,6 @@ public class DailyRewardsTests
     {
         foreach (var mb in UnityEngine.Object.FindObjectsOfType<MonoBehaviour>())
             mb.GetType().GetMethod("OnApplicationFocus", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)?.Invoke(mb, new object[] { focus });
-    }
-
-    static string Logged(Action action)
-    {
-        var old = Console.Out;
-        var log = new StringWriter();
-        Console.SetOut(log);
-        try { action(); }
-        finally { Console.SetOut(old); }
-        return log.ToString();
-    }
-
-    static void WaitUntil(Func<bool> done, float seconds = 10f)
-    {
-        for (int i = 0; i < seconds * 60 && !done(); i++) EngineLoop.Frame();
-        Assert.True(done());
     }
 
     /// <summary>A saved time (ticks), a day earlier.</summary>
@@ -142,7 +126,7 @@ public class DailyRewardsTests
 
         var receive = GameObject.Find("pfb_Welcome Back Panel(Clone)/Receive");
         receive.GetComponent<AdsEvent>().ShowReward_DailyDiamonds(receive.transform);   // Receive's inspector call
-        WaitUntil(() => Data.Diamond == diamonds + 30);
+        TestGame.WaitUntil(() => Data.Diamond == diamonds + 30);
         Do("click pfb_Welcome Back Panel(Clone)/OK");
         Assert.False(Shown("pfb_Welcome Back Panel(Clone)"));
 
@@ -163,7 +147,7 @@ public class DailyRewardsTests
         int diamonds = Data.Diamond, energy = Data.Energy;
 
         Do("click " + Panel + "/Claim");
-        WaitUntil(() => Data.Diamond == diamonds + 750);
+        TestGame.WaitUntil(() => Data.Diamond == diamonds + 750);
         Assert.Equal(energy + 15, Data.Energy);
         Assert.False(Shown(Panel));
     }
@@ -198,17 +182,17 @@ public class DailyRewardsTests
             while (stage.clipTimeCount + 1f / 60f < t) EngineLoop.Frame();
             Do("tap 540 960");
         }
-        WaitUntil(() => Shown("pfb_StagePanelRevivePanel(Clone)/skipButton"));
+        TestGame.WaitUntil(() => Shown("pfb_StagePanelRevivePanel(Clone)/skipButton"));
         Do("wait 0.2");
         Do("click pfb_StagePanelRevivePanel(Clone)/skipButton");
-        WaitUntil(() => Shown("pfb_GameOverPanel(Clone)/quitButton"));
+        TestGame.WaitUntil(() => Shown("pfb_GameOverPanel(Clone)/quitButton"));
         Do("wait 3");
         Do("click pfb_GameOverPanel(Clone)/quitButton");      // the first press only reminds of the ×3
         Do("click pfb_GameOverPanel(Clone)/quitButton");
         Do("wait 1");
         Assert.True(Shown("pfb_PraisePanel(Clone)"));
 
-        string log = Logged(() => Do("click pfb_PraisePanel(Clone)/rateButton"));
+        string log = TestGame.Logged(() => Do("click pfb_PraisePanel(Clone)/rateButton"));
         Assert.Contains("OpenURL: https://play.google.com/store/apps/details?id=", log);
         Assert.Equal(1, Data.Praised);
         Assert.False(Shown("pfb_PraisePanel(Clone)"));

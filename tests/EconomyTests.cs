@@ -20,23 +20,6 @@ public class EconomyTests
     static bool Shown(string path) => GameObject.Find(path) != null;
     static string TextOf(string path) => GameObject.Find(path).GetComponent<Text>().text;
 
-    /// <summary>A fresh install opened a second time: the first launch's guide is gone and the menu is up.</summary>
-    static void Launch()
-    {
-        TestGame.Fresh();
-        TestGame.BootToMenu();
-        Relaunch();
-    }
-
-    /// <summary>The game is closed, its saved data changed as the time while closed would change it, and opened again.</summary>
-    static void Relaunch(Action whileClosed = null)
-    {
-        Do("quit");
-        TestGame.Restart();
-        whileClosed?.Invoke();
-        TestGame.BootToMenu();
-    }
-
     /// <summary>The song card of stage id that the open list shows.</summary>
     static T Card<T>(int id) where T : StageButtonUI =>
         UnityEngine.Object.FindObjectsOfType<T>().Single(c => c.myStageElement != null && c.myStageElement.id == id);
@@ -48,28 +31,17 @@ public class EconomyTests
         EngineLoop.Frame();
     }
 
-    /// <summary>What the game and its stand-ins print while the action runs.</summary>
-    static string Log(Action action)
-    {
-        var old = Console.Out;
-        var log = new StringWriter();
-        Console.SetOut(log);
-        try { action(); }
-        finally { Console.SetOut(old); }
-        return log.ToString();
-    }
-
     [Fact]
     public void PlayingSpendsAHeartWhoseRefillCountsDownAfterARestartAndNoHeartsOpensTheEnergyShop()
     {
-        Launch();
+        TestGame.SecondLaunch();
         Assert.Equal("15", TextOf(PlayerItems + "Energy/Text"));
         Assert.False(Shown(PlayerItems + "Energy/TimeCount"));
 
         Click(TopPlay);
         Do("wait 0.6");
         Assert.Equal(14, Data.Energy);
-        Relaunch();
+        TestGame.Relaunch();
 
         Assert.Equal("14/15", TextOf(PlayerItems + "Energy/Text"));
         Assert.Matches("0[45]:[0-5][0-9]", TextOf(PlayerItems + "Energy/TimeCount/Text"));
@@ -84,8 +56,8 @@ public class EconomyTests
     [Fact]
     public void RefillAddsOneHeartPerWholeIntervalWhileClosedAndStopsAtTheMaximum()
     {
-        Launch();
-        Relaunch(() =>
+        TestGame.SecondLaunch();
+        TestGame.Relaunch(() =>
         {
             PlayerPrefs.SetInt("Energy", 10);
             PlayerPrefs.SetString("ReplyEnergyTime", (NowSeconds - 2 * 300 - 30).ToString());
@@ -94,7 +66,7 @@ public class EconomyTests
         Assert.Equal("12/15", TextOf(PlayerItems + "Energy/Text"));
         Assert.Matches("04:(30|29)", TextOf(PlayerItems + "Energy/TimeCount/Text"));
 
-        Relaunch(() => PlayerPrefs.SetString("ReplyEnergyTime", (NowSeconds - 10 * 300).ToString()));
+        TestGame.Relaunch(() => PlayerPrefs.SetString("ReplyEnergyTime", (NowSeconds - 10 * 300).ToString()));
         Assert.Equal(15, Data.Energy);
         Assert.False(Shown(PlayerItems + "Energy/TimeCount"));
     }
@@ -102,7 +74,7 @@ public class EconomyTests
     [Fact]
     public void UnlimitedHeartsAndRevivesCountDownKeepHeartsWhilePlayingAndExpire()
     {
-        Launch();
+        TestGame.SecondLaunch();
         Facade.Instance.GetItem(new ItemGetData { type = ItemType.InfHeart, value = 1 });
         Facade.Instance.GetItem(new ItemGetData { type = ItemType.InfRevive, value = 1 });
         Do("wait 0.1");
@@ -112,7 +84,7 @@ public class EconomyTests
         Do("wait 0.6");
         Assert.Equal(15, Data.Energy);
 
-        Relaunch(() =>
+        TestGame.Relaunch(() =>
         {
             PlayerPrefs.SetInt("Energy", 14);
             PlayerPrefs.SetString("ReplyEnergyTime", NowSeconds.ToString());
@@ -131,7 +103,7 @@ public class EconomyTests
     [Fact]
     public void GetItemAddsDiamondsHeartsRevivesAndTimedItemsWithTheCongratulationOrTheDoublePanel()
     {
-        Launch();
+        TestGame.SecondLaunch();
         var diamonds = new ItemGetData { type = ItemType.Diamond, value = 30 };
         Facade.Instance.GetItem(diamonds);
         Do("wait 0.1");
@@ -164,7 +136,7 @@ public class EconomyTests
     [Fact]
     public void EveryProductButtonFailsUnpaidAndACompletedPurchaseGrantsExactlyThatProduct()
     {
-        Launch();
+        TestGame.SecondLaunch();
         Click(PlayerItems + "Diamond");
         var products = UnityEngine.Object.FindObjectsOfType<IAPButton>();
         Assert.Superset(new[] { "40hearts", "90hearts", "24h_infinite_hearts", "3h_package", "200diamonds", "460diamonds", "1000diamonds",
@@ -173,7 +145,7 @@ public class EconomyTests
         var before = Wallet();
         foreach (var product in products)
         {
-            string log = Log(() => { Press(product); EngineLoop.Frame(); });
+            string log = TestGame.Logged(() => { Press(product); EngineLoop.Frame(); });
             Assert.Contains("[IAP] purchase of " + product.productId + " failed: PaymentDeclined", log);
         }
         Assert.Equal(before, Wallet());
@@ -196,17 +168,11 @@ public class EconomyTests
         }
     }
 
-    static void WaitUntil(Func<bool> done, float seconds = 20f)
-    {
-        for (int i = 0; i < seconds * 60 && !done(); i++) EngineLoop.Frame();
-        Assert.True(done());
-    }
-
     [Fact]
     public void ACrownWonInAStageUnlocksTheCrownStageWithTheUnlockPanelWhosePlayButtonStartsIt()
     {
-        Launch();
-        Relaunch(() => PlayerPrefs.SetInt("Crown2", 2));    // two crowns of the three Crown Road needs
+        TestGame.SecondLaunch();
+        TestGame.Relaunch(() => PlayerPrefs.SetInt("Crown2", 2));    // two crowns of the three Crown Road needs
         Assert.Equal(0, Data.GetStageUnlocked("3"));
 
         Click("pfb_StageButtonUnlockedHot(Clone)/playButton");
@@ -219,13 +185,13 @@ public class EconomyTests
         }
         Do("wait 0.3");
         Assert.Equal(1, StageManager.Instance.crown);
-        WaitUntil(() => Shown("pfb_StagePanelRevivePanel(Clone)/skipButton"));
+        TestGame.WaitUntil(() => Shown("pfb_StagePanelRevivePanel(Clone)/skipButton"));
         Do("wait 0.2");
         Click("pfb_StagePanelRevivePanel(Clone)/skipButton");
-        WaitUntil(() => Shown("pfb_GameOverPanel(Clone)/quitButton"));
+        TestGame.WaitUntil(() => Shown("pfb_GameOverPanel(Clone)/quitButton"));
         Do("wait 0.2");
         Click("pfb_GameOverPanel(Clone)/quitButton");
-        WaitUntil(() => Shown("pfb_UnlockStagePanel(Clone)"), 5f);
+        TestGame.WaitUntil(() => Shown("pfb_UnlockStagePanel(Clone)"), 5f);
 
         Assert.Equal(1, Data.GetStageUnlocked("3"));
         string screen = Do("screen");
@@ -233,13 +199,13 @@ public class EconomyTests
         Assert.False(Shown("pfb_UnlockStagePanel(Clone)/Stages/Stage1"));
         Click("pfb_UnlockStagePanel(Clone)/Stages/Stage0/UnLockPanel/PlayButton");
         Assert.False(Shown("pfb_UnlockStagePanel(Clone)"));
-        WaitUntil(() => SceneManager.GetActiveScene().name == "Stage_3", 5f);
+        TestGame.WaitUntil(() => SceneManager.GetActiveScene().name == "Stage_3", 5f);
     }
 
     [Fact]
     public void LockedCardsUnlockWithDiamondsRefusingWhenShortOrWithAnAdThatStartsTheStage()
     {
-        Launch();
+        TestGame.SecondLaunch();
         Click("MusicListTab");
         Facade.Instance.DiamondUP(99);                        // Diamond Sky costs 100
 
@@ -254,7 +220,7 @@ public class EconomyTests
         Assert.Equal("Diamond Sky", Card<StageButtonUnlockedUI>(4).nameText.text);
 
         Press(Card<StageButtonUnlockByAD>(6).unlockWithADButton);
-        WaitUntil(() => SceneManager.GetActiveScene().name == "Stage_6", 5f);
+        TestGame.WaitUntil(() => SceneManager.GetActiveScene().name == "Stage_6", 5f);
         Assert.Equal((1, 15), (Data.GetStageUnlocked("6"), Data.Energy));
     }
 
@@ -265,7 +231,7 @@ public class EconomyTests
     [Fact]
     public void TheHomeListGroupsCrownStagesUnderTheirCrownsAndTheMusicListTabsKeepFavouritesAcrossARestart()
     {
-        Launch();
+        TestGame.SecondLaunch();
         var home = Facade.Instance.uiManager.stageMenuPanel.newHomePanel;
         var group = home.groupElementList.Single();
         Assert.Contains("crownNumText  \"3\"", Do("screen"));
@@ -287,7 +253,7 @@ public class EconomyTests
         Click("pfb_MusicListPanel(Clone)/Tabs/Favourites");
         Assert.Equal(new[] { "Line Dance" }, Listed());
 
-        Relaunch();
+        TestGame.Relaunch();
         Click("MusicListTab");
         Click("pfb_MusicListPanel(Clone)/Tabs/Favourites");
         Assert.Equal(new[] { "Line Dance" }, Listed());
@@ -296,7 +262,7 @@ public class EconomyTests
     [Fact]
     public void SkinsAreBoughtWithDiamondsOrAnAdAndTheEquippedSkinPlaysInTheNextStage()
     {
-        Launch();
+        TestGame.SecondLaunch();
         Click("StoreTab");
         Click("Bird/NoHaving/Diamond");                       // 200 diamonds, none owned
         Assert.Equal(0, Data.GetSkin("Bird"));
@@ -316,14 +282,14 @@ public class EconomyTests
         Assert.Equal("Equip", TextOf("Shining  Dot/Having/Equipped/Text"));
         Click("HomeTab");
         Click(TopPlay);
-        WaitUntil(() => SceneManager.GetActiveScene().name == "Stage_999", 5f);
+        TestGame.WaitUntil(() => SceneManager.GetActiveScene().name == "Stage_999", 5f);
         Assert.NotNull(StageManager.Instance.controllers[0].skinGO.GetComponent<BirdSkin>());
     }
 
     [Fact]
     public void TheVipPanelOpensFromTheDailyOfferTheStoreTheMoneySkinAndTheVipSongCard()
     {
-        Launch();
+        TestGame.SecondLaunch();
         foreach (var entry in new Action[]
         {
             () => { },                                           // the daily offer of the second launch
@@ -342,7 +308,7 @@ public class EconomyTests
     [Fact]
     public void VipStagesOpenOnlyUnderVipAndAnUnpaidVipIsCancelledByTheSetupCheck()
     {
-        Launch();
+        TestGame.SecondLaunch();
         Click("MusicListTab");
         Facade.Instance.UnlockStage(5);                          // no other unlock opens a VIP song
         Assert.Equal("VIP Lounge", Card<StageButtonUnlockByVIPUI>(5).nameText.text);
@@ -355,7 +321,7 @@ public class EconomyTests
         Assert.Equal("VIP Lounge", Card<StageButtonUnlockedUI>(5).nameText.text);
         Assert.Equal("Diamond Sky", Card<StageButtonUnlockedUI>(4).nameText.text);
 
-        Relaunch();                                              // the store holds no receipt for it
+        TestGame.Relaunch();                                              // the store holds no receipt for it
         Click("MusicListTab");
         Assert.Equal((0, 2, 0, 0), (Data.VIP, Data.Resurrection, Data.GetStageUnlocked("5"), Data.GetSkin("Golden Star")));
         Assert.Equal("VIP Lounge", Card<StageButtonUnlockByVIPUI>(5).nameText.text);

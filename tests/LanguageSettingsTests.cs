@@ -9,31 +9,15 @@ public class LanguageSettingsTests
 {
     static string LocalizationFolder => Path.Combine(Application.persistentDataPath, "v" + Application.version, "Localization");
 
-    /// <summary>A fresh install opened, closed and opened again: on the first launch the guide covers the menu.</summary>
-    public static void SecondLaunch()
-    {
-        TestGame.Fresh();
-        TestGame.BootToMenu();
-        Relaunch();
-    }
-
-    /// <summary>The player closes the game and opens it again.</summary>
-    public static void Relaunch()
-    {
-        GameHost.Execute("quit");
-        TestGame.Restart();
-        TestGame.BootToMenu();
-    }
-
     static void OpenSettings()
     {
-        SecondLaunch();
+        TestGame.SecondLaunch();
         GameHost.Execute("click SettingsTab");
     }
 
     static void RestartAndOpenSettings()
     {
-        Relaunch();
+        TestGame.Relaunch();
         GameHost.Execute("click SettingsTab");
     }
 

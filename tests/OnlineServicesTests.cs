@@ -19,23 +19,6 @@ public class OnlineServicesTests
     static string Do(string line) => GameHost.Execute(line);
     static PlayerData Data => Facade.Instance.playerData;
 
-    /// <summary>What the game and the stand-ins log while the action runs.</summary>
-    static string Logged(Action action)
-    {
-        var old = Console.Out;
-        var log = new StringWriter();
-        Console.SetOut(log);
-        try { action(); }
-        finally { Console.SetOut(old); }
-        return log.ToString();
-    }
-
-    static void WaitUntil(Func<bool> done, float seconds = 40f)
-    {
-        for (int i = 0; i < seconds * 60 && !done(); i++) EngineLoop.Frame();
-        Assert.True(done());
-    }
-
     static bool Shown(string path) => GameObject.Find(path) != null;
 
     /// <summary>A stage is started from the menu and left to fail (no taps), until its game-over panel is up.</summary>
@@ -44,7 +27,7 @@ public class OnlineServicesTests
         Do(PlayLineDance);
         Do("wait 3");
         Do("click pfb_StartByWaitPlayerInputPanel(Clone)");
-        WaitUntil(() => Shown("pfb_GameOverPanel(Clone)/quitButton"));
+        TestGame.WaitUntil(() => Shown("pfb_GameOverPanel(Clone)/quitButton"));
         Do("wait 0.5");
     }
 
@@ -55,7 +38,7 @@ public class OnlineServicesTests
     [Fact]
     public void BackupWaitsForAStageThenWritesTheSavedGameThroughPlayGames()
     {
-        LanguageSettingsTests.SecondLaunch();
+        TestGame.SecondLaunch();
         Do("click SettingsTab");
         string progress = Data.GenerateUpload();
         Do("click Bg/Chooses/Backup");
@@ -75,7 +58,7 @@ public class OnlineServicesTests
     [Fact]
     public void RestoreMergesTheSavedGameAndTheMenuShowsTheMergedCrowns()
     {
-        LanguageSettingsTests.SecondLaunch();
+        TestGame.SecondLaunch();
         Directory.CreateDirectory(Path.GetDirectoryName(SavedGame));
         File.WriteAllText(SavedGame, "Crown1\t2\nCrown2\t3\nTopScore1\t500\n");
         Do("click SettingsTab");
@@ -94,7 +77,7 @@ public class OnlineServicesTests
     [Fact]
     public void ALoadedSaveKeepsTheLargerOfEachValueAndUnlocksWhatTheMergedCrownsReach()
     {
-        LanguageSettingsTests.SecondLaunch();
+        TestGame.SecondLaunch();
         Assert.False(Facade.Instance.GetStageByID(3).unlocked);
         void Load(string save) => EventHandler.ExecuteEvent("OnSaveLoaded", save.Split('\n').Select(l => l.Split('\t')).ToDictionary(p => p[0], p => p[1]));
 
@@ -114,7 +97,7 @@ public class OnlineServicesTests
     [Fact]
     public void AStagesBestScoreIsPostedAtGameOverAndReadBack()
     {
-        LanguageSettingsTests.SecondLaunch();
+        TestGame.SecondLaunch();
         Data.SetTopScore("1", 1234);
 
         PlayAndFail();
@@ -124,7 +107,7 @@ public class OnlineServicesTests
         Assert.Equal("1234", scores.Single().formattedValue);
         Do("click pfb_GameOverPanel(Clone)/quitButton");
         Do("click SettingsTab");
-        string log = Logged(() => GameObject.Find("Bg/Chooses/Version").GetComponent<GMController>().OnGMInputFinish("hqhgphb"));
+        string log = TestGame.Logged(() => GameObject.Find("Bg/Chooses/Version").GetComponent<GMController>().OnGMInputFinish("hqhgphb"));
         Assert.Contains("PlayGamesPlatform Got 1 scores", log);
         Assert.Contains("player_1 0", log);
     }
@@ -137,13 +120,13 @@ public class OnlineServicesTests
         // installed three days ago, the last energy notification two days ago, 5 hearts left
         TestGame.Fresh();
         TestGame.BootToMenu();
-        Do("quit");
-        TestGame.Restart();
         DateTime now = DateTime.Now;
-        PlayerPrefs.SetString("InstallTime", now.AddDays(-3).Ticks.ToString());
-        PlayerPrefs.SetString("EnergyPushFinishTime", now.AddDays(-2).Ticks.ToString());
-        PlayerPrefs.SetInt("Energy", 5);
-        TestGame.BootToMenu();
+        TestGame.Relaunch(() =>
+        {
+            PlayerPrefs.SetString("InstallTime", now.AddDays(-3).Ticks.ToString());
+            PlayerPrefs.SetString("EnergyPushFinishTime", now.AddDays(-2).Ticks.ToString());
+            PlayerPrefs.SetInt("Energy", 5);
+        });
         Assert.False(Facade.Instance.IsInstallDay);
 
         Do("key Escape");
@@ -172,7 +155,7 @@ public class OnlineServicesTests
     public void EventsReachFirebaseUmengAndAppsFlyerIncludingThoseSentBeforeTheyStarted()
     {
         TestGame.Fresh();
-        string log = Logged(() =>
+        string log = TestGame.Logged(() =>
         {
             PushEventButton.PushEvent("EarlyEvent", new Dictionary<string, string> { { "k", "v" } });
             TestGame.BootToMenu();
@@ -198,7 +181,7 @@ public class OnlineServicesTests
     [Fact]
     public void EachRewardedAdPlacementGivesItsReward()
     {
-        LanguageSettingsTests.SecondLaunch();
+        TestGame.SecondLaunch();
         var ads = AdsManager.Instance.GetComponent<AdsEvent>();
         var button = new GameObject("AdButton").transform;
         ads.PushHeartStartTransf(button);
@@ -217,7 +200,7 @@ public class OnlineServicesTests
         foreach (var placement in placements)
         {
             var before = (Data.Diamond, Data.Energy, Data.Resurrection);
-            string log = Logged(() => { placement.show(); Do("wait 3"); });
+            string log = TestGame.Logged(() => { placement.show(); Do("wait 3"); });
             Assert.Contains("[UPSDK] " + placement.id + " did given", log);
             Assert.Equal(placement.reward, (Data.Diamond - before.Item1, Data.Energy - before.Item2, Data.Resurrection - before.Item3));
         }
@@ -226,7 +209,7 @@ public class OnlineServicesTests
     [Fact]
     public void TheAdUnlockButtonOnAHomeCardUnlocksTheStageAndPlaysIt()
     {
-        LanguageSettingsTests.SecondLaunch();
+        TestGame.SecondLaunch();
         // the player scrolls the home list down until the ad card shows (the list's scroll handler, wired in the inspector)
         var home = Facade.Instance.uiManager.stageMenuPanel.newHomePanel;
         Transform content = GameObject.Find("pfb_NewHomePanel(Clone)/Root/StageList/Viewport/Content").transform;
@@ -239,7 +222,7 @@ public class OnlineServicesTests
         }
         Assert.Equal("Ad Break", card.nameText.text);
 
-        string log = Logged(() =>
+        string log = TestGame.Logged(() =>
         {
             Device.Click(card.unlockWithADButton.gameObject);
             Do("wait 4");
@@ -253,13 +236,13 @@ public class OnlineServicesTests
     [Fact]
     public void InterstitialsFollowTheCountsTheIntervalAndRemoveAds()
     {
-        LanguageSettingsTests.SecondLaunch();
+        TestGame.SecondLaunch();
         bool Try(int plays) { Data.Count4Ins = plays; return Facade.Instance.TryShowIns(); }
 
         // first session: the first after more than 5 plays, then after more than 3
         Data.OpenGameCount = 1;
         Assert.False(Try(5));
-        string log = Logged(() => Assert.True(Try(6)));
+        string log = TestGame.Logged(() => Assert.True(Try(6)));
         Assert.Contains("[UPSDK] showIntersitialAd Interstitial", log);
         Assert.Equal(0, Data.Count4Ins);
         Assert.False(Try(3));
@@ -285,10 +268,10 @@ public class OnlineServicesTests
     [Fact]
     public void TheGameOverShareButtonSendsTheShareTextToNativeShare()
     {
-        LanguageSettingsTests.SecondLaunch();
+        TestGame.SecondLaunch();
         PlayAndFail();
 
-        string log = Logged(() => GameObject.Find("pfb_GameOverPanel(Clone)").GetComponentsInChildren<NativeShareScript>()[0].ShareBtnPress());
+        string log = TestGame.Logged(() => GameObject.Find("pfb_GameOverPanel(Clone)").GetComponentsInChildren<NativeShareScript>()[0].ShareBtnPress());
 
         Assert.Contains("[NativeShare] Share title=Dot n Beat text=Amazing Game!! Let's play together!!https://share.example/app", log);
     }
@@ -298,7 +281,7 @@ public class OnlineServicesTests
     [Fact]
     public void GMCommandsTypedAfterTenTapsOnTheVersionChangeTheGame()
     {
-        LanguageSettingsTests.SecondLaunch();
+        TestGame.SecondLaunch();
         Do("click SettingsTab");
         for (int i = 0; i < 10; i++) Do("click Bg/Chooses/Version");
         Assert.True(Shown("Bg/Chooses/Version/GMInput"));
@@ -317,11 +300,11 @@ public class OnlineServicesTests
         Do(PlayLineDance);
         Do("wait 3");
         Do("click pfb_StartByWaitPlayerInputPanel(Clone)");
-        WaitUntil(() => StageManager.Instance.isFinish > 0);
+        TestGame.WaitUntil(() => StageManager.Instance.isFinish > 0);
         Assert.True(StageManager.Instance.enabled);
         Assert.True(StageManager.Instance.score > 0);
 
-        LanguageSettingsTests.Relaunch();
+        TestGame.Relaunch();
         // the crown, diamond and ad stages stay open (a VIP stage locks again while there is no subscription)
         Assert.Equal(new[] { 1, 1, 1 }, new[] { "3", "4", "6" }.Select(Data.GetStageUnlocked));
         Assert.Equal(5, Facade.Instance.GetAllCrown());
@@ -330,7 +313,7 @@ public class OnlineServicesTests
     [Fact]
     public void TheFpsDisplayShowsTheFrameRateAndRecordsItDuringAStageAndTenQuickTapsOpenTheAdDebugView()
     {
-        LanguageSettingsTests.SecondLaunch();
+        TestGame.SecondLaunch();
         Do("click SettingsTab");
         GameObject.Find("Bg/Chooses/Version").GetComponent<GMController>().OnGMInputFinish("fps");
         Do("wait 2");
@@ -343,7 +326,7 @@ public class OnlineServicesTests
         Assert.All(recorded, fps => Assert.Equal("60.00", fps));
 
         new GameObject("AdsDebug").AddComponent<AdsDebug>();
-        string log = Logged(() => { for (int i = 0; i < 10; i++) Do("click AdsDebug"); });
+        string log = TestGame.Logged(() => { for (int i = 0; i < 10; i++) Do("click AdsDebug"); });
         Assert.Contains("[UPSDK] showRewardDebugView", log);
     }
 
@@ -454,7 +437,7 @@ public class OnlineServicesTests
         time = null;
         string log;
         using (Serve(url => "not json"))
-            log = Logged(() => { NetTime.GetTime((success, now) => time = success); RunUntil(() => time != null); });
+            log = TestGame.Logged(() => { NetTime.GetTime((success, now) => time = success); RunUntil(() => time != null); });
         Assert.Contains("[Firebase] LogEvent NetTimeFailed r=wta+not json", log);
     }
 }

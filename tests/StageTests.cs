@@ -32,12 +32,6 @@ public class StageTests
         Do("tap 540 960");
     }
 
-    static void WaitUntil(System.Func<bool> done, float seconds = 20f)
-    {
-        for (int i = 0; i < seconds * 60 && !done(); i++) EngineLoop.Frame();
-        Assert.True(done());
-    }
-
     static bool Dead => !Stage.enabled;
 
     static bool Shown(string path) => GameObject.Find(path) != null;
@@ -45,12 +39,12 @@ public class StageTests
     /// <summary>Waits until the button is up, and a moment more (a panel wires its buttons in Start), then presses it.</summary>
     static void Press(string path)
     {
-        WaitUntil(() => Shown(path));
+        TestGame.WaitUntil(() => Shown(path));
         Do("wait 0.2");
         Assert.Equal("", Do("click " + path));
     }
 
-    static void Revived() => WaitUntil(() => Shown("pfb_ContinueWherePlayerInputPanel(Clone)"), 5f);
+    static void Revived() => TestGame.WaitUntil(() => Shown("pfb_ContinueWherePlayerInputPanel(Clone)"), 5f);
 
     [Fact]
     public void MenuPlayButtonSpendsEnergyShowsTheLoadingPanelAndOpensTheStage()
@@ -116,7 +110,7 @@ public class StageTests
         PlayStage(LineStageButton);
 
         TapAt(1.0f);                        // half a beat early: the dash crosses where no line is
-        WaitUntil(() => Shown(GameOverPanel));
+        TestGame.WaitUntil(() => Shown(GameOverPanel));
         Assert.True(Dead);
         Assert.False(Shown(RevivePanel));
     }
@@ -129,7 +123,7 @@ public class StageTests
         TapAt(1.5f);
         Do("wait 1.5");                     // the 2.5 s beat goes by untouched
         Assert.False(Dead);                 // "Miss", then a blink
-        WaitUntil(() => Dead, 2f);
+        TestGame.WaitUntil(() => Dead, 2f);
         Assert.Equal(10, Stage.score);
     }
 
@@ -178,14 +172,14 @@ public class StageTests
 
         foreach (float t in Stage.controllers[0].inputTimePoints)
             TapAt(t);
-        WaitUntil(() => Stage.isFinish == 1);
+        TestGame.WaitUntil(() => Stage.isFinish == 1);
 
         Assert.Contains("\"Round 1\"", Do("screen"));
         Assert.Equal(1.1f, StageManager.stageTargetSpeed, 3);
         Assert.All(Stage.controllers[0].crowns, c => Assert.False(c.gameObject.activeSelf));
         Assert.Equal(new[] { true, false, true }, System.Array.ConvertAll(Stage.controllers[0].cupList, c => c.activeSelf));
         Assert.Equal("spr_cupNormal", hud.itemArray[0].sprite.name);
-        WaitUntil(() => !Stage.waitEndlessAnim);
+        TestGame.WaitUntil(() => !Stage.waitEndlessAnim);
         foreach (float t in new[] { 1.5f, 2.5f, 3.5f })
             TapAt(t);
         Do("wait 0.5");
@@ -224,7 +218,7 @@ public class StageTests
         void DieAfterTheRevivePoint()
         {
             Do("wait 4");                   // no tap at 4.5 s
-            WaitUntil(() => Shown(RevivePanel));
+            TestGame.WaitUntil(() => Shown(RevivePanel));
         }
         void PlaysOn()
         {
@@ -268,24 +262,24 @@ public class StageTests
         PlayStage(LineStageButton);
         foreach (float t in Stage.controllers[0].inputTimePoints)
             TapAt(t);
-        WaitUntil(() => Stage.isFinish == 1 && !Stage.waitEndlessAnim);
+        TestGame.WaitUntil(() => Stage.isFinish == 1 && !Stage.waitEndlessAnim);
         int score = Stage.score;
         Press(RevivePanel + "/skipButton");                // no more taps: dies in round 2
-        WaitUntil(() => Shown(GameOverPanel));
+        TestGame.WaitUntil(() => Shown(GameOverPanel));
 
         Assert.Equal(score, Data.GetTopScore("1"));
         string screen = Do("screen");
         Assert.Contains("textScore  \"" + score + "\"", screen);
         Assert.Contains("textGotDiamond  \"3/20\"", screen);
-        WaitUntil(() => Data.Diamond == 3 + 6);            // 3 picked up, 6 for reaching the first tier
+        TestGame.WaitUntil(() => Data.Diamond == 3 + 6);            // 3 picked up, 6 for reaching the first tier
         Assert.True(Shown(GameOverPanel + "/doubleRewardButtonGO"));
         Assert.False(Shown(GameOverPanel + "/nextStageButtonGO"));
 
         Press(GameOverPanel + "/doubleRewardButtonGO");
-        WaitUntil(() => Data.Diamond == 9 + 2 * 9);        // the ad triples the reward
+        TestGame.WaitUntil(() => Data.Diamond == 9 + 2 * 9);        // the ad triples the reward
         int energy = Data.Energy;
         Press(GameOverPanel + "/nextStageButtonGO");
-        WaitUntil(() => SceneManager.GetActiveScene().name == "Stage_2", 5f);
+        TestGame.WaitUntil(() => SceneManager.GetActiveScene().name == "Stage_2", 5f);
         Assert.Equal(energy - 1, Data.Energy);
     }
 

@@ -60,4 +60,39 @@ public static class TestGame
         GameHost.Boot();
         GameHost.Execute("wait 10");
     }
+
+    /// <summary>The player closes the game (its saved data changed as the time while closed would change it) and opens it again.</summary>
+    public static void Relaunch(Action whileClosed = null)
+    {
+        GameHost.Execute("quit");
+        Restart();
+        whileClosed?.Invoke();
+        BootToMenu();
+    }
+
+    /// <summary>A fresh install opened a second time: the first launch's guide is gone and the menu is up.</summary>
+    public static void SecondLaunch()
+    {
+        Fresh();
+        BootToMenu();
+        Relaunch();
+    }
+
+    /// <summary>What the game and its stand-ins print while the action runs.</summary>
+    public static string Logged(Action action)
+    {
+        var old = Console.Out;
+        var log = new StringWriter();
+        Console.SetOut(log);
+        try { action(); }
+        finally { Console.SetOut(old); }
+        return log.ToString();
+    }
+
+    /// <summary>Runs frames until done (at most the given seconds of game time).</summary>
+    public static void WaitUntil(Func<bool> done, float seconds = 40f)
+    {
+        for (int i = 0; i < seconds * 60 && !done(); i++) EngineLoop.Frame();
+        Xunit.Assert.True(done());
+    }
 }
