@@ -43,8 +43,6 @@ public static class GameHost
         Set(facade, "logoGO", new GameObject("Logo"));
         Set(facade, "allLayer", (LayerMask)(-1));
         Set(facade, "uiLayer", (LayerMask)~LayerMask.GetMask("LineStage", "SnakeStage"));
-        Set(facade, "lotteryConfig", Resources.Load<LotteryConfig>("LotteryConfig"));
-        Set(facade, "lotteryCycleConfig", Resources.Load<LotteryCycleConfig>("LotteryCycleConfig"));
         facade.onSetupFinish = new UnityEvent();
 
         var adsGO = Inactive("AdsManager");

@@ -455,7 +455,11 @@ public class PushEventButton : MonoBehaviour
         Click_Pause_Quit,
         Show_Pause,
         Click_207Unlock,//英雄解锁按钮
-        Show_201, Show_202, Show_203, UnlockAll, UnlockAllPaidStage,
+        Show_201,
+        Show_202,
+        Show_203,
+        UnlockAll,
+        UnlockAllPaidStage,
     }
     /// <summary>
     /// The member name is the first part of the event name, so renaming a member changes the

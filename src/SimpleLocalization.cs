@@ -202,7 +202,8 @@ public class SimpleLocalization : MonoBehaviour
                 m_languageListener(m_language);
 
             m_isLoad = true;
-            if (onLanguageChangeFinish != null) onLanguageChangeFinish(language);
+            if (onLanguageChangeFinish != null)
+                onLanguageChangeFinish(language);
             Debug.Log("[Localization] language change finished");
         }
     }

@@ -100,7 +100,8 @@ public class ZENMETROResourceManager : MonoBehaviour
         {
             foreach (LoadAction action in new List<LoadAction>(group.loadActionDict.Values))
             {
-                if (action.onProgress != null) action.onProgress(0f);
+                if (action.onProgress != null)
+                    action.onProgress(0f);
             }
             yield return null;
             clip = Resources.Load<AudioClip>(path);
@@ -117,13 +118,16 @@ public class ZENMETROResourceManager : MonoBehaviour
         {
             if (clip != null)
             {
-                if (action.onProgress != null) action.onProgress(1f);
-                if (action.onSuccess != null) action.onSuccess();
+                if (action.onProgress != null)
+                    action.onProgress(1f);
+                if (action.onSuccess != null)
+                    action.onSuccess();
                 PushEventButton.PushEventClipRequsetSuccess(stageID, action.trigger, time);
             }
             else
             {
-                if (action.onFailed != null) action.onFailed("no clip " + clipName);
+                if (action.onFailed != null)
+                    action.onFailed("no clip " + clipName);
                 PushEventButton.PushEventClipRequsetFailed(stageID, action.trigger, "no clip " + clipName, time);
             }
         }
@@ -139,7 +143,8 @@ public class ZENMETROResourceManager : MonoBehaviour
         {
             foreach (LoadAction action in new List<LoadAction>(group.loadActionDict.Values))
             {
-                if (action.onFailed != null) action.onFailed(msg);
+                if (action.onFailed != null)
+                    action.onFailed(msg);
             }
         }
     }

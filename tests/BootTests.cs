@@ -44,10 +44,18 @@ public class BootTests
             Assert.True(Shown("pfb_DailyRewardCanvas(Clone)"));   // the first day's sign-in waited for the guide
 
             Do("click " + TopPlay);
-            Do("wait 3");
+            Do("wait 0.6");
+            Assert.True(Shown("pfb_LoadStagePanel(Clone)"));
+            Do("wait 2.4");
             Assert.Equal("Stage_999", SceneManager.GetActiveScene().name);
+            Assert.False(Shown("pfb_LoadStagePanel(Clone)"));
             Assert.False(Shown("pfb_NewHomePanel(Clone)"));
+            Assert.IsType<BreakLineStageController>(StageManager.Instance.controllers[0]);
+            Assert.False(StageManager.Instance.enabled);
             Do("click pfb_StartByWaitPlayerInputPanel(Clone)");
+            Do("wait 1");
+            Assert.True(StageManager.Instance.enabled);
+            Assert.True(StageManager.Instance.clipTimeCount > 0.9f);
             Do("click pfb_StageControllerInputListener(Clone)/Root/PauseButton");
             Do("click pfb_StagePanelPausePanel(Clone)/QuitButton");
             Do("wait 1");

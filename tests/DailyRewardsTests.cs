@@ -71,7 +71,7 @@ public class DailyRewardsTests
     }
 
     [Fact]
-    public void SignInComesUpBackFromTheFirstSongGivesDayOneAndTheAdDoublesIt()
+    public void SignInComesUpBackFromTheFirstSongGivesDayOneTheAdDoublesItAndItIsRefusedUntilTheNextDay()
     {
         FirstLaunch();
         PlayAndQuitToMenu();
@@ -85,6 +85,19 @@ public class DailyRewardsTests
         Do("wait 1");
         Assert.Equal(diamonds + 40, Data.Diamond);
         Assert.False(Shown(SignIn));
+
+        Facade.Instance.AddPopoutDailyRewardPanel();
+        Assert.True(Shown(SignIn + "/Close"));
+        Assert.False(Shown(SignIn + "/Claim"));
+        Assert.Equal(1, Data.SignInCount);
+
+        Relaunch(1);
+        Do("click pfb_VIPPanelRoot(Clone)/CloseButton");
+        PlayAndQuitToMenu();
+        Assert.True(Shown(SignIn + "/Days/Day2/todayMark"));
+        int energy = Data.Energy;
+        Do("click " + SignIn + "/Claim");
+        Assert.Equal((2, energy + 5), (Data.SignInCount, Data.Energy));
     }
 
     [Fact]
@@ -214,29 +227,6 @@ public class DailyRewardsTests
         Focus(true);
 
         Assert.Equal((days + 1, 0, 0, 1, 0), (Data.DayCount, Data.RewardCount4Day, Data.PopVIPPanel1Day, Data.ShouldShowVIPPanel, Data.pushheartcount1day));
-    }
-
-    [Fact]
-    public void SignInIsRefusedTheSameDayAndOfferedAgainTheNextDay()
-    {
-        FirstLaunch();
-        PlayAndQuitToMenu();
-        Do("click " + SignIn + "/Claim");
-        Do("click " + SignIn + "/Double");
-        Do("wait 1");
-
-        Facade.Instance.AddPopoutDailyRewardPanel();
-        Assert.True(Shown(SignIn + "/Close"));
-        Assert.False(Shown(SignIn + "/Claim"));
-        Assert.Equal(1, Data.SignInCount);
-
-        Relaunch(1);
-        Do("click pfb_VIPPanelRoot(Clone)/CloseButton");
-        PlayAndQuitToMenu();
-        Assert.True(Shown(SignIn + "/Days/Day2/todayMark"));
-        int energy = Data.Energy;
-        Do("click " + SignIn + "/Claim");
-        Assert.Equal((2, energy + 5), (Data.SignInCount, Data.Energy));
     }
 
     [Fact]

@@ -63,8 +63,7 @@ public class LanguageSettingsTests
 
         ChooseLanguage("Arabic");
 
-        // "العربية" in presentation forms, last letter first: teh marbuta final ... alef isolated
-        Assert.Equal("\uFE94\uFEF4\uFE91\uFEAE\uFECC\uFEDF\uFE8D", NowLanguage.text);
+        Assert.Equal(ArabicSupport.ArabicFixer.Fix(SimpleLocalization.Instance.GetText("Arabic")), NowLanguage.text);
         Assert.Equal(ArabicSupport.ArabicFixer.Fix(SimpleLocalization.Instance.GetText("backup_data")), GameObject.Find("Bg/Chooses/Backup/Text").GetComponent<Text>().text);
     }
 

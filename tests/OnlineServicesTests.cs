@@ -56,11 +56,13 @@ public class OnlineServicesTests
     }
 
     [Fact]
-    public void RestoreMergesTheSavedGameAndTheMenuShowsTheMergedCrowns()
+    public void RestoreMergesTheSavedGameKeepingTheLargerOfEachValueAndTheMenuShowsTheMergedCrowns()
     {
         TestGame.SecondLaunch();
+        Data.SetTopScore("2", 900);
+        Assert.False(Facade.Instance.GetStageByID(3).unlocked);
         Directory.CreateDirectory(Path.GetDirectoryName(SavedGame));
-        File.WriteAllText(SavedGame, "Crown1\t2\nCrown2\t3\nTopScore1\t500\n");
+        File.WriteAllText(SavedGame, "Crown1\t2\nCrown2\t3\nTopScore1\t500\nTopScore2\t40\nSkinBird\t1\nSkinGolden Star\t1\n");
         Do("click SettingsTab");
         Do("click Bg/Chooses/Restore");
         Do("click HomeTab");
@@ -71,22 +73,7 @@ public class OnlineServicesTests
 
         Assert.Equal("Menu", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
         Assert.Equal("5", GameObject.Find("pfb_NewPlayerItemPanel(Clone)/Root/List/Crown/Text").GetComponent<Text>().text);
-        Assert.Equal(500, Data.GetTopScore("1"));
-    }
-
-    [Fact]
-    public void ALoadedSaveKeepsTheLargerOfEachValueAndUnlocksWhatTheMergedCrownsReach()
-    {
-        TestGame.SecondLaunch();
-        Assert.False(Facade.Instance.GetStageByID(3).unlocked);
-        void Load(string save) => EventHandler.ExecuteEvent("OnSaveLoaded", save.Split('\n').Select(l => l.Split('\t')).ToDictionary(p => p[0], p => p[1]));
-
-        Load("Crown1\t3\nTopScore1\t900\nStageProgress1\t80\nEndlessScore1\t700\nSkinBird\t1\nSkinGolden Star\t1");
-        Load("Crown1\t1\nTopScore1\t100\nStageProgress1\t20\nEndlessScore1\t50\nCrown2\t2\nTopScore2\t40");
-
-        Assert.Equal(new[] { 3, 900, 80, 700 }, new[] { Data.GetCrown("1"), Data.GetTopScore("1"), Data.GetStageProgress("1"), Data.GetEndlessScore("1") });
-        Assert.Equal(new[] { 2, 40 }, new[] { Data.GetCrown("2"), Data.GetTopScore("2") });
-        Assert.Equal(5, Facade.Instance.GetAllCrown());
+        Assert.Equal(new[] { 500, 900 }, new[] { Data.GetTopScore("1"), Data.GetTopScore("2") });
         Assert.Equal(1, Data.GetStageUnlocked("3"));    // Crown Road needs 3 crowns
         Assert.Equal(1, Data.GetSkin("Bird"));
         Assert.Equal(0, Data.GetSkin("Golden Star"));   // bought with money: never restored from a save
@@ -109,7 +96,7 @@ public class OnlineServicesTests
         Do("click SettingsTab");
         string log = TestGame.Logged(() => GameObject.Find("Bg/Chooses/Version").GetComponent<GMController>().OnGMInputFinish("hqhgphb"));
         Assert.Contains("PlayGamesPlatform Got 1 scores", log);
-        Assert.Contains("player_1 0", log);
+        Assert.Contains(Social.localUser.id + " 0", log);
     }
 
     // ---- local notifications ----

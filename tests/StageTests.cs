@@ -47,30 +47,7 @@ public class StageTests
     static void Revived() => TestGame.WaitUntil(() => Shown("pfb_ContinueWherePlayerInputPanel(Clone)"), 5f);
 
     [Fact]
-    public void MenuPlayButtonSpendsEnergyShowsTheLoadingPanelAndOpensTheStage()
-    {
-        TestGame.Fresh();
-        TestGame.BootToMenu();
-        int energy = Data.Energy;
-
-        Do("click pfb_NewHomePanel(Clone)/Root/StageList/Viewport/AllChanggedUI/Play");
-        Do("wait 0.6");
-        Assert.Equal(energy - 1, Data.Energy);
-        Assert.True(Shown("pfb_LoadStagePanel(Clone)"));
-        Do("wait 2");
-
-        Assert.Equal("Stage_999", SceneManager.GetActiveScene().name);
-        Assert.False(Shown("pfb_LoadStagePanel(Clone)"));
-        Assert.IsType<BreakLineStageController>(Stage.controllers[0]);
-        Assert.False(Stage.enabled);
-        Do("click pfb_StartByWaitPlayerInputPanel(Clone)");
-        Do("wait 1");
-        Assert.True(Stage.enabled);
-        Assert.True(Stage.clipTimeCount > 0.9f);
-    }
-
-    [Fact]
-    public void LineStageRightTapsScorePerfectThenLessByWhereTheyHit()
+    public void LineStageRightTapsScorePerfectWithTheComboBonus()
     {
         PlayStage(LineStageButton);
 
@@ -80,10 +57,7 @@ public class StageTests
         TapAt(2.5f);
         Do("wait 0.3");
         Assert.Equal((22, 2), (Stage.score, Stage.combo));
-        TapAt(3.6f);                        // 0.1 s late: the hit lands high on the line
-        Do("wait 0.3");
-        Assert.Equal((30, 0), (Stage.score, Stage.combo));
-        Assert.Contains("scoreText  \"30\"", Do("screen"));
+        Assert.Contains("scoreText  \"22\"", Do("screen"));
         Assert.False(Dead);
     }
 

@@ -56,8 +56,6 @@ namespace UnityEngine
             return Coroutines.Start(this, routine);
         }
 
-        public void StopAllCoroutines() => Coroutines.StopAll(this);
-
         public void Invoke(string methodName, float time) => EngineLoop.AddInvoke(this, methodName, time);
     }
 }

@@ -20,7 +20,6 @@ namespace UnityEngine.Events
 
         protected void Add(Delegate call) { L.Add(call); }
         protected void Remove(Delegate call) { L.RemoveAll(d => d.Equals(call)); }
-        public void RemoveAllListeners() { L.Clear(); }
 
         protected Delegate[] Snapshot() => L.ToArray();
 

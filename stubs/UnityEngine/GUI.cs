@@ -2,12 +2,7 @@
 // kept for the host's screen, and no GUI event ever clicks a button.
 namespace UnityEngine
 {
-    public enum TextAnchor
-    {
-        UpperLeft = 0, UpperCenter = 1, UpperRight = 2,
-        MiddleLeft = 3, MiddleCenter = 4, MiddleRight = 5,
-        LowerLeft = 6, LowerCenter = 7, LowerRight = 8
-    }
+    public enum TextAnchor { UpperLeft = 0, MiddleRight = 5 }
 
     public class GUIStyleState
     {

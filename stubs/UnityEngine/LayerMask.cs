@@ -22,8 +22,6 @@ namespace UnityEngine
 
         public static int NameToLayer(string layerName) => System.Array.IndexOf(s_Layers, layerName);
 
-        public static string LayerToName(int layer) => layer >= 0 && layer < 32 ? s_Layers[layer] ?? "" : "";
-
         public static int GetMask(params string[] layerNames)
         {
             int mask = 0;

@@ -119,7 +119,7 @@ namespace UnityEngine
         public Color color { get => m_Color; set => m_Color = value; }
     }
 
-    public enum FontStyle { Normal = 0, Bold = 1, Italic = 2, BoldAndItalic = 3 }
+    public enum FontStyle { Normal = 0, Bold = 1 }
 
     public struct CharacterInfo
     {

@@ -8,9 +8,7 @@ namespace UnityEngine
 
         public static float timeScale { get; set; } = 1f;
         public static float deltaTime => k_Frame * timeScale;
-        public static float unscaledDeltaTime => k_Frame;
         public static float time => (float)s_Time;
-        public static float unscaledTime => (float)s_Unscaled;
         public static float realtimeSinceStartup => (float)s_Unscaled;
         public static int frameCount { get; private set; }
 

@@ -11,14 +11,7 @@ namespace UnityEngine.Purchasing
 {
     public enum PurchaseFailureReason
     {
-        PurchasingUnavailable,
-        ExistingPurchasePending,
-        ProductUnavailable,
-        SignatureInvalid,
-        UserCancelled,
-        PaymentDeclined,
-        DuplicateTransaction,
-        Unknown
+        PaymentDeclined
     }
 
     public class ProductDefinition
@@ -286,8 +279,7 @@ namespace UnityEngine.Purchasing
     public enum Result
     {
         True,
-        False,
-        Unsupported
+        False
     }
 
     public class SubscriptionInfo
