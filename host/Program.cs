@@ -139,7 +139,7 @@ public static class GameHost
     }
 
     /// <summary>
-    /// The active objects as a tree, root objects in the order they were made, with the text of their Texts; then the labels OnGUI drew.
+    /// The active objects as a tree, less those under a disabled Canvas, root objects in the order they were made, with the text of their Texts; then the labels OnGUI drew.
     /// </summary>
     static string Screen()
     {
@@ -160,6 +160,13 @@ public static class GameHost
 
     static void Print(StringBuilder sb, Transform t, int depth)
     {
+        foreach (var canvas in t.GetComponents<Canvas>())
+        {
+            if (!canvas.enabled)
+            {
+                return;
+            }
+        }
         sb.Append(' ', depth * 2).Append(t.name);
         foreach (var text in t.GetComponents<UnityEngine.UI.Text>())
         {

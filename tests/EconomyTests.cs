@@ -287,6 +287,26 @@ public class EconomyTests
     }
 
     [Fact]
+    public void TheStoreOpensTheItemShopWhoseTabsEachShowOnlyTheirProducts()
+    {
+        TestGame.SecondLaunch();
+        const string Tabs = "pfb_BuyPlayerItemPanel(Clone)/TabCanvas/";
+        string Showing()
+        {
+            string screen = Do("screen");
+            return string.Join(",", new[] { "40hearts", "200diamonds", "30revive" }.Where(p => screen.Contains(" " + p + "\n")));
+        }
+
+        Click("StoreTab");
+        Click("pfb_StorePanelRoot(Clone)/ToBuyItemPanel");
+        Assert.Equal("40hearts", Showing());
+        Click(Tabs + "DiamondTab");
+        Assert.Equal("200diamonds", Showing());
+        Click(Tabs + "ReviveTab");
+        Assert.Equal("30revive", Showing());
+    }
+
+    [Fact]
     public void TheVipPanelOpensFromTheDailyOfferTheStoreTheMoneySkinAndTheVipSongCard()
     {
         TestGame.SecondLaunch();

@@ -184,16 +184,14 @@ public class OnlineServicesTests
         TestGame.SecondLaunch();
         var ads = AdsManager.Instance.GetComponent<AdsEvent>();
         var button = new GameObject("AdButton").transform;
-        ads.PushHeartStartTransf(button);
-        ads.PushHeartTargetTransf(button);
-        ads.PushReviveStartTransf(button);
-        ads.PushReviveTargetTransf(button);
+        const string Shop = "pfb_BuyPlayerItemPanel(Clone)/TabCanvas/";
         var placements = new (string id, Action show, (int diamond, int energy, int revive) reward)[]
         {
             ("r0", () => ads.ShowReward_GameOverPanel_20Diamonds(button), (20, 0, 0)),
-            ("r_free_diamonds", () => ads.ShowReward_FreeDiamonds(button), (30, 0, 0)),
-            ("r_free_heart", ads.ShowReward_FreeHearts, (0, 10, 0)),
-            ("r1", ads.ShowReward_BuyItemPanel_FreeRevive, (0, 0, 4)),
+            ("r_free_diamonds", () => Do("click pfb_RewardFreeDiamonds(Clone)"), (30, 0, 0)),
+            ("r_free_diamonds", () => { Do("click pfb_NewPlayerItemPanel(Clone)/Root/List/Diamond"); Do("click " + Shop + "DiamondCanvas/FreeDiamonds"); }, (30, 0, 0)),
+            ("r_free_heart", () => { Do("click " + Shop + "EnergyTab"); Do("click " + Shop + "EnergyCanvas/FreeHearts"); }, (0, 10, 0)),
+            ("r1", () => { Do("click " + Shop + "ReviveTab"); Do("click " + Shop + "ReviveCanvas/FreeRevive"); }, (0, 0, 4)),
             ("r_gameover_pop_btn_revive", () => ads.ShowReward_GameOverPanel_PopBtnRevive(button), (0, 0, 2)),
         };
 
@@ -315,6 +313,8 @@ public class OnlineServicesTests
     {
         TestGame.SecondLaunch();
         Do("click SettingsTab");
+        string log = TestGame.Logged(() => { for (int i = 0; i < 10; i++) Do("click Bg/Title"); });
+        Assert.Contains("[UPSDK] showRewardDebugView", log);
         GameObject.Find("Bg/Chooses/Version").GetComponent<GMController>().OnGMInputFinish("fps");
         Do("wait 2");
         Assert.EndsWith("GUI \"60.00\"\n", Do("screen"));
@@ -324,10 +324,6 @@ public class OnlineServicesTests
         string[] recorded = File.ReadAllLines(Directory.GetFiles(Path.Combine(Application.persistentDataPath, "Fps")).Max());
         Assert.NotEmpty(recorded);
         Assert.All(recorded, fps => Assert.Equal("60.00", fps));
-
-        new GameObject("AdsDebug").AddComponent<AdsDebug>();
-        string log = TestGame.Logged(() => { for (int i = 0; i < 10; i++) Do("click AdsDebug"); });
-        Assert.Contains("[UPSDK] showRewardDebugView", log);
     }
 
     // ---- net time and IP lookup: every request of the test run goes to a proxy on 127.0.0.1 ----
