@@ -70,6 +70,22 @@ public class StageTests
     }
 
     [Fact]
+    public void QuittingALoadedStageBeforeTheFirstTapGoesBackToTheMenuWithTheHeartRefunded()
+    {
+        TestGame.Fresh();
+        TestGame.BootToMenu();
+        Do("click pfb_NewHomePanel(Clone)/Root/StageList/Viewport/AllChanggedUI/Play");
+        Do("wait 3");
+        Assert.Equal(14, Data.Energy);
+
+        Do("click pfb_StartByWaitPlayerInputPanel(Clone)/QuitButton");
+        Do("wait 1");
+
+        Assert.Equal("Menu", SceneManager.GetActiveScene().name);
+        Assert.Equal(15, Data.Energy);
+    }
+
+    [Fact]
     public void LineStageRightTapsScorePerfectThenLessByWhereTheyHit()
     {
         PlayStage(LineStageButton);
