@@ -101,10 +101,10 @@ public class VIPPanel : MonoBehaviour
         }
 
         string money = SimpleLocalization.Instance.GetText("vip_tip_5");
-        // Only Arabic text goes through ArabicFixer, and the price is inserted after that.
-        money = SimpleLocalization.Instance.Language == SystemLanguage.Arabic ? ArabicFixer.Fix(money) : money;
         // vip_tip_5 is expected to carry a {0} placeholder for the price.
         money = string.Format(money, price);
+        // Only Arabic text goes through ArabicFixer, after the price is in (it would turn the placeholder's 0 into a Hindu digit).
+        money = SimpleLocalization.Instance.Language == SystemLanguage.Arabic ? ArabicFixer.Fix(money) : money;
         if (this.price != null)
         {
             this.price.text = money;

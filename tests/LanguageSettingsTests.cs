@@ -69,6 +69,33 @@ public class LanguageSettingsTests
     }
 
     [Fact]
+    public void TheVipOfferShowsTheStorePriceInEnglishFrenchAndArabic()
+    {
+        OpenSettings();
+        foreach (var (language, price) in new[] { ("English", "$7.99 per week."), ("French", "$7.99 par semaine."), ("Arabic", "\u0667.\u0669\u0669$") })
+        {
+            GameHost.Execute("click pfb_VIPPanelRoot(Clone)/CloseButton");
+            GameHost.Execute("click SettingsTab");
+            ChooseLanguage(language);
+            GameHost.Execute("click StoreTab");
+            GameHost.Execute("click pfb_StorePanelRoot(Clone)/ToVIP");
+            Assert.Contains(price, GameObject.Find("pfb_VIPPanelRoot(Clone)/price").GetComponent<Text>().text);
+        }
+    }
+
+    [Fact]
+    public void TheTermsAndPrivacyEntriesOpenTheirPages()
+    {
+        OpenSettings();
+        string log = TestGame.Logged(() =>
+        {
+            GameHost.Execute("click Bg/Terms");
+            GameHost.Execute("click Bg/Privacy");
+        });
+        Assert.Contains("OpenURL: https://docs.example/TOS.html\nOpenURL: https://docs.example/PP.html\n", log);
+    }
+
+    [Fact]
     public void ATextWhoseKeyIsMissingShowsError()
     {
         OpenSettings();
