@@ -47,6 +47,22 @@ public class StageTests
     static void Revived() => TestGame.WaitUntil(() => Shown("pfb_ContinueWherePlayerInputPanel(Clone)"), 5f);
 
     [Fact]
+    public void QuittingALoadedStageBeforeTheFirstTapGoesBackToTheMenuWithTheHeartRefunded()
+    {
+        TestGame.Fresh();
+        TestGame.BootToMenu();
+        Do("click pfb_NewHomePanel(Clone)/Root/StageList/Viewport/AllChanggedUI/Play");
+        Do("wait 3");
+        Assert.Equal(14, Data.Energy);
+
+        Do("click pfb_StartByWaitPlayerInputPanel(Clone)/QuitButton");
+        Do("wait 1");
+
+        Assert.Equal("Menu", SceneManager.GetActiveScene().name);
+        Assert.Equal(15, Data.Energy);
+    }
+
+    [Fact]
     public void LineStageRightTapsScorePerfectWithTheComboBonus()
     {
         PlayStage(LineStageButton);
