@@ -125,6 +125,19 @@ public static class GameHost
             case "key":
                 Device.Key((KeyCode)Enum.Parse(typeof(KeyCode), arg, true));
                 break;
+            case "drag":
+                int cut = arg.LastIndexOf(' ');
+                if (!Device.Drag(GameObject.Find(arg.Substring(0, cut)), float.Parse(arg.Substring(cut + 1), CultureInfo.InvariantCulture)))
+                {
+                    output = "nothing to drag: " + arg + "\n";
+                }
+                break;
+            case "type":
+                if (!Device.Type(arg))
+                {
+                    output = "nothing to type into\n";
+                }
+                break;
             case "screen":
                 output = Screen();
                 break;
@@ -160,6 +173,10 @@ public static class GameHost
 
     static void Print(StringBuilder sb, Transform t, int depth)
     {
+        if (Clipped(t))
+        {
+            return;
+        }
         sb.Append(' ', depth * 2).Append(t.name);
         foreach (var text in t.GetComponents<UnityEngine.UI.Text>())
         {
@@ -176,6 +193,19 @@ public static class GameHost
                 Print(sb, t.GetChild(i), depth + 1);
             }
         }
+    }
+
+    // an item of a list's content placed outside the list's viewport, which hides it (the pool parks cards there)
+    static bool Clipped(Transform t)
+    {
+        var list = t.parent == null ? null : t.parent.GetComponentInParent<UnityEngine.UI.ScrollRect>();
+        if (list == null || list.content != t.parent)
+        {
+            return false;
+        }
+        Vector3 p = list.viewport.InverseTransformPoint(t.position);
+        Rect view = list.viewport.rect;
+        return p.x < view.x || p.x > view.x + view.width || p.y < view.y || p.y > view.yMax;
     }
 
     static readonly System.Collections.Generic.List<GameObject> s_SceneObjects = new System.Collections.Generic.List<GameObject>();

@@ -236,12 +236,20 @@ public class EconomyTests
         var group = home.groupElementList.Single();
         Assert.Contains("crownNumText  \"3\"", Do("screen"));
         Assert.Equal((3, group.top), (group.id, group.ui.transform.localPosition.y));
-        home.transform.Find("Root/StageList/Viewport/Content").localPosition = new Vector3(0, 600);
-        home.OnScrollRectValueChange(Vector2.zero);            // the list's ScrollRect calls it as it scrolls
+        Do("drag StageList 600");
         Assert.InRange(Card<StageButtonUnlockByCrownUI>(3).transform.localPosition.y, group.buttom, group.top);
+        Do("drag StageList 5000");                             // the list's end shows the last song, not the first
+        Assert.Contains("nameText  \"Welcome Theme\"", Do("screen"));
+        Assert.DoesNotContain("nameText  \"VIP Lounge\"", Do("screen"));
+        Do("drag StageList -5000");
+        Assert.Contains("nameText  \"VIP Lounge\"", Do("screen"));
+        Assert.DoesNotContain("nameText  \"Welcome Theme\"", Do("screen"));
 
         Click("MusicListTab");
         Assert.Equal(new[] { "VIP Lounge", "Line Dance", "Snake Walk", "Crown Road", "Diamond Sky", "Ad Break" }, Listed());
+        Do("drag pfb_MusicListPanel(Clone) 5000");
+        Assert.Contains("nameText  \"Welcome Theme\"", Do("screen"));
+        Do("drag pfb_MusicListPanel(Clone) -5000");
         Click("pfb_MusicListPanel(Clone)/Tabs/Recommended");
         Assert.Equal(new[] { "Snake Walk", "Ad Break" }, Listed());
         Click("pfb_MusicListPanel(Clone)/Tabs/VIP");

@@ -31,6 +31,13 @@ public class OnlineServicesTests
         Do("wait 0.5");
     }
 
+    /// <summary>Ten quick taps on the settings panel's version label open the GM input, and the command is typed into it.</summary>
+    static void TypeGM(string command)
+    {
+        for (int i = 0; i < 10; i++) Do("click Bg/Chooses/Version");
+        Assert.Equal("", Do("type " + command));
+    }
+
     static string SavedGame => Path.Combine(Application.persistentDataPath, "SavedGames", "default");
 
     // ---- cloud save ----
@@ -107,7 +114,7 @@ public class OnlineServicesTests
         Assert.Equal("1234", scores.Single().formattedValue);
         Do("click pfb_GameOverPanel(Clone)/quitButton");
         Do("click SettingsTab");
-        string log = TestGame.Logged(() => GameObject.Find("Bg/Chooses/Version").GetComponent<GMController>().OnGMInputFinish("hqhgphb"));
+        string log = TestGame.Logged(() => TypeGM("hqhgphb"));
         Assert.Contains("PlayGamesPlatform Got 1 scores", log);
         Assert.Contains("player_1 0", log);
     }
@@ -283,13 +290,10 @@ public class OnlineServicesTests
     {
         TestGame.SecondLaunch();
         Do("click SettingsTab");
-        for (int i = 0; i < 10; i++) Do("click Bg/Chooses/Version");
-        Assert.True(Shown("Bg/Chooses/Version/GMInput"));
-        var gm = GameObject.Find("Bg/Chooses/Version").GetComponent<GMController>();
         int diamond = Data.Diamond, revive = Data.Resurrection;
 
         foreach (string command in new[] { "zs@100", "fhb@3", "qrjl", "endless@0", "dv@4", "jsqbcj", "hg2@5", "wd" })
-            gm.OnGMInputFinish(command);
+            TypeGM(command);
 
         Assert.False(Shown("Bg/Chooses/Version/GMInput"));
         Assert.Equal((diamond + 100, revive + 3, 7, 0, 4), (Data.Diamond, Data.Resurrection, Data.SignInCount, Data.Endless, BeatPoint.delay4Vibration));
@@ -315,7 +319,7 @@ public class OnlineServicesTests
     {
         TestGame.SecondLaunch();
         Do("click SettingsTab");
-        GameObject.Find("Bg/Chooses/Version").GetComponent<GMController>().OnGMInputFinish("fps");
+        TypeGM("fps");
         Do("wait 2");
         Assert.EndsWith("GUI \"60.00\"\n", Do("screen"));
         // a stage records the rate from its start to the player's death

@@ -70,6 +70,27 @@ namespace UnityEngine
 
         public static void Key(KeyCode key) { Input.AddKey(key); }
 
+        // A finger drags the list that the object is or lies in up by dy pixels (down when negative).
+        // False when the object is inactive or lies in no list.
+        public static bool Drag(GameObject go, float dy)
+        {
+            ScrollRect list = go == null ? null : go.GetComponentInParent<ScrollRect>();
+            if (list == null) return false;
+            list.Drag(dy);
+            return true;
+        }
+
+        // The keyboard types the text into the input field on screen (replacing what it held), then Done ends
+        // the edit: onEndEdit gets the text. False when no input field is on screen.
+        public static bool Type(string text)
+        {
+            var field = Object.FindObjectOfType<InputField>();
+            if (field == null) return false;
+            field.text = text;
+            field.onEndEdit.Invoke(field.text);
+            return true;
+        }
+
         // A press and release on a UI object, as the EventSystem delivers it: the selection moves to
         // the pressed Selectable (or is cleared), IPointerDownHandler then IPointerClickHandler run on
         // the nearest object up the hierarchy that has one (Button.onClick, Toggle flip).

@@ -191,8 +191,39 @@ namespace UnityEngine.UI
 
     public class InputField : Selectable
     {
+        [Serializable] public class SubmitEvent : UnityEvent<string> { }
+
         [SerializeField] string m_Text = "";
+        [SerializeField] SubmitEvent m_OnEndEdit = new SubmitEvent();
+
         public string text { get => m_Text; set => m_Text = value ?? ""; }
+        public SubmitEvent onEndEdit => m_OnEndEdit;
+    }
+
+    // A vertical list: a drag moves the content, a direct child of the viewport, and it settles within its
+    // ends; onValueChanged then gets the normalized position (y: 1 at the top, 0 at the bottom).
+    public class ScrollRect : UIBehaviour
+    {
+        [Serializable] public class ScrollRectEvent : UnityEvent<Vector2> { }
+
+        [SerializeField] RectTransform m_Content;
+        [SerializeField] RectTransform m_Viewport;
+        [SerializeField] ScrollRectEvent m_OnValueChanged = new ScrollRectEvent();
+
+        public RectTransform content => m_Content;
+        public RectTransform viewport => m_Viewport;
+
+        // the finger moves up by dy (down when negative), and the content with it
+        internal void Drag(float dy)
+        {
+            Rect view = m_Viewport.rect, c = m_Content.rect;
+            float top = view.yMax - c.yMax;
+            float bottom = Math.Max(top, view.yMin - c.yMin);
+            Vector3 p = m_Content.localPosition;
+            float y = Mathf.Clamp(p.y + dy, top, bottom);
+            m_Content.localPosition = new Vector3(p.x, y, p.z);
+            m_OnValueChanged.Invoke(new Vector2(0f, bottom == top ? 0f : (bottom - y) / (bottom - top)));
+        }
     }
 
     [RequireComponent(typeof(RectTransform))]
