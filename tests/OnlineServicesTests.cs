@@ -190,11 +190,9 @@ public class OnlineServicesTests
         ads.PushReviveTargetTransf(button);
         var placements = new (string id, Action show, (int diamond, int energy, int revive) reward)[]
         {
-            ("r0", () => ads.ShowReward_GameOverPanel_20Diamonds(button), (20, 0, 0)),
             ("r_free_diamonds", () => ads.ShowReward_FreeDiamonds(button), (30, 0, 0)),
             ("r_free_heart", ads.ShowReward_FreeHearts, (0, 10, 0)),
             ("r1", ads.ShowReward_BuyItemPanel_FreeRevive, (0, 0, 4)),
-            ("r_gameover_pop_btn_revive", () => ads.ShowReward_GameOverPanel_PopBtnRevive(button), (0, 0, 2)),
         };
 
         foreach (var placement in placements)
@@ -266,14 +264,19 @@ public class OnlineServicesTests
     // ---- share ----
 
     [Fact]
-    public void TheGameOverShareButtonSendsTheShareTextToNativeShare()
+    public void TheGameOverSharePopButtonSendsTheNewBestToNativeShare()
     {
         TestGame.SecondLaunch();
-        PlayAndFail();
+        Do(PlayLineDance);
+        Do("wait 3");
+        Do("click pfb_StartByWaitPlayerInputPanel(Clone)");
+        Do("wait 1.4");
+        Do("tap 540 960");
+        TestGame.WaitUntil(() => Shown("pfb_GameOverPanel(Clone)/sharePopButton"));
 
-        string log = TestGame.Logged(() => GameObject.Find("pfb_GameOverPanel(Clone)").GetComponentsInChildren<NativeShareScript>()[0].ShareBtnPress());
+        string log = TestGame.Logged(() => Do("click pfb_GameOverPanel(Clone)/sharePopButton"));
 
-        Assert.Contains("[NativeShare] Share title=Dot n Beat text=Amazing Game!! Let's play together!!https://share.example/app", log);
+        Assert.Contains(" text=New High Score:" + StageManager.Instance.score + "!! Can you Beat me like a Master of Rhythm?https://share.example/app", log);
     }
 
     // ---- GM commands and debug displays ----

@@ -302,4 +302,48 @@ public class StageTests
         Assert.Equal("Menu", SceneManager.GetActiveScene().name);
         Assert.False(Shown(GameOverPanel));
     }
+
+    [Fact]
+    public void EachGameOverPopButtonAsTheRotationShowsItGivesItsAdRewardOpensItsPanelOrTriesItsPurchase()
+    {
+        TestGame.Fresh();
+        // the saved pop-button rule; its first block offers both revive buttons once ads are removed (the default never offers infinite_revive)
+        PlayerPrefs.SetString("EndPopButtonConfig", "removead=revive&infinite_revive|spend=diamond&removead");
+        TestGame.BootToMenu();
+        Do("click " + LineStageButton);
+        void GameOver(int rotation)
+        {
+            Data.GameOverPopButtonWhileCount = rotation - 1;     // today's game overs before this one
+            Do("wait 3");
+            Do("click pfb_StartByWaitPlayerInputPanel(Clone)");
+            TestGame.WaitUntil(() => Shown(GameOverPanel + "/quitButton"));
+        }
+        string Click(string button) => TestGame.Logged(() => { Press(GameOverPanel + "/" + button); Do("wait 0.1"); });
+
+        GameOver(0);
+        int diamond = Data.Diamond;
+        Click("freeDiamondButton");
+        TestGame.WaitUntil(() => Data.Diamond == diamond + 20);
+        Click("subscriptionButton");
+        Assert.True(Shown("pfb_VIPPanelRoot(Clone)"));
+        Do("click pfb_VIPPanelRoot(Clone)/CloseButton");         // the wheel stays hidden while the VIP offer is up
+        foreach (var (rotation, button, product) in new[] { (3, "removePopupAdButton", "remove_popup_ad"), (6, "infinite3hPackageButton", "3h_package") })
+        {
+            Press(GameOverPanel + "/restartButtonGO");
+            GameOver(rotation);
+            Assert.Contains("[IAP] purchase of " + product + " failed: PaymentDeclined", Click(button));
+        }
+        Press(GameOverPanel + "/restartButtonGO");
+        GameOver(9);
+        Click("lotteryPopButton");
+        Assert.True(Shown("pfb_Lottery_Panel(Clone)"));
+
+        Data.RemovePopAds = 1;
+        Press(GameOverPanel + "/restartButtonGO");
+        GameOver(0);
+        int revive = Data.Resurrection;
+        Click("reviveAdButton");
+        TestGame.WaitUntil(() => Data.Resurrection == revive + 2);
+        Assert.Contains("[IAP] purchase of 1h_infinite_revive failed: PaymentDeclined", Click("revivePopButton"));
+    }
 }
