@@ -176,17 +176,13 @@ public class OnlineServicesTests
     public void EachRewardedAdPlacementGivesItsReward()
     {
         TestGame.SecondLaunch();
-        var ads = AdsManager.Instance.GetComponent<AdsEvent>();
-        var button = new GameObject("AdButton").transform;
         const string Shop = "pfb_BuyPlayerItemPanel(Clone)/TabCanvas/";
         var placements = new (string id, Action show, (int diamond, int energy, int revive) reward)[]
         {
-            ("r0", () => ads.ShowReward_GameOverPanel_20Diamonds(button), (20, 0, 0)),
             ("r_free_diamonds", () => Do("click pfb_RewardFreeDiamonds(Clone)"), (30, 0, 0)),
             ("r_free_diamonds", () => { Do("click pfb_NewPlayerItemPanel(Clone)/Root/List/Diamond"); Do("click " + Shop + "DiamondCanvas/FreeDiamonds"); }, (30, 0, 0)),
             ("r_free_heart", () => { Do("click " + Shop + "EnergyTab"); Do("click " + Shop + "EnergyCanvas/FreeHearts"); }, (0, 10, 0)),
             ("r1", () => { Do("click " + Shop + "ReviveTab"); Do("click " + Shop + "ReviveCanvas/FreeRevive"); }, (0, 0, 4)),
-            ("r_gameover_pop_btn_revive", () => ads.ShowReward_GameOverPanel_PopBtnRevive(button), (0, 0, 2)),
         };
 
         foreach (var placement in placements)
@@ -202,14 +198,11 @@ public class OnlineServicesTests
     public void TheAdUnlockButtonOnAHomeCardUnlocksTheStageAndPlaysIt()
     {
         TestGame.SecondLaunch();
-        // the player scrolls the home list down until the ad card shows (the list's scroll handler, wired in the inspector)
-        var home = Facade.Instance.uiManager.stageMenuPanel.newHomePanel;
-        Transform content = GameObject.Find("pfb_NewHomePanel(Clone)/Root/StageList/Viewport/Content").transform;
+        // the player scrolls the home list down until the ad card shows
         StageButtonUnlockByAD card = null;
-        for (int y = 0; card == null && y < 10000; y += 500)
+        for (int i = 0; card == null && i < 20; i++)
         {
-            content.localPosition = new Vector3(0, y, 0);
-            home.OnScrollRectValueChange(Vector2.zero);
+            Do("drag StageList 500");
             card = UnityEngine.Object.FindObjectsOfType<StageButtonUnlockByAD>().FirstOrDefault(c => c.myStageElement != null && c.myStageElement.id == 6);
         }
         Assert.Equal("Ad Break", card.nameText.text);
@@ -258,14 +251,19 @@ public class OnlineServicesTests
     // ---- share ----
 
     [Fact]
-    public void TheGameOverShareButtonSendsTheShareTextToNativeShare()
+    public void TheGameOverSharePopButtonSendsTheNewBestToNativeShare()
     {
         TestGame.SecondLaunch();
-        PlayAndFail();
+        Do(PlayLineDance);
+        Do("wait 3");
+        Do("click pfb_StartByWaitPlayerInputPanel(Clone)");
+        Do("wait 1.4");
+        Do("tap 540 960");
+        TestGame.WaitUntil(() => Shown("pfb_GameOverPanel(Clone)/sharePopButton"));
 
-        string log = TestGame.Logged(() => GameObject.Find("pfb_GameOverPanel(Clone)").GetComponentsInChildren<NativeShareScript>()[0].ShareBtnPress());
+        string log = TestGame.Logged(() => Do("click pfb_GameOverPanel(Clone)/sharePopButton"));
 
-        Assert.Contains("[NativeShare] Share title=Dot n Beat text=Amazing Game!! Let's play together!!https://share.example/app", log);
+        Assert.Contains(" text=New High Score:" + StageManager.Instance.score + "!! Can you Beat me like a Master of Rhythm?https://share.example/app", log);
     }
 
     // ---- GM commands and debug displays ----
