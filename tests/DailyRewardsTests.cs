@@ -137,8 +137,7 @@ public class DailyRewardsTests
         Assert.False(Shown(SignIn));
         int diamonds = Data.Diamond;
 
-        var receive = GameObject.Find("pfb_Welcome Back Panel(Clone)/Receive");
-        receive.GetComponent<AdsEvent>().ShowReward_DailyDiamonds(receive.transform);   // Receive's inspector call
+        Do("click pfb_Welcome Back Panel(Clone)/Receive");
         TestGame.WaitUntil(() => Data.Diamond == diamonds + 30);
         Do("click pfb_Welcome Back Panel(Clone)/OK");
         Assert.False(Shown("pfb_Welcome Back Panel(Clone)"));
