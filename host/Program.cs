@@ -1,7 +1,8 @@
 // The start, in Unity's place: builds the Setup scene as the player loads it, runs the frame loop, and stands in
-// for the phone, reading one command a line (wait S, tap X Y, click NAME, key NAME, screen, quit).
+// for the phone, reading one command a line (wait S, tap X Y, click NAME, key NAME, background S, notification, screen, quit).
 using System;
 using System.Globalization;
+using System.Linq;
 using System.Reflection;
 using System.Text;
 using UnityEngine;
@@ -123,12 +124,24 @@ public static class GameHost
                 }
                 break;
             case "key":
-                Device.Key((KeyCode)Enum.Parse(typeof(KeyCode), arg, true));
+                var key = (KeyCode)Enum.Parse(typeof(KeyCode), arg, true);
+                // a reward ad on screen takes the back key
+                if (key != KeyCode.Escape || !Polymer.PolyBaseApi.CloseRewardAdByBackKey())
+                {
+                    Device.Key(key);
+                }
+                break;
+            case "background":
+                Device.Background(float.Parse(arg, CultureInfo.InvariantCulture));
+                break;
+            case "notification":
+                output = Notification();
                 break;
             case "screen":
                 output = Screen();
                 break;
             case "quit":
+                Device.Leave();
                 Application.Quit();
                 break;
             default:
@@ -136,6 +149,34 @@ public static class GameHost
         }
         EngineLoop.Frame();
         return output;
+    }
+
+    /// <summary>
+    /// The app goes to the background (where the game schedules its notifications), the soonest scheduled notification
+    /// reaches the object it names, and a tap on it brings the app back; no time passes.
+    /// </summary>
+    static string Notification()
+    {
+        Device.Leave();
+        LocalNotification.Notification next = LocalNotification.Scheduled.OrderBy(n => n.time).FirstOrDefault();
+        if (next == null)
+        {
+            Device.Resume();
+            return "no notification scheduled\n";
+        }
+        if (next.repeat == TimeSpan.Zero)
+        {
+            LocalNotification.Scheduled.Remove(next);
+        }
+        else
+        {
+            next.time += next.repeat;
+        }
+        GameObject receiver = GameObject.Find(next.gameObjectName);
+        receiver.SendMessage("OnPushMsgReceive", next.eventId);
+        Device.Resume();
+        receiver.SendMessage("OnPushMsgClick", next.eventId);
+        return string.Empty;
     }
 
     /// <summary>

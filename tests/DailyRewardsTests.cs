@@ -88,7 +88,7 @@ public class DailyRewardsTests
     }
 
     [Fact]
-    public void LotterySpinGrantsThePrizeOfTheRollTripledByTheAdThenOffersTheNextSpin()
+    public void LotterySpinGrantsThePrizeOfTheRollTripledByTheAdWhereOfferedThenOffersTheNextSpin()
     {
         SecondLaunch(0);
         Do("click LotteryButton");
@@ -98,15 +98,19 @@ public class DailyRewardsTests
         Do("wait 7");
         var lottery = Facade.Instance.uiManager.lotteryPanel;
         int roll = int.Parse(lottery.percent.text);
+        Assert.InRange(roll, 0, 9999);
         Lottery prize = Resources.Load<LotteryConfig>("LotteryConfig").lotterieslist.Single(l => l.minpercent <= roll && roll <= l.maxpercent);
         Assert.True(Shown(Gift + "/Images/Image" + prize.nameid));
-        Assert.Equal("  x   " + prize.number, Facade.Instance.uiManager.getGiftPanel.Type.text);
-        Func<int> kept = () => prize.type == "0" ? Data.Energy : prize.type == "1" ? Data.Diamond : Data.Resurrection;
-        int before = kept();
+        bool hours = prize.type == "3" || prize.type == "4";     // unlimited revives (and hearts) for some hours
+        Assert.Equal("  x   " + prize.number + (hours ? "H" : ""), Facade.Instance.uiManager.getGiftPanel.Type.text);
+        Func<double> kept = () => prize.type == "0" ? Data.Energy : prize.type == "1" ? Data.Diamond : prize.type == "2" ? Data.Resurrection
+            : Math.Round((new DateTime(Facade.Instance.ExpirationTime4Revive) - DateTime.Now).TotalHours, 2);
+        double before = hours ? 0 : kept();
+        int times = Shown(Gift + "/triple") ? 3 : 1;
 
-        Do("click " + Gift + "/triple");
+        Do("click " + Gift + (times == 3 ? "/triple" : "/receive"));
         Do("wait 1");
-        Assert.Equal(before + 3 * prize.number, kept());
+        Assert.Equal(before + times * prize.number, kept());
         Assert.False(Shown(Gift));
         Assert.True(Shown(Wheel + "/Second"));
         Assert.Equal(1, Data.LotteryCounr1Day);
@@ -162,7 +166,9 @@ public class DailyRewardsTests
 
         Do("click " + LoginMission + "/GetBonusButton");
         Assert.Equal(diamonds + 20, Data.Diamond);
+        int days = Data.DayCount;
         Relaunch();
+        Assert.Equal(days, Data.DayCount);                   // the same day is not counted twice
         Do("click MissionsTab");
         Assert.Contains("ProssageText  \"1/1\"", Do("screen"));
         Do("click " + LoginMission + "/GetBonusButton");

@@ -115,7 +115,7 @@ public class OnlineServicesTests
     // ---- local notifications ----
 
     [Fact]
-    public void QuittingSchedulesTheEnergyAndDailyNotificationsAndTheNextLaunchCancelsThem()
+    public void QuittingSchedulesTheEnergyAndDailyNotificationsTheNextLaunchCancelsThemAndATapOnOneIsCounted()
     {
         // installed three days ago, the last energy notification two days ago, 5 hearts left
         TestGame.Fresh();
@@ -147,6 +147,12 @@ public class OnlineServicesTests
         LocalNotification.Scheduled.AddRange(scheduled);
         TestGame.BootToMenu();
         Assert.Empty(LocalNotification.Scheduled);
+
+        // left again, the soonest notification arrives and is tapped: the energy one, unless the 18:00 one comes first
+        string log = TestGame.Logged(() => Do("notification"));
+        string shown = energy.time < daily.time ? "heart HeartReply=English" : "loginreward Type=Reward";
+        Assert.Contains("LogEvent new_pushpop_" + shown, log);
+        Assert.Contains("LogEvent new_pushclick_" + shown, log);
     }
 
     // ---- analytics ----

@@ -188,7 +188,7 @@ public class StageTests
     }
 
     [Fact]
-    public void PauseFreezesTheStageContinueResumesAndQuitGoesToTheMenu()
+    public void PauseFreezesTheStageContinueResumesLeavingTheAppPausesAndQuitGoesToTheMenu()
     {
         PlayStage(LineStageButton);
         TapAt(1.5f);
@@ -202,7 +202,7 @@ public class StageTests
         Do("wait 0.5");
         Assert.True(Stage.clipTimeCount > clip);
 
-        Do("click pfb_StageControllerInputListener(Clone)/Root/PauseButton");
+        Do("background 1");
         Do("click pfb_StagePanelPausePanel(Clone)/QuitButton");
         Do("wait 1");
         Assert.Equal("Menu", SceneManager.GetActiveScene().name);
@@ -214,7 +214,6 @@ public class StageTests
     public void DeathThenReviveByItemByAdAndByDiamondsEachPlaysOnFromTheRevivePoint()
     {
         PlayStage(LineStageButton);
-        var adsEvent = AdsManager.Instance.GetComponent<AdsEvent>();
         void DieAfterTheRevivePoint()
         {
             Do("wait 4");                   // no tap at 4.5 s
@@ -248,7 +247,12 @@ public class StageTests
         PlaysOn();
 
         DieAfterTheRevivePoint();
-        adsEvent.OnAbandon_GameOverPanel_FreeReive();   // the ad closed before its reward
+        Press(RevivePanel + "/continueByRewardButton");
+        Do("key Escape");                               // the ad closed before its reward
+        Data.Diamond = 10;
+        Press(RevivePanel + "/continueByDiamondButton");
+        Assert.True(Shown("pfb_BuyPlayerItemPanel(Clone)/TabCanvas/DiamondCanvas/200diamonds"));
+        Do("click pfb_BuyPlayerItemPanel(Clone)/TabCanvas/CloseButton");
         Data.Diamond = 25;
         Press(RevivePanel + "/continueByDiamondButton");
         Revived();

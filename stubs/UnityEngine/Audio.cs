@@ -28,7 +28,7 @@ namespace UnityEngine
         float stoppedPos;     // position kept while not playing (set by time, Pause)
         float oneShotEnd = -1f;
 
-        static float Now => Time.realtimeSinceStartup;
+        static float Now => Time.unscaledTime;
 
         public AudioClip clip { get => m_Clip; set => m_Clip = value; }
         public float volume { get => m_Volume; set => m_Volume = Mathf.Clamp01(value); }

@@ -38,8 +38,7 @@ namespace UnityEngine
             if (!s_FirstFrameDone)
             {
                 s_FirstFrameDone = true;
-                foreach (var mb in s_Behaviours.ToArray())
-                    if (Live(mb)) Messages.Send(mb, "OnApplicationFocus", true);
+                SendAll("OnApplicationFocus", true);
             }
             foreach (var mb in s_Behaviours.ToArray())
                 if (mb.m_Started && Live(mb) && mb.m_Enabled) Messages.Send(mb, "Update");
@@ -104,6 +103,13 @@ namespace UnityEngine
         {
             int i = list.FindIndex(x => ReferenceEquals(x, item));
             if (i >= 0) list.RemoveAt(i);
+        }
+
+        // a message of the application (focus, pause) to every script on an active object
+        internal static void SendAll(string message, bool value)
+        {
+            foreach (var mb in s_Behaviours.ToArray())
+                if (Live(mb)) Messages.Send(mb, message, value);
         }
 
         internal static bool Live(Component c) => !c.m_Destroyed && c.m_GameObject.activeInHierarchy;

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.GameObject: components, active state, layer, tag, Find.
+// Stand-in for UnityEngine.GameObject: components, active state, layer, tag, Find, SendMessage.
 using System;
 using System.Collections.Generic;
 using UnityEngine.SceneManagement;
@@ -149,6 +149,13 @@ namespace UnityEngine
                     foreach (var c in t.m_GameObject.m_Components)
                         if (c is T x) return x;
             return default;
+        }
+
+        // the method on every script of the object (how the phone's native side calls the game: UnitySendMessage)
+        public void SendMessage(string methodName, object value)
+        {
+            foreach (var c in m_Components.ToArray())
+                if (c is MonoBehaviour mb) Messages.Send(mb, methodName, value);
         }
 
         // active objects only; a name with '/' is a path from a root object

@@ -70,6 +70,30 @@ namespace UnityEngine
 
         public static void Key(KeyCode key) { Input.AddKey(key); }
 
+        // The app goes to the background (Home, or closed from the task list): it loses focus, then pauses.
+        public static void Leave()
+        {
+            EngineLoop.SendAll("OnApplicationFocus", false);
+            EngineLoop.SendAll("OnApplicationPause", true);
+        }
+
+        // The app comes back: it resumes, then has focus.
+        public static void Resume()
+        {
+            EngineLoop.SendAll("OnApplicationPause", false);
+            EngineLoop.SendAll("OnApplicationFocus", true);
+        }
+
+        // The app in the background for the given seconds: no frames run, and the seconds pass on the
+        // machine's clock, which the game reads as DateTime.Now (so this takes that long), and on realtimeSinceStartup.
+        public static void Background(float seconds)
+        {
+            Leave();
+            System.Threading.Thread.Sleep(System.TimeSpan.FromSeconds(seconds));
+            Time.Away(seconds);
+            Resume();
+        }
+
         // A press and release on a UI object, as the EventSystem delivers it: the selection moves to
         // the pressed Selectable (or is cleared), IPointerDownHandler then IPointerClickHandler run on
         // the nearest object up the hierarchy that has one (Button.onClick, Toggle flip).

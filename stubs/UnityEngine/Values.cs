@@ -27,12 +27,12 @@ namespace UnityEngine
         public Bounds(Vector3 center, Vector3 size) { this.center = center; this.size = size; }
     }
 
-    // Seeded the same way at every start (and on EngineLoop.Reset), so runs repeat like the clock does.
+    // Seeded from the clock at every start (and on EngineLoop.Reset), as the engine does, so draws differ from launch to launch.
     public static class Random
     {
-        static System.Random rng = new System.Random(0);
+        static System.Random rng = new System.Random((int)DateTime.Now.Ticks);
 
-        static Random() { EngineLoop.Resetting += () => rng = new System.Random(0); }
+        static Random() { EngineLoop.Resetting += () => rng = new System.Random((int)DateTime.Now.Ticks); }
 
         public static int Range(int minInclusive, int maxExclusive) =>
             maxExclusive <= minInclusive ? minInclusive : rng.Next(minInclusive, maxExclusive);

@@ -1,4 +1,5 @@
-// Stand-in for the UPSDK ad SDK (Polymer): ads are always ready; showing one reports it opened, rewarded (reward ads) and closed through the UPSDK callbacks, one frame apart.
+// Stand-in for the UPSDK ad SDK (Polymer): ads are always ready; showing one reports it opened, rewarded (reward ads) and closed through the UPSDK callbacks, one frame apart;
+// a reward ad stays on screen for half a second first, and the phone's back key closes it then without the reward.
 using System;
 using System.Collections;
 using UnityEngine;
@@ -95,14 +96,43 @@ namespace Polymer
         public static void showRewardAd(string cpCustomId)
         {
             Debug.Log("[UPSDK] showRewardAd " + cpCustomId);
-            UPSDKCallbacks.Later(
-                () =>
-                {
-                    Call(UPSDK.UPRewardWillOpenCallback, cpCustomId, "will open");
-                    Call(UPSDK.UPRewardDidOpenCallback, cpCustomId, "did open");
-                },
-                () => Call(UPSDK.UPRewardDidGivenCallback, cpCustomId, "did given"),
-                () => Call(UPSDK.UPRewardDidCloseCallback, cpCustomId, "did close"));
+            UPSDKCallbacks.Play(ShowReward(cpCustomId));
+        }
+
+        /// <summary>
+        /// True while a reward ad is on screen.
+        /// </summary>
+        static bool rewardOnScreen;
+
+        /// <summary>
+        /// The reward ad is on screen from the call and stays half a second after it opened; closed before then, it gives no reward.
+        /// </summary>
+        static IEnumerator ShowReward(string cpCustomId)
+        {
+            rewardOnScreen = true;
+            yield return null;
+            Call(UPSDK.UPRewardWillOpenCallback, cpCustomId, "will open");
+            Call(UPSDK.UPRewardDidOpenCallback, cpCustomId, "did open");
+            float end = Time.unscaledTime + 0.5f;
+            while (rewardOnScreen && Time.unscaledTime < end)
+                yield return null;
+            if (rewardOnScreen)
+            {
+                rewardOnScreen = false;
+                Call(UPSDK.UPRewardDidGivenCallback, cpCustomId, "did given");
+                yield return null;
+            }
+            Call(UPSDK.UPRewardDidCloseCallback, cpCustomId, "did close");
+        }
+
+        /// <summary>
+        /// The phone's back key: closes the reward ad on screen before its reward; false when none is on screen.
+        /// </summary>
+        public static bool CloseRewardAdByBackKey()
+        {
+            bool closed = rewardOnScreen;
+            rewardOnScreen = false;
+            return closed;
         }
 
         public static void showIntersitialAd(string cpPlaceId)
@@ -143,13 +173,18 @@ namespace Polymer
         /// </summary>
         internal static void Later(params Action[] steps)
         {
+            Play(Run(steps));
+        }
+
+        internal static void Play(IEnumerator routine)
+        {
             if (callbacks == null)
             {
                 GameObject go = new GameObject("UPSDKCallbacks");
                 DontDestroyOnLoad(go);
                 callbacks = go.AddComponent<UPSDKCallbacks>();
             }
-            callbacks.StartCoroutine(Run(steps));
+            callbacks.StartCoroutine(routine);
         }
 
         static IEnumerator Run(Action[] steps)
