@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Text.Json.Nodes;
 using UnityEngine;
 using Xunit;
@@ -50,13 +49,6 @@ public class DailyRewardsTests
         Do("click pfb_StageControllerInputListener(Clone)/Root/PauseButton");
         Do("click pfb_StagePanelPausePanel(Clone)/QuitButton");
         Do("wait 1");
-    }
-
-    /// <summary>The phone sends the game to the background or brings it back (Unity tells every script).</summary>
-    static void Focus(bool focus)
-    {
-        foreach (var mb in UnityEngine.Object.FindObjectsOfType<MonoBehaviour>())
-            mb.GetType().GetMethod("OnApplicationFocus", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)?.Invoke(mb, new object[] { focus });
     }
 
     /// <summary>A saved time (ticks), a day earlier.</summary>
@@ -226,10 +218,10 @@ public class DailyRewardsTests
         Data.ShouldShowVIPPanel = 0;
         Data.pushheartcount1day = 1;
 
-        Focus(false);
+        Device.Leave();
         Data.FinalLogTime = DayBefore(Data.FinalLogTime);   // the night passes in the background
         Data.PauseTimes = DayBefore(Data.PauseTimes);
-        Focus(true);
+        Device.Resume();
 
         Assert.Equal((days + 1, 0, 0, 1, 0), (Data.DayCount, Data.RewardCount4Day, Data.PopVIPPanel1Day, Data.ShouldShowVIPPanel, Data.pushheartcount1day));
     }
