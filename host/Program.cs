@@ -190,6 +190,7 @@ public static class GameHost
         return string.Empty;
     }
 
+    /// <summary>
     /// The active objects as a tree, less those under a disabled Canvas, root objects in the order they were made, with the text of their Texts; then the labels OnGUI drew.
     /// </summary>
     static string Screen()

@@ -87,7 +87,7 @@ namespace UnityEngine
             var field = Object.FindObjectOfType<InputField>();
             if (field == null) return false;
             field.text = text;
-            field.onEndEdit.Invoke(field.text);
+            Execute(() => field.onEndEdit.Invoke(field.text));
             return true;
         }
 
