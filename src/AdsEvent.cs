@@ -41,8 +41,7 @@ public class AdsEvent : MonoBehaviour {
 	}
 
 	public void OnDidGiven_GameOverPanel_20Diamonds () {
-		// The animation flies toward the energy icon, not the diamond target saved by the request.
-		Facade.Instance.OnDidGive_FreeDiamonds (m_DiamondStartTransf, Facade.Instance.PlayerItemPanelEnergyImageTransf, 20);
+		Facade.Instance.OnDidGive_FreeDiamonds (m_DiamondStartTransf, m_DiamondTargetTransf, 20);
 	}
 
 	public void PushDiamondStartTransf (Transform start) {

@@ -99,6 +99,7 @@ public class AdsManager : MonoBehaviour
             {
                 Debug.Log("[AdsManager]CallError :" + e.Message);
                 PushEventButton.PushEvent(PushEventButton.PushEventType.ADS_SHOW_ERROR.ToString(), new Dictionary<string, string>() { { "info", e.Message } });
+                CallByADClose();
                 EventHandler.ExecuteEvent("OnShowADFinish");
             }
         }
