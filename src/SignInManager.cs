@@ -52,9 +52,7 @@ public class SignInManager:MonoBehaviour
         // Once seven days are signed the panel stays hidden, and a new calendar day opens the
         // lottery panel instead.
         if (getSignCount () >= 7) {
-            // DayOfYear alone does not see a year change: a last sign on day 365 never compares as
-            // earlier than day 1.
-            if (Facade.Instance.finalSignInTime.DayOfYear < System.DateTime.Now.DayOfYear) {
+            if (Facade.Instance.finalSignInTime.Date < System.DateTime.Now.Date) {
                 Facade.Instance.playerData.SignInCount += 1;
                 Facade.Instance.LotteryTimeReset ();
                 Facade.Instance.ShowLotteryPanel (false);
@@ -84,7 +82,7 @@ public class SignInManager:MonoBehaviour
             closeBtn.gameObject.SetActive(true);
             claimBtn.gameObject.SetActive(false);
         }
-        else if(getFinalSignInTime().DayOfYear<dateTime.DayOfYear){
+        else if(getFinalSignInTime().Date<dateTime.Date){
             int index = getSignCount () % 7;
             rewardList [index].ChangeState (true, true);
             for (int i = 0; i != index; i++) {
@@ -96,7 +94,7 @@ public class SignInManager:MonoBehaviour
             closeBtn.gameObject.SetActive(false);
             claimBtn.gameObject.SetActive(true);
         }
-        else if(getFinalSignInTime().DayOfYear==dateTime.DayOfYear){
+        else if(getFinalSignInTime().Date==dateTime.Date){
             int index = (getSignCount()-1)%7;
             rewardList [index].ChangeState (true, false);
             for (int i = 0; i != index; i++) {

@@ -62,6 +62,15 @@ public class DailyRewardsTests
         Do("click pfb_VIPPanelRoot(Clone)/CloseButton");
     }
 
+    /// <summary>The sign-in count days were signed, the last late on New Year's Eve; in the new year the player comes back from a song.</summary>
+    static void SignedLateLastYearBackFromASong(int count)
+    {
+        FirstLaunch();
+        Data.SignInCount = count;
+        Facade.Instance.finalSignInTime = new DateTime(DateTime.Now.Year - 1, 12, 31, 20, 0, 0);
+        PlayAndQuitToMenu();
+    }
+
     [Fact]
     public void SignInComesUpBackFromTheFirstSongGivesDayOneTheAdDoublesItAndItIsRefusedUntilTheNextDay()
     {
@@ -90,6 +99,24 @@ public class DailyRewardsTests
         int energy = Data.Energy;
         Do("click " + SignIn + "/Claim");
         Assert.Equal((2, energy + 5), (Data.SignInCount, Data.Energy));
+    }
+
+    [Fact]
+    public void SignedLateLastYearTheNextDayIsOfferedForClaimInTheNewYear()
+    {
+        SignedLateLastYearBackFromASong(1);
+        Assert.True(Shown(SignIn + "/Days/Day2/todayMark"));
+        Assert.False(Shown(SignIn + "/Days/Day3/todayMark"));
+        Assert.True(Shown(SignIn + "/Claim"));
+        Assert.False(Shown(SignIn + "/Close"));
+    }
+
+    [Fact]
+    public void SevenDaysSignedTheLastLateLastYearTheNewYearOpensTheLotteryWheel()
+    {
+        SignedLateLastYearBackFromASong(7);
+        Assert.True(Shown(Wheel));
+        Assert.Equal(8, Data.SignInCount);
     }
 
     [Fact]
