@@ -26,8 +26,7 @@ public static class Vibration
         {
             vibrator = currentActivity.Call<AndroidJavaObject>("getSystemService", "vibrator");
             inited = true;
-            // The behaviour that counts down delayed vibrations is created here, so VibrateDelay
-            // needs Init to have run first.
+            // The behaviour that counts down delayed vibrations is created here.
             vb = new GameObject("VibrationBehaviour").AddComponent<VibrationBehaviour>();
         }
     }
@@ -40,13 +39,16 @@ public static class Vibration
             return;
         if (!inited)
             Init();
-        vibrator.Call(vibrate);
+        // Android's vibrator takes a duration; half a second, as Unity's own Handheld.Vibrate.
+        vibrator.Call(vibrate, 500L);
     }
 
     public static void VibrateDelay(long milliseconds, int delayFrame)
     {
         // Only the frame count is queued. When it runs out, VibrationBehaviour fires a fixed 15 ms
         // vibration, so delayFrame must be 1 or more to ever fire.
+        if (!inited)
+            Init();
         vb.countList.Add(delayFrame);
     }
 
