@@ -164,9 +164,8 @@ public class LotteryPanel : MonoBehaviour {
         isrotate = false;
         CloseButton.gameObject.SetActive(false);
         // LotteryTime holds DateTime ticks as text, and long.Parse throws if it is empty or not
-        // numeric. Only the day of year is compared, so a stored date from late in the previous
-        // year counts as later than today.
-        if ( new System.DateTime(long.Parse(Facade.Instance.playerData.LotteryTime)).DayOfYear <= System.DateTime.Now.DayOfYear)
+        // numeric.
+        if ( new System.DateTime(long.Parse(Facade.Instance.playerData.LotteryTime)).Date <= System.DateTime.Now.Date)
         {
             Facade.Instance.playerData.LotteryTime = System.DateTime.Now.Ticks.ToString();
         }
@@ -227,7 +226,7 @@ public class LotteryPanel : MonoBehaviour {
         isrotate = false;
         CloseButton.gameObject.SetActive(false);
 
-        if (new System.DateTime(long.Parse(Facade.Instance.playerData.LotteryTime)).DayOfYear <= System.DateTime.Now.DayOfYear)
+        if (new System.DateTime(long.Parse(Facade.Instance.playerData.LotteryTime)).Date <= System.DateTime.Now.Date)
         {
             Facade.Instance.playerData.LotteryTime = System.DateTime.Now.Ticks.ToString();
         }
@@ -363,7 +362,7 @@ public class LotteryPanel : MonoBehaviour {
             }
             GiftUI t = GameObject.Instantiate(gifts, giftparents.GetChild(i)).GetComponent<GiftUI>();
             t.name = log.nameid;
-            giftUIs.Add(gifts);
+            giftUIs.Add(t);
         }
         if (giftUIs.Count == 8) {
             for (int i = 0; i < 8; i++) {
@@ -488,14 +487,17 @@ public class LotteryPanel : MonoBehaviour {
                     } else {
                         if (!waitSync) {
                             waitSync = true;
-                            NetTime.Instance.onRequestFinish += (r, sync) => {
+                            System.Action<bool, bool> onSync = null;
+                            onSync = (r, sync) => {
                                 if (sync) {
                                     Facade.Instance.LotteryTimeReset();
                                 } else {
                                     PushEventButton.PushEvent(PushEventButton.PushEventType.ClickLottery_Fialed.ToString(), new System.Collections.Generic.Dictionary<string, string>() { { "r", r ? "用户改时间了" : "获取失败" } });
                                 }
                                 waitSync = false;    
+                                NetTime.Instance.onRequestFinish -= onSync;
                             };
+                            NetTime.Instance.onRequestFinish += onSync;
                         }
                     }
                 }
