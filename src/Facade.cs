@@ -1382,7 +1382,7 @@ public class Facade : MonoBehaviour {
                 isFinish = false;
                 failedLog = SimpleLocalization.Instance.GetTextFixArabic("Net-connection\u00A0failed,\u00A0please\u00A0try\u00A0later.");
                 // A failed download refunds the energy taken to start the stage.
-                if (useEnergyPlay)
+                if (HeartIsExpiration && useEnergyPlay)
                 {
                     EnergyUP(1);
                 }
@@ -4102,9 +4102,8 @@ public class Facade : MonoBehaviour {
         };
         Instantiate(Instance.ResourcesLoad<GameObject>("IAP Listener"));
 
-        // A login on a different day of the year resets the daily counters. Comparing only
-        // DayOfYear means two logins exactly one year apart count as the same day.
-        if (new DateTime(long.Parse(playerData.FinalLogTime)).DayOfYear != DateTime.Now.DayOfYear)
+        // A login on a different day resets the daily counters.
+        if (new DateTime(long.Parse(playerData.FinalLogTime)).Date != DateTime.Now.Date)
         {
             if (LogEnabled)
             {
@@ -4264,7 +4263,7 @@ public class Facade : MonoBehaviour {
     public bool IsInstallDay
     {
         get {
-            if (InstallTime.DayOfYear == DateTime.Now.DayOfYear)
+            if (InstallTime.Date == DateTime.Now.Date)
             {
                 return true;
             }
@@ -4877,7 +4876,7 @@ public class Facade : MonoBehaviour {
         {
             UpdateFinalLoginTime();
         }
-        else if (new DateTime(long.Parse(playerData.FinalLogTime)).DayOfYear != DateTime.Now.DayOfYear)
+        else if (new DateTime(long.Parse(playerData.FinalLogTime)).Date != DateTime.Now.Date)
         {
             if (LogEnabled)
             {

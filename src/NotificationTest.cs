@@ -74,8 +74,8 @@ public class NotificationTest : MonoBehaviour
         if (!focus)
         {
             // On leaving the app: -1 delay disables the notice, and at most one is scheduled per
-            // day of year since the last counted one.
-            if (delay == -1 || di.DayOfYear == now.DayOfYear)
+            // calendar day since the last counted one.
+            if (delay == -1 || di.Date == now.Date)
             {
                 Debug.Log("break energyPush");
                 playerData.EnergyExpectPushFinishTime = "0";
@@ -100,7 +100,7 @@ public class NotificationTest : MonoBehaviour
 
             // On return the notice counts as delivered only if its fire time has passed and no
             // other counted notice landed on the same day; the pending mark is cleared either way.
-            if (di.DayOfYear != now.DayOfYear && now > expect)
+            if (di.Date != now.Date && now > expect)
             {
                 playerData.EnergyPushFinishTime = playerData.EnergyExpectPushFinishTime;
                 Debug.Log("上一次的满心push 成功");
@@ -130,7 +130,7 @@ public class NotificationTest : MonoBehaviour
         {
             //签到 || (钻石 && 没领过) || VIP（不管领没领）
             #region sign logic
-            if (Facade.Instance.finalSignInTime.DayOfYear != now.DayOfYear && Facade.Instance.finalSignInTime < now)
+            if (Facade.Instance.finalSignInTime.Date != now.Date && Facade.Instance.finalSignInTime < now)
             {
                 playerData.FinalSignPushDateTime = now.Ticks.ToString();
                 if (first)
@@ -161,7 +161,7 @@ public class NotificationTest : MonoBehaviour
                 }
             }
             #endregion
-            else if((new DateTime(long.Parse(playerData.FinalWelcomeDiamondDateTime)).DayOfYear != now.DayOfYear
+            else if((new DateTime(long.Parse(playerData.FinalWelcomeDiamondDateTime)).Date != now.Date
                 && new DateTime(long.Parse(playerData.FinalWelcomeDiamondDateTime)) < now))
             {
                 if(SceneManager.GetActiveScene().name != "Menu")
@@ -199,7 +199,7 @@ public class NotificationTest : MonoBehaviour
         DateTime pause = new DateTime(long.Parse(playerData.PauseTimes));
 
         DateTime now = DateTime.Now;
-        if (now.DayOfYear != pause.DayOfYear && focus)
+        if (now.Date != pause.Date && focus)
         {
             playerData.pushheartcount1day = 0;
             playerData.pushlogincount1day = 0;
@@ -234,7 +234,7 @@ public class NotificationTest : MonoBehaviour
             diff = -diff;
         // On return the daily check runs only after more than 5 minutes away or on a new day; e.g.
         // a 4-minute gap on the same day skips it.
-        if (!focus || (diff > TimeSpan.FromMinutes(5).Ticks || pause.DayOfYear != now.DayOfYear))
+        if (!focus || (diff > TimeSpan.FromMinutes(5).Ticks || pause.Date != now.Date))
         {
             // Eight or more days since FinalLogTime marks a returning old user, whose panel is
             // shown ahead of sign-in.
