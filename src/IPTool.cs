@@ -49,12 +49,12 @@ public class IPTool : MonoBehaviour
                 {
                     Debug.LogWarning("CountryCode :" + onlyCountryCode);
                 }
-                // If parsing throws, the callback is never called, so callers must not wait on it.
                 action(true, onlyCountryCode);
             }
             catch
             {
                 Debug.LogWarning("IPJsonData FromJson Failed");
+                action(false, "null");
 
             }
         }

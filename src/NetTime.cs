@@ -83,6 +83,7 @@ public class NetTime : MonoBehaviour
 
     IEnumerator GetServerTime(Action<bool, DateTime> afterAction)
     {
+        requesting = true;
         yield return null;
         var NowDate = DateTime.Now;
         var success = false;
@@ -103,7 +104,7 @@ public class NetTime : MonoBehaviour
                     // month, day, hour, minute and seconds. The seconds may be fractional, so they
                     // are added as a double.
                     var t = wta.datetime.Replace(wta.utc_offset, string.Empty).Split('-', ':', 'T');
-                    NowDate = new DateTime(int.Parse(t[0]), int.Parse(t[1]), int.Parse(t[2]), int.Parse(t[3]), int.Parse(t[4]), 0).AddSeconds(double.Parse(t[5]));
+                    NowDate = new DateTime(int.Parse(t[0]), int.Parse(t[1]), int.Parse(t[2]), int.Parse(t[3]), int.Parse(t[4]), 0).AddSeconds(double.Parse(t[5], System.Globalization.CultureInfo.InvariantCulture));
                     success = true;
                     Debug.Log(NowDate);
                 }
@@ -196,10 +197,7 @@ public class NetTime : MonoBehaviour
                                 }
                                 timeOffsetInited = true;
                             }
-                            else
-                            {
-                                NowDate = NowDate - timeOffset;
-                            }
+                            NowDate = NowDate - timeOffset;
                         }
                         catch
                         {
@@ -217,6 +215,7 @@ public class NetTime : MonoBehaviour
         // DateTime.Now.
         success = true;
         NowDate = DateTime.Now;
+        requesting = false;
         afterAction.Invoke(success, NowDate);
     }
 }
