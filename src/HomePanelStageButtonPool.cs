@@ -82,6 +82,10 @@ public class HomePanelStageButtonPool : MonoBehaviour
                 case Stage.UnlockType.AD:
                     sb = Instantiate(Facade.Instance.ResourcesLoad<StageButtonUnlockByAD>("pfb_StageButtonUnlcokByADHot"), contentNode);
                     break;
+                case Stage.UnlockType.VIP:
+                    sb = Instantiate(Facade.Instance.ResourcesLoad<StageButtonUnlockByVIPUI>("pfb_StageButtonUnlcokByVIP"), contentNode);
+                    sb.rec = true;
+                    break;
                 default:
                     break;
             }
@@ -479,7 +483,7 @@ public class HomePanelStageButtonPool : MonoBehaviour
                     if (!state.stageButtonUI.rec)
                     {
                         state.stageButtonUI.transform.localPosition = new Vector3(2000, 0);
-                        unlockedVIPUIPool.Recycle(state.stageButtonUI as StageButtonUnlockedUI);
+                        unlockedUIPool.Recycle(state.stageButtonUI as StageButtonUnlockedUI);
                         StageButtonUI sb = null;
                         sb = unlockByDiamondUIPool.Allocate();
                         sb.InitUI(state, contentNode, new Vector2(0, state.top), "201");

@@ -544,7 +544,7 @@ public class MusicListPanel : MonoBehaviour
                     if (!element.stageButtonUI.rec)
                     {
                         element.stageButtonUI.transform.localPosition = new Vector3(2000f, 0f);
-                        HomePanelStageButtonPool.unlockedVIPUIPool.Recycle(element.stageButtonUI as StageButtonUnlockedUI);
+                        HomePanelStageButtonPool.unlockedUIPool.Recycle(element.stageButtonUI as StageButtonUnlockedUI);
                         StageButtonUI ui = null;
                         ui = HomePanelStageButtonPool.unlockByDiamondUIPool.Allocate();
                         ui.InitUI(element, contentNode, new Vector2(0f, element.top), panelName);

@@ -265,6 +265,20 @@ public class EconomyTests
     }
 
     [Fact]
+    public void ALockedVipSongOfTheDayGetsItsVipCardAboveTheHomeList()
+    {
+        TestGame.SecondLaunch();
+        var lines = Resources.Load<TextAsset>("StageConfig").text.Split('\n');
+        for (int day = 1; day < 8; day++) lines[day] = "5";             // VIP Lounge every day
+        var home = UnityEngine.Object.Instantiate(Facade.Instance.ResourcesLoad<HomePanelStageButtonPool>("pfb_NewHomePanel"));
+
+        home.Init(new StageConfig(string.Join("\n", lines), Data));
+
+        var hot = home.GetComponentsInChildren<StageButtonUnlockByVIPUI>().Single(c => c.rec);
+        Assert.Equal(("VIP Lounge", -800f), (hot.nameText.text, hot.transform.localPosition.y));
+    }
+
+    [Fact]
     public void SkinsAreBoughtWithDiamondsOrAnAdAndTheEquippedSkinPlaysInTheNextStage()
     {
         TestGame.SecondLaunch();
@@ -351,5 +365,22 @@ public class EconomyTests
         Assert.Equal((0, 2, 0, 0), (Data.VIP, Data.Resurrection, Data.GetStageUnlocked("5"), Data.GetSkin("Golden Star")));
         Assert.Equal("VIP Lounge", Card<StageButtonUnlockByVIPUI>(5).nameText.text);
         Assert.Equal("Diamond Sky", Card<StageButtonUnlockByDiamondUI>(4).nameText.text);
+    }
+
+    [Fact]
+    public void ACancelledVipLocksTheShownDiamondSongAgainAndItsCardsGoBackToThePlainPool()
+    {
+        TestGame.SecondLaunch();
+        Do("drag StageList 600");                                // Diamond Sky on the home list
+        Click("MusicListTab");                                   // and on the song list
+        CodelessIAPStoreListener.Instance.CompletePurchaseForTest("7_day_vip");
+        Do("wait 0.1");
+        Assert.Equal("Diamond Sky", Card<StageButtonUnlockedUI>(4).nameText.text);
+
+        Facade.Instance.CancelVIP();                              // as the setup check does without a receipt
+        Assert.Equal("Diamond Sky", Card<StageButtonUnlockByDiamondUI>(4).nameText.text);
+        var vipCards = HomePanelStageButtonPool.unlockedVIPUIPool;
+        Assert.All(new[] { vipCards.Allocate(), vipCards.Allocate(), vipCards.Allocate(), vipCards.Allocate() },
+            card => Assert.Equal("pfb_StageButtonUnlockedVIP(Clone)", card.name));
     }
 }
