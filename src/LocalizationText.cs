@@ -46,6 +46,8 @@ public class LocalizationText : LocalizationComponent
     public System.Func<string, string> func;
     private Vector2 defaultRectSize;
     private int defaultFontSize;
+    private FontStyle defaultFontStyle;
+    private Vector3 defaultSpPosition;
 
     private bool waitUpdate;
     private RectTransform rectTransform;
@@ -89,6 +91,9 @@ public class LocalizationText : LocalizationComponent
         // positions instead.
         currenty = (((Component)textComponent).transform as RectTransform).anchoredPosition;
         defaultFontSize = textComponent.fontSize;
+        defaultFontStyle = textComponent.fontStyle;
+        if (localizationSp != null)
+            defaultSpPosition = localizationSp.rectTransform.anchoredPosition3D;
     }
     private float fontSize;
     Vector2 currenty;
@@ -109,7 +114,9 @@ public class LocalizationText : LocalizationComponent
         {
 
             // fontChannelList must hold at least three channels; channel 2 marks the bold variant
-            // and keeps it for English.
+            // and keeps it for English. The style set for another language goes back to the
+            // text's own.
+            textComponent.fontStyle = defaultFontStyle;
             if (defaultFont == SimpleLocalization.Instance.fontChannelList[2].fontInfoList[0].font)
             {
                 textComponent.font = SimpleLocalization.Instance.fontChannelList[2].fontInfoList[0].font;
@@ -143,9 +150,9 @@ public class LocalizationText : LocalizationComponent
             {
                 if (proportion > 1)
                 {
-                    // For a wider translation the size scales by the excess only; for example an
-                    // override of 40 with proportion 1.5 gives 20.
-                    realFontsize = (int)(i.fontSize * (proportion - 1));
+                    // A wider translation shrinks the size to keep its width; for example an
+                    // override of 40 with proportion 1.25 gives 32.
+                    realFontsize = (int)(i.fontSize / proportion);
                 }
                 else
                 {
@@ -679,9 +686,8 @@ public class LocalizationText : LocalizationComponent
 
         if (localizationSp != null)
         {
-            // Adds 20 on each language change, so the position moves further with every change
-            // instead of being set once.
-            localizationSp.rectTransform.anchoredPosition3D += new Vector3(20, 0, 0);
+            // Set 20 to the right of where it started, so each change leaves it at the same place.
+            localizationSp.rectTransform.anchoredPosition3D = defaultSpPosition + new Vector3(20, 0, 0);
         }
     }
 

@@ -351,7 +351,8 @@ public class SimpleLocalization : MonoBehaviour
         }
 
         Debug.Log("[Localization] readPath" + fullPath);
-        if (!Directory.Exists(fullPath))
+        // An empty fullPath is the working directory, which exists and cannot be created.
+        if (fullPath != string.Empty && !Directory.Exists(fullPath))
             Directory.CreateDirectory(fullPath);
 
         // Must exist before SetLanguage, which looks languages up in it.

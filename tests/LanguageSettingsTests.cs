@@ -36,6 +36,17 @@ public class LanguageSettingsTests
 
     static Text NowLanguage => GameObject.Find("Bg/Chooses/Language/NowLanguage").GetComponent<Text>();
 
+    /// <summary>A Text on the settings panel whose LocalizationText shows the key.</summary>
+    static LocalizationText AddLocalizedText(string key)
+    {
+        var go = new GameObject(key);
+        go.transform.SetParent(GameObject.Find("Bg/Chooses").transform);
+        go.AddComponent<Text>();
+        var text = go.AddComponent<LocalizationText>();
+        text.key = key;
+        return text;
+    }
+
     [Fact]
     public void ChoosingFrenchCopiesItsXmlChangesEveryLocalizedTextAndIsKeptAfterARestart()
     {
@@ -65,6 +76,12 @@ public class LanguageSettingsTests
 
         Assert.Equal(ArabicSupport.ArabicFixer.Fix(SimpleLocalization.Instance.GetText("Arabic")), NowLanguage.text);
         Assert.Equal(ArabicSupport.ArabicFixer.Fix(SimpleLocalization.Instance.GetText("backup_data")), GameObject.Find("Bg/Chooses/Backup/Text").GetComponent<Text>().text);
+    }
+
+    [Fact]
+    public void MixedTextKeepsItsLatinWordsAndDoubleSpaces()
+    {
+        Assert.Equal("Play  now ", ArabicSupport.ArabicFixer.Fix("Play  now", false));
     }
 
     [Fact]
@@ -98,14 +115,24 @@ public class LanguageSettingsTests
     public void ATextWhoseKeyIsMissingShowsError()
     {
         OpenSettings();
-        var go = new GameObject("Missing");
-        go.transform.SetParent(GameObject.Find("Bg/Chooses").transform);
-        go.AddComponent<Text>();
-        go.AddComponent<LocalizationText>().key = "no such key";
+        var text = AddLocalizedText("no such key");
 
         GameHost.Execute("wait 0.1");
 
-        Assert.Equal("[ERROR]", go.GetComponent<Text>().text);
+        Assert.Equal("[ERROR]", text.GetComponent<Text>().text);
+    }
+
+    [Fact]
+    public void ASlightlyWiderTranslationShrinksItsOverrideFontSizeToTheSameWidth()
+    {
+        OpenSettings();
+        var text = AddLocalizedText("Comet");                                  // "Comète": 6 letters for 5
+        text.overrideFontSize.Add(new LocalizationText.FontSizeMatch { language = SystemLanguage.French, fontSize = 40 });
+
+        ChooseLanguage("French");
+
+        Text shown = text.GetComponent<Text>();
+        Assert.Equal(("Comète", 33), (shown.text, shown.fontSize));
     }
 
     [Fact]

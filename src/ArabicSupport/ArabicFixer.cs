@@ -23,9 +23,9 @@ namespace ArabicSupport {
       string buffer = string.Empty;
       foreach (string word in words) {
 
-        // An empty word from a double space makes Length zero, and indexing an empty string
-        // throws.
-        char mid = word.ToLower () [word.Length / 2];
+        // An empty word, from a double or an outer space, has no middle: it joins the buffer as a
+        // plain space.
+        char mid = word.Length == 0 ? ' ' : word.ToLower () [word.Length / 2];
         if (char.IsLower (mid)) {
           line += Fix (buffer) + word + " ";
           buffer = string.Empty;
