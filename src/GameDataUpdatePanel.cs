@@ -66,5 +66,6 @@ public class GameDataUpdatePanel : MonoBehaviour
     {
         EventHandler.UnregisterEvent("BtnBackupGameData", BtnBackupGameData);
         EventHandler.UnregisterEvent("BtnRestoreGameData", BtnRestoreGameData);
+        Destroy(loadingPanel);
     }
 }

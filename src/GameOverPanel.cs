@@ -220,6 +220,7 @@ public sealed class GameOverPanel : MonoBehaviour
 
    private int m_NextStageID = -1;
    private bool bShowDoublePanel = false;
+   private System.Action onDoubleItemGiveOrAbandon;
    /// <summary>
    /// Each call rebuilds the whole panel state, so every label, button and hint it touches is reset
    /// here rather than carried over from the previous level. The progress, crown or cup, and reward
@@ -846,8 +847,9 @@ public sealed class GameOverPanel : MonoBehaviour
       );
       // The shared ad callback fires both when the reward is given and when it is abandoned.
       // Either way the multiplier button is removed and next or restart is restored, based on a
-      // fresh next-stage lookup.
-      AdsEvent.onDidGiveOrAbandon_GameOverPanel_DoubleItem_CallBack += () =>
+      // fresh next-stage lookup. The handler is kept so that OnDestroy can take it off the static
+      // event.
+      onDoubleItemGiveOrAbandon = () =>
             {
                // The UI change is deferred through the action queue rather than applied directly
                // inside the callback.
@@ -867,6 +869,7 @@ public sealed class GameOverPanel : MonoBehaviour
                   return true;
                });
             };
+      AdsEvent.onDidGiveOrAbandon_GameOverPanel_DoubleItem_CallBack += onDoubleItemGiveOrAbandon;
 
       restartButtonGO.GetComponent<Button>().onClick.AddListener (()=>
          {
@@ -926,5 +929,10 @@ public sealed class GameOverPanel : MonoBehaviour
             {{"u", Facade.Instance.GetUserInfo}, { "sid", nowStage.id.ToString() }, { "p", "207" }});
          }
       );
+   }
+
+   void OnDestroy()
+   {
+      AdsEvent.onDidGiveOrAbandon_GameOverPanel_DoubleItem_CallBack -= onDoubleItemGiveOrAbandon;
    }
 }

@@ -124,8 +124,8 @@ public class PlayerItemPanel : MonoBehaviour
     void Start()
     {
 
-        // Timers live on separate objects kept across scene loads, so each Start adds another
-        // pair.
+        // Timers live on separate objects kept across scene loads; OnDestroy destroys them with
+        // the panel.
         energyMonoTimer = new GameObject("timer4EnergyUnlimited").AddComponent<MonoTimer>();
         DontDestroyOnLoad(energyMonoTimer);
         energyMonoTimer.onUpdate += (TimeSpan remain) =>
@@ -204,6 +204,14 @@ public class PlayerItemPanel : MonoBehaviour
         {
             Facade.Instance.ShowBuyRevivePanel();
         });
+    }
+
+    void OnDestroy()
+    {
+        if (energyMonoTimer != null)
+            Destroy(energyMonoTimer.gameObject);
+        if (reviveMonoTimer != null)
+            Destroy(reviveMonoTimer.gameObject);
     }
 
     public void ShowAndHdieReviveItem()

@@ -33,6 +33,12 @@ public class ShowFPS : MonoBehaviour
         EventHandler.RegisterEvent("EndRecordFPS", EndRecord);
     }
 
+    void OnDestroy()
+    {
+        EventHandler.UnregisterEvent("StartRecordFPS", StartRecord);
+        EventHandler.UnregisterEvent("EndRecordFPS", EndRecord);
+    }
+
     string fpsStr = null;
 
     private void OnGUI()

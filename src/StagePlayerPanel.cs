@@ -128,19 +128,21 @@ public class StagePlayerPanel : MonoBehaviour
 
     void Awake()
     {
-        // The RegisterEvent calls in Awake have no matching removal in this class.
+        // The events registered here are unregistered in OnDestroy.
         progressText.text = 0 + "%";
-        EventHandler.RegisterEvent<int, bool>("OnGotCrown", (int _index, bool _b) =>
-        {
-            UpdateCrownState(_index, _b);
-        });
+        EventHandler.RegisterEvent<int, bool>("OnGotCrown", UpdateCrownState);
 
-        EventHandler.RegisterEvent<int, bool>("OnGotCup", (int _index, bool _b) =>
-        {
-            UpdateCupState(_index, _b);
-        });
+        EventHandler.RegisterEvent<int, bool>("OnGotCup", UpdateCupState);
 
         EventHandler.RegisterEvent("ShowCupProgress", ShowCupProgress);
         EventHandler.RegisterEvent("ShowCrownProgress", ShowCrownProgress);
+    }
+
+    void OnDestroy()
+    {
+        EventHandler.UnregisterEvent<int, bool>("OnGotCrown", UpdateCrownState);
+        EventHandler.UnregisterEvent<int, bool>("OnGotCup", UpdateCupState);
+        EventHandler.UnregisterEvent("ShowCupProgress", ShowCupProgress);
+        EventHandler.UnregisterEvent("ShowCrownProgress", ShowCrownProgress);
     }
 }

@@ -4,6 +4,7 @@ public class SettingPanelVIPButton : MonoBehaviour {
 
     LocalizationTextV2 lt;
     LocalizationOverrideExpandText loet;
+    System.Action onSubscription, onCancelSubscription;
 
     void Start()
     {
@@ -25,16 +26,22 @@ public class SettingPanelVIPButton : MonoBehaviour {
             lt.Refresh();
         }
         // Later subscription changes set the key on the override component, then Refresh redraws
-        // the text with it.
-        EventHandler.RegisterEvent("Subscription", delegate {
+        // the text with it. Both handlers are kept for OnDestroy to unregister.
+        EventHandler.RegisterEvent("Subscription", onSubscription = delegate {
             loet.key = "welcome_vip";
             lt.Refresh();
         });
-        EventHandler.RegisterEvent("CancelSubscription", delegate {
+        EventHandler.RegisterEvent("CancelSubscription", onCancelSubscription = delegate {
             loet.key = "free_vip_membership";
             lt.Refresh();
         });
         
+    }
+
+    void OnDestroy()
+    {
+        EventHandler.UnregisterEvent("Subscription", onSubscription);
+        EventHandler.UnregisterEvent("CancelSubscription", onCancelSubscription);
     }
 
 }
