@@ -18,24 +18,24 @@ public class ScaleCurveAnim : MonoBehaviour {
 
         Vector3 scale = transform.localScale;
         bool canApply = false;
-        // Each assigned curve drives one axis, and a null curve leaves that axis at its current
-        // scale.
-        if (yScalePath != null)
+        // Each assigned curve drives one axis, and a null or empty (unassigned) curve leaves that
+        // axis at its current scale.
+        if (yScalePath != null && yScalePath.length != 0)
         {
             canApply = true;
             scale.y = yScalePath.Evaluate(timeCount * speed+offset);
         }
-        if (xScalePath != null)
+        if (xScalePath != null && xScalePath.length != 0)
         {
             canApply = true;
             scale.x = xScalePath.Evaluate(timeCount * speed + offset);
         }
-        if (zScalePath != null)
+        if (zScalePath != null && zScalePath.length != 0)
         {
             canApply = true;
             scale.z = zScalePath.Evaluate(timeCount * speed + offset);
         }
-        // Nothing is written when all three curves are null.
+        // Nothing is written when all three curves are null or empty.
         if (canApply)
             transform.localScale = scale;
 	}

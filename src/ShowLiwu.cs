@@ -7,12 +7,13 @@ public class ShowLiwu : MonoBehaviour
     [ContextMenu("Show")]
     public void test()
     {
-        // Acts on children 0, 5, 10, and so on.
-        for (int i =0 ;i<toshow.childCount;i++)
+        // Acts on children 0, 5, 10, and so on, of those there before the first gift joins them.
+        int count = toshow.childCount;
+        for (int i =0 ;i<count;i++)
         {
             if(i%5==0)
             {
-                int index = Random.Range(0, liwu.childCount - 1);
+                int index = Random.Range(0, liwu.childCount);
                 Transform gift = liwu.GetChild(index);
                 gift.SetParent(toshow);
                 // Integer Random.Range excludes the upper bound, so this picks 0 or 1: a shift of

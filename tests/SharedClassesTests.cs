@@ -79,6 +79,35 @@ public class SharedClassesTests
     }
 
     [Fact]
+    public void ScaleCurveAnimLeavesTheAxisOfAnUnassignedCurveAlone()
+    {
+        TestGame.Fresh();
+        var anim = new UnityEngine.GameObject().AddComponent<ScaleCurveAnim>();
+        anim.yScalePath = new UnityEngine.AnimationCurve(new UnityEngine.Keyframe(0, 2), new UnityEngine.Keyframe(1, 2));
+        anim.xScalePath = new UnityEngine.AnimationCurve();            // what the inspector keeps for an unassigned one
+
+        UnityEngine.EngineLoop.Frame();
+
+        Assert.Equal(new UnityEngine.Vector3(1, 2, 1), anim.transform.localScale);
+    }
+
+    [Fact]
+    public void ShowLiwuPutsOneGiftBesideEachFifthOfTheChildrenItStartedWith()
+    {
+        var liwu = new UnityEngine.GameObject().transform;
+        var toshow = new UnityEngine.GameObject().transform;
+        for (int i = 0; i < 2; i++) new UnityEngine.GameObject("gift").transform.SetParent(liwu);
+        for (int i = 0; i < 5; i++) new UnityEngine.GameObject("slot").transform.SetParent(toshow);
+        var show = toshow.gameObject.AddComponent<ShowLiwu>();
+        show.liwu = liwu;
+        show.toshow = toshow;
+
+        show.test();
+
+        Assert.Equal((1, 6), (liwu.childCount, toshow.childCount));
+    }
+
+    [Fact]
     public void PureObjectPoolHandsOutRecycledObjectsAgain()
     {
         int created = 0, recycled = 0;

@@ -68,6 +68,8 @@ namespace UnityEngine
             set { m_Curve = (Keyframe[])value.Clone(); Array.Sort(m_Curve, (p, q) => p.time.CompareTo(q.time)); }
         }
 
+        public int length => m_Curve.Length;
+
         public float Evaluate(float time)
         {
             Keyframe[] k = m_Curve;
