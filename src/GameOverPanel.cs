@@ -263,7 +263,8 @@ public sealed class GameOverPanel : MonoBehaviour
       if (newBest)
       {
          bestScoreText.gameObject.SetActive(false);
-         newBestGameObject.SetActive(true);
+         // In normal mode the progress fill step shows the badge once the fill ends.
+         newBestGameObject.SetActive(StageManager.gameMode != GameMode.Normal);
       }
       else
       {

@@ -354,14 +354,14 @@ public class PlayerItemPanel : MonoBehaviour
     }
     public void HideTimeCount4Energy()
     {
-        // Resets only if a countdown or icon shows, then puts back the plain energy number at y 0.
+        // Resets only if a countdown or icon shows, then puts back the energy counter at y 0.
         if (timeCount4EnergyCanvas.activeSelf || energyUnlimitedIcon.activeSelf)
         {
             timeCount4EnergyCanvas.SetActive(false);
             energyUnlimitedIcon.SetActive(false);
             energyText.gameObject.SetActive(true);
             energyText.transform.localPosition = new Vector3(16, 0);
-            energyText.text = Facade.Instance.playerData.Energy.ToString();
+            UpdateEnergyText(Facade.Instance.playerData.Energy);
             energyUnlimitedIcon.transform.localPosition = energyText.transform.localPosition;
         }
     }

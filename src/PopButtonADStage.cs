@@ -47,7 +47,7 @@ public class PopButtonADStage : MonoBehaviour {
             Dictionary<string, string> data = new Dictionary<string, string>();
             data.Add("u", Facade.Instance.GetUserInfo);
             data.Add("sid", stageID.ToString());
-            data.Add("d", "diamond");
+            data.Add("t", "diamond");
             PushEventButton.PushEvent(eventType.ToString(), data);
         });
 
@@ -121,7 +121,10 @@ public class PopButtonADStage : MonoBehaviour {
 
     public void OnLoadClipTaskFailed(int id, string msg)
     {
-        ChangePlayState(false);
+        if (stageID == id)
+        {
+            ChangePlayState(false);
+        }
     }
 
 	// Update is called once per frame

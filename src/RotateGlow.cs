@@ -7,7 +7,7 @@ public class RotateGlow : MonoBehaviour {
 
     void Start()
     {
-        euler = transform.rotation.eulerAngles;
+        euler = transform.localEulerAngles;
     }
 	void Update () {
         // speed is degrees per second about z. The stored z keeps growing without wrapping.

@@ -240,6 +240,7 @@ public class StageButtonUnlockedUI : StageButtonUI
 
     public void UpdateProgressAndCrownUIAndCup(int progress, int crown, int cup)
     {
+        UpdateProgressTextUI(progress);
         // Cups take precedence. Crowns show only when cup is zero or less, and 0 crowns shows
         // every crown empty.
         if (cup > 0)
