@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Xml;
 using UnityEngine;
 using UnityEngine.Events;
@@ -811,9 +812,9 @@ public class BreakLineStageController : StageController
     {
         base.Generate(rootNode);
 
-        xOffset = float.Parse(rootNode.GetAttribute("o"));
-        position.x = float.Parse(rootNode.GetAttribute("x"));
-        position.y = float.Parse(rootNode.GetAttribute("y"));
+        xOffset = float.Parse(rootNode.GetAttribute("o"), CultureInfo.InvariantCulture);
+        position.x = float.Parse(rootNode.GetAttribute("x"), CultureInfo.InvariantCulture);
+        position.y = float.Parse(rootNode.GetAttribute("y"), CultureInfo.InvariantCulture);
 
         transform.position = position;
         beatPointsParent = new GameObject("Stage").transform;
@@ -837,9 +838,9 @@ public class BreakLineStageController : StageController
             switch (node.Name)
             {
                 case "BP":
-                    var bp = Instantiate(s_pfbBP, new Vector3(float.Parse(node.GetAttribute("x")), float.Parse(node.GetAttribute("y"))), Quaternion.identity, beatPointsParent);
+                    var bp = Instantiate(s_pfbBP, new Vector3(float.Parse(node.GetAttribute("x"), CultureInfo.InvariantCulture), float.Parse(node.GetAttribute("y"), CultureInfo.InvariantCulture)), Quaternion.identity, beatPointsParent);
                     bp.name = id.ToString();
-                    bp.SetLen(float.Parse(node.GetAttribute("l")));
+                    bp.SetLen(float.Parse(node.GetAttribute("l"), CultureInfo.InvariantCulture));
                     bp.HitDir = int.Parse(node.GetAttribute("d"));
                     id++;
                     bpList.Add(bp);
@@ -847,14 +848,14 @@ public class BreakLineStageController : StageController
                 case "BPG":
                     var bpg = new GameObject();
                     bpg.transform.SetParent(beatPointsParent);
-                    bpg.transform.position = new Vector2(float.Parse(node.GetAttribute("x")), float.Parse(node.GetAttribute("y")));
+                    bpg.transform.position = new Vector2(float.Parse(node.GetAttribute("x"), CultureInfo.InvariantCulture), float.Parse(node.GetAttribute("y"), CultureInfo.InvariantCulture));
                     var count = node.ChildNodes.Count;
                     var bpNodeLsit = node.ChildNodes;
                     for (int j = 0; j != count; j++)
                     {
                         var bpNode = bpNodeLsit.Item(j) as XmlElement;
-                        var xxx = Instantiate(s_pfbBP, new Vector3(float.Parse(bpNode.GetAttribute("x")), float.Parse(bpNode.GetAttribute("y"))), Quaternion.identity, bpg.transform);
-                        xxx.SetLen(float.Parse(bpNode.GetAttribute("l")));
+                        var xxx = Instantiate(s_pfbBP, new Vector3(float.Parse(bpNode.GetAttribute("x"), CultureInfo.InvariantCulture), float.Parse(bpNode.GetAttribute("y"), CultureInfo.InvariantCulture)), Quaternion.identity, bpg.transform);
+                        xxx.SetLen(float.Parse(bpNode.GetAttribute("l"), CultureInfo.InvariantCulture));
                         xxx.HitDir = int.Parse(bpNode.GetAttribute("d"));
                         xxx.name = id.ToString();
                         id++;
@@ -873,7 +874,7 @@ public class BreakLineStageController : StageController
                     revivePathTimeCount = new float[node.ChildNodes.Count];
                     for (int j = 0; j != revivePathTimeCount.Length; j++)
                     {
-                        revivePathTimeCount[j] = float.Parse((((XmlNode)node.ChildNodes[j]) as XmlElement).GetAttribute("ptc"));
+                        revivePathTimeCount[j] = float.Parse((((XmlNode)node.ChildNodes[j]) as XmlElement).GetAttribute("ptc"), CultureInfo.InvariantCulture);
                     }
                     break;
                 case "REVIVE_DIR":
@@ -892,8 +893,8 @@ public class BreakLineStageController : StageController
                     for (int j = 0; j != ver.Length; j++)
                     {
                         colors[j] = Color.white;
-                        ver[j].x = float.Parse(verCoords[j * 2]);
-                        ver[j].y = float.Parse(verCoords[j * 2 + 1]);
+                        ver[j].x = float.Parse(verCoords[j * 2], CultureInfo.InvariantCulture);
+                        ver[j].y = float.Parse(verCoords[j * 2 + 1], CultureInfo.InvariantCulture);
                     }
                     // The first and last pair of vertex alphas are set to 0, which needs at least
                     // 4 vertices, or the indices go out of range.
@@ -907,8 +908,8 @@ public class BreakLineStageController : StageController
                     uv = new Vector2[uvCoords.Length / 2];
                     for (int j = 0; j != uv.Length; j++)
                     {
-                        uv[j].x = float.Parse(uvCoords[j * 2]);
-                        uv[j].y = float.Parse(uvCoords[j * 2 + 1]);
+                        uv[j].x = float.Parse(uvCoords[j * 2], CultureInfo.InvariantCulture);
+                        uv[j].y = float.Parse(uvCoords[j * 2 + 1], CultureInfo.InvariantCulture);
                     }
                     break;
                 case "MESH_TRI":

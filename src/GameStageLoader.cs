@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.Xml;
 using UnityEngine;
 
@@ -32,8 +33,8 @@ public class GameStageLoader : MonoBehaviour
                 controllers.Add(ssc);
             }
         }
-        sm.offsetTime = float.Parse(root.GetAttribute("OFFSET_TIME"));
-        sm.delayTime += float.Parse(root.GetAttribute("DELAY_TIME"));
+        sm.offsetTime = float.Parse(root.GetAttribute("OFFSET_TIME"), CultureInfo.InvariantCulture);
+        sm.delayTime += float.Parse(root.GetAttribute("DELAY_TIME"), CultureInfo.InvariantCulture);
         sm.controllers = controllers.ToArray();
         controllers[0].gameObject.AddComponent<LineRecord>().Generate(root["LINE_RECORD"]);
         sm.InitStageManager();

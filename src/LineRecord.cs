@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Xml;
 using UnityEngine;
 
@@ -28,7 +29,7 @@ public class LineRecord : MonoBehaviour
         {
             timePointConfigList.Add(new TimePointConfig()
             {
-                time = float.Parse(point.GetAttribute("t")),
+                time = float.Parse(point.GetAttribute("t"), CultureInfo.InvariantCulture),
                 crown = point.GetAttribute("c") == "1",
             });
         }

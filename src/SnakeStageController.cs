@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.Xml;
 using UnityEngine;
 
@@ -401,17 +402,17 @@ public class SnakeStageController : StageController
     public override void Generate(XmlElement rootNode)
     {
         base.Generate(rootNode);
-        // Attributes x, y, ms, ma, dx, dy and cl are required; float.Parse uses the current
-        // culture and throws if one is absent.
-        position.x = float.Parse(rootNode.GetAttribute("x"));
-        position.y = float.Parse(rootNode.GetAttribute("y"));
+        // Attributes x, y, ms, ma, dx, dy and cl are required; float.Parse reads them with dots
+        // whatever the phone's locale and throws if one is absent.
+        position.x = float.Parse(rootNode.GetAttribute("x"), CultureInfo.InvariantCulture);
+        position.y = float.Parse(rootNode.GetAttribute("y"), CultureInfo.InvariantCulture);
         transform.position = position;
 
-        moveSpeed = float.Parse(rootNode.GetAttribute("ms"));
+        moveSpeed = float.Parse(rootNode.GetAttribute("ms"), CultureInfo.InvariantCulture);
         angle = int.Parse(rootNode.GetAttribute("ma"));
-        moveDir.x = float.Parse(rootNode.GetAttribute("dx"));
-        moveDir.y = float.Parse(rootNode.GetAttribute("dy"));
-        clipLen = float.Parse(rootNode.GetAttribute("cl"));
+        moveDir.x = float.Parse(rootNode.GetAttribute("dx"), CultureInfo.InvariantCulture);
+        moveDir.y = float.Parse(rootNode.GetAttribute("dy"), CultureInfo.InvariantCulture);
+        clipLen = float.Parse(rootNode.GetAttribute("cl"), CultureInfo.InvariantCulture);
         XmlNodeList xmlNL = rootNode.ChildNodes;
         Vector2[] uv = null;
         Vector3[] verts = null;
@@ -446,7 +447,7 @@ public class SnakeStageController : StageController
                     pathPoints = new SnakeBeatPoint[strs.Length / 2];
                     for (int j = 0; j < pathPoints.Length; j++)
                     {
-                        Vector2 point = new Vector2(float.Parse(strs[j * 2]), float.Parse(strs[j * 2 + 1]));
+                        Vector2 point = new Vector2(float.Parse(strs[j * 2], CultureInfo.InvariantCulture), float.Parse(strs[j * 2 + 1], CultureInfo.InvariantCulture));
                         GameObject goBPoint = Instantiate<GameObject>(s_pfbSnakeBeatPoint, stageTransf);
                         goBPoint.transform.position = point;
                         pathPoints[j] = goBPoint.AddComponent<SnakeBeatPoint>();
@@ -465,8 +466,8 @@ public class SnakeStageController : StageController
                     verts = new Vector3[mvs.Length / 2];
                     for (int j = 0; j != verts.Length; j++)
                     {
-                        verts[j].x = float.Parse(mvs[j * 2]);
-                        verts[j].y = float.Parse(mvs[j * 2 + 1]);
+                        verts[j].x = float.Parse(mvs[j * 2], CultureInfo.InvariantCulture);
+                        verts[j].y = float.Parse(mvs[j * 2 + 1], CultureInfo.InvariantCulture);
                     }
                     break;
                 case "MESH_UV":
@@ -474,8 +475,8 @@ public class SnakeStageController : StageController
                     uv = new Vector2[muvs.Length / 2];
                     for (int j = 0; j != uv.Length; j++)
                     {
-                        uv[j].x = float.Parse(muvs[j * 2]);
-                        uv[j].y = float.Parse(muvs[j * 2 + 1]);
+                        uv[j].x = float.Parse(muvs[j * 2], CultureInfo.InvariantCulture);
+                        uv[j].y = float.Parse(muvs[j * 2 + 1], CultureInfo.InvariantCulture);
                     }
                     break;
                 case "MESH_TRI":
@@ -491,7 +492,7 @@ public class SnakeStageController : StageController
                     vecA = new Color[mas.Length];
                     for (int j = 0; j != vecA.Length; j++)
                     {
-                        vecA[j].a = float.Parse(mas[j]);
+                        vecA[j].a = float.Parse(mas[j], CultureInfo.InvariantCulture);
                     }
                     break;
                 case "LINE_MESH_VER":
@@ -499,8 +500,8 @@ public class SnakeStageController : StageController
                     verts1 = new Vector3[mvs1.Length / 2];
                     for (int j = 0; j != verts1.Length; j++)
                     {
-                        verts1[j].x = float.Parse(mvs1[j * 2]);
-                        verts1[j].y = float.Parse(mvs1[j * 2 + 1]);
+                        verts1[j].x = float.Parse(mvs1[j * 2], CultureInfo.InvariantCulture);
+                        verts1[j].y = float.Parse(mvs1[j * 2 + 1], CultureInfo.InvariantCulture);
                     }
                     break;
                 case "LINE_MESH_UV":
@@ -508,8 +509,8 @@ public class SnakeStageController : StageController
                     uv1 = new Vector2[muvs1.Length / 2];
                     for (int j = 0; j != uv1.Length; j++)
                     {
-                        uv1[j].x = float.Parse(muvs1[j * 2]);
-                        uv1[j].y = float.Parse(muvs1[j * 2 + 1]);
+                        uv1[j].x = float.Parse(muvs1[j * 2], CultureInfo.InvariantCulture);
+                        uv1[j].y = float.Parse(muvs1[j * 2 + 1], CultureInfo.InvariantCulture);
                     }
                     break;
                 case "LINE_MESH_TRI":
@@ -530,7 +531,7 @@ public class SnakeStageController : StageController
                     }
                     for (int j = 0; j != vecA1.Length; j++)
                     {
-                        vecA1[j].a = float.Parse(mas11[j]);
+                        vecA1[j].a = float.Parse(mas11[j], CultureInfo.InvariantCulture);
                     }
                     break;
                 case "LINE_MESH_R":
@@ -541,7 +542,7 @@ public class SnakeStageController : StageController
                     }
                     for (int j = 0; j != vecA1.Length; j++)
                     {
-                        vecA1[j].r = float.Parse(mas111[j]);
+                        vecA1[j].r = float.Parse(mas111[j], CultureInfo.InvariantCulture);
                     }
                     break;
                 case "C2D":
@@ -549,8 +550,8 @@ public class SnakeStageController : StageController
                     Vector2[] points = new Vector2[ps.Length / 2];
                     for (int j = 0; j != points.Length; j++)
                     {
-                        points[j].x = float.Parse(ps[j * 2]);
-                        points[j].y = float.Parse(ps[j * 2 + 1]);
+                        points[j].x = float.Parse(ps[j * 2], CultureInfo.InvariantCulture);
+                        points[j].y = float.Parse(ps[j * 2 + 1], CultureInfo.InvariantCulture);
                     }
                     EdgeCollider2D ec = new GameObject("C2D").AddComponent<EdgeCollider2D>();
                     ec.transform.position = Vector3.zero;

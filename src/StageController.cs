@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Xml;
 using UnityEngine;
 
@@ -93,7 +94,7 @@ public abstract class StageController : MonoBehaviour
     }
     public virtual void Generate(XmlElement rootNode)
     {
-        startTimePoint = float.Parse(rootNode.GetAttribute("START_TIME_POINT"));
+        startTimePoint = float.Parse(rootNode.GetAttribute("START_TIME_POINT"), CultureInfo.InvariantCulture);
         // Child order of the first node is fixed: input times, diamonds, crowns, revive positions,
         // revive times, taps, door.
         XmlNodeList triggerChildNodes = rootNode.ChildNodes.Item(0).ChildNodes;
@@ -104,9 +105,9 @@ public abstract class StageController : MonoBehaviour
             inputTimePoints = new float[points.Length];
             for (int i = 0; i != points.Length; i++)
             {
-                // float.Parse uses the current culture, so a comma-decimal locale can misread
-                // these values.
-                inputTimePoints[i] = float.Parse(points[i]);
+                // The data is written with dots, so it is read with the invariant culture
+                // whatever the phone's locale.
+                inputTimePoints[i] = float.Parse(points[i], CultureInfo.InvariantCulture);
             }
         }
         // Prefabs are static and load once, shared by every controller.
@@ -120,7 +121,7 @@ public abstract class StageController : MonoBehaviour
             for (int i = 0; i != childNodes.Count; i++)
             {
                 XmlElement position = childNodes.Item(i) as XmlElement;
-                Vector2 v = new Vector2(float.Parse(position.GetAttribute("x")), float.Parse(position.GetAttribute("y")));
+                Vector2 v = new Vector2(float.Parse(position.GetAttribute("x"), CultureInfo.InvariantCulture), float.Parse(position.GetAttribute("y"), CultureInfo.InvariantCulture));
                 diamonds[i] = Instantiate(s_pfbDiamond, v, Quaternion.identity);
             }
         }
@@ -135,7 +136,7 @@ public abstract class StageController : MonoBehaviour
             {
 
                 XmlElement position = childNodes.Item(i) as XmlElement;
-                Vector2 v = new Vector2(float.Parse(position.GetAttribute("x")), float.Parse(position.GetAttribute("y")));
+                Vector2 v = new Vector2(float.Parse(position.GetAttribute("x"), CultureInfo.InvariantCulture), float.Parse(position.GetAttribute("y"), CultureInfo.InvariantCulture));
                 crowns[i] = Instantiate(s_pfbCrown, v, Quaternion.identity);
                 // Crowns stay off until OnActive turns them on.
                 crowns[i].enabled = false;
@@ -147,7 +148,7 @@ public abstract class StageController : MonoBehaviour
             for (int i = 0; i != childNodes.Count; i++)
             {
                 XmlElement position = childNodes.Item(i) as XmlElement;
-                revivePosition[i] = new Vector2(float.Parse(position.GetAttribute("x")), float.Parse(position.GetAttribute("y")));
+                revivePosition[i] = new Vector2(float.Parse(position.GetAttribute("x"), CultureInfo.InvariantCulture), float.Parse(position.GetAttribute("y"), CultureInfo.InvariantCulture));
             }
         }
         {//reviveTimePoints
@@ -156,7 +157,7 @@ public abstract class StageController : MonoBehaviour
             for (int i = 0; i != childNodes.Count; i++)
             {
                 XmlElement position = childNodes.Item(i) as XmlElement;
-                reviveTimePoints[i] = float.Parse(position.GetAttribute("p"));
+                reviveTimePoints[i] = float.Parse(position.GetAttribute("p"), CultureInfo.InvariantCulture);
             }
         }
 
@@ -170,7 +171,7 @@ public abstract class StageController : MonoBehaviour
             for (int i = 0; i != tabArray.Length; i++)
             {
                 XmlElement position = childNodes.Item(i) as XmlElement;
-                Vector2 v = new Vector2(float.Parse(position.GetAttribute("x")), float.Parse(position.GetAttribute("y")));
+                Vector2 v = new Vector2(float.Parse(position.GetAttribute("x"), CultureInfo.InvariantCulture), float.Parse(position.GetAttribute("y"), CultureInfo.InvariantCulture));
                 tabArray[i] = Instantiate(s_pfbTap, v, Quaternion.identity);
                 // Each tap marker is named after its "i" attribute.
                 tabArray[i].name = position.GetAttribute("i");
@@ -184,10 +185,10 @@ public abstract class StageController : MonoBehaviour
 
             if (!finalController)
             {
-                Vector2 v1 = new Vector2(float.Parse(bg.GetAttribute("x")), float.Parse(bg.GetAttribute("y")));
-                Vector3 eulerAngle = new Vector3(0, 0, float.Parse(bg.GetAttribute("ez")));
+                Vector2 v1 = new Vector2(float.Parse(bg.GetAttribute("x"), CultureInfo.InvariantCulture), float.Parse(bg.GetAttribute("y"), CultureInfo.InvariantCulture));
+                Vector3 eulerAngle = new Vector3(0, 0, float.Parse(bg.GetAttribute("ez"), CultureInfo.InvariantCulture));
                 Vector3 scale = new Vector3(
-                        float.Parse(bg.GetAttribute("sx")), float.Parse(bg.GetAttribute("sy")),
+                        float.Parse(bg.GetAttribute("sx"), CultureInfo.InvariantCulture), float.Parse(bg.GetAttribute("sy"), CultureInfo.InvariantCulture),
                         1);
                 if (s_pfbTransitionDoor == null)
                 {

@@ -1,3 +1,4 @@
+using System.Globalization;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -152,6 +153,33 @@ public class StageTests
         Assert.Equal((1, 2), (Stage.crown, Stage.diamond));
         Assert.Equal("spr_crownActive", hud.itemArray[0].sprite.name);
         Assert.Equal("spr_crownNormal", hud.itemArray[1].sprite.name);
+    }
+
+    [Fact]
+    public void BothStageKindsBuildFromTheirDotDecimalDataOnAPhoneWhoseNumbersTakeADecimalComma()
+    {
+        var comma = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+        comma.NumberFormat.NumberDecimalSeparator = ",";
+        comma.NumberFormat.NumberGroupSeparator = ".";
+        var old = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = comma;
+        try
+        {
+            PlayStage(LineStageButton);
+            foreach (float t in new[] { 1.5f, 2.5f, 3.5f, 4.5f, 5.5f })
+                TapAt(t);
+            Do("wait 0.3");
+            Assert.Equal((70, 1, 2), (Stage.score, Stage.crown, Stage.diamond));
+
+            PlayStage(SnakeStageButton);
+            TapAt(1.0f);
+            Do("wait 0.2");
+            Assert.Equal((10, 1), (Stage.score, Stage.combo));
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = old;
+        }
     }
 
     [Fact]
