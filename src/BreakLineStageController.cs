@@ -376,7 +376,7 @@ public class BreakLineStageController : StageController
                     MoveUp(deltaTime - t);
                     return MoveResult.ChanageStage;
                 }
-                else if (mColliderToBeadPoint[col] is BeatPoint bp && bp != null)
+                else if (mColliderToBeadPoint.TryGetValue(col, out var bp) && bp != null)
                 {
                     // Hitting a point that is already finished, or hitting any point after the
                     // list is used up, ends the run.
