@@ -933,9 +933,9 @@ public class StageManager : MonoBehaviour
         ClearTmpCrownAndCup();
         finalRewardDiamond = 0;
         audioSource.Stop();
-        // This loop runs only from the current section back to the first. Sections past
-        // nowControllerIndex are not reset here.
-        for (int i = nowControllerIndex; i != -1; i--)
+        // Every section is reset, including those past nowControllerIndex: an endless round hid
+        // their crowns and diamonds.
+        for (int i = controllers.Length - 1; i != -1; i--)
         {
             controllers[i].OnRevive(-1);
             foreach (var diamond in controllers[i].diamonds)
