@@ -215,7 +215,7 @@ public class BeatPoint : MonoBehaviour, IBeatPointFinder
 			// The combo grows only on PERFECT; every other grade resets it to 0.
 			Facade.Instance.UpdateStageCombo(blsc.stageManager.combo + 1);
 		}
-		else if ((rat > .65f && rat <= .8f) || (rat < .35 && rat >= .2f))
+		else if ((rat > .65f && rat <= .7f) || (rat < .35 && rat >= .3f))
 		{
 			score = 8;
 			mHitType = ScoreHintType.NOT_BAD;

@@ -83,7 +83,7 @@ public class StageTests
     {
         PlayStage(LineStageButton);
         var scores = new System.Collections.Generic.List<int>();
-        float[] offsets = { 0.1f, 0.14f, 0.18f, -0.1f, -0.14f, -0.18f };  // late hits land high, early ones low
+        float[] offsets = { 0.07f, 0.1f, 0.14f, 0.18f, -0.06f, -0.1f, -0.14f, -0.18f };  // late hits land high, early ones low
         for (int i = 0; i < offsets.Length; i++)
         {
             int before = Stage.score;
@@ -91,7 +91,7 @@ public class StageTests
             Do("wait 0.3");
             scores.Add(Stage.score - before);
         }
-        Assert.Equal(new[] { 8, 4, 2, 8, 4, 2 }, scores);
+        Assert.Equal(new[] { 8, 6, 4, 2, 8, 6, 4, 2 }, scores);
         Assert.Equal(0, Stage.combo);
     }
 
