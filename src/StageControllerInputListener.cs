@@ -1,6 +1,9 @@
 using UnityEngine;
 using UnityEngine.EventSystems;
 
+// Runs after the default-order scripts, the EventSystem among them, so a touch has already moved
+// the selection (onto a pressed button, or off it for a press elsewhere) when Update reads it.
+[DefaultExecutionOrder(1)]
 public class StageControllerInputListener : MonoBehaviour
 {
     /// <summary>

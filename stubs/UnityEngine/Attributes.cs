@@ -40,6 +40,14 @@ namespace UnityEngine
         public ContextMenu(string itemName) { menuItem = itemName; }
     }
 
+    // The script execution order of a MonoBehaviour type (the stand-in's loop keeps its own order).
+    [AttributeUsage(AttributeTargets.Class)]
+    public class DefaultExecutionOrder : Attribute
+    {
+        public int order { get; }
+        public DefaultExecutionOrder(int order) { this.order = order; }
+    }
+
     [AttributeUsage(AttributeTargets.Class)]
     public sealed class AddComponentMenu : Attribute
     {
