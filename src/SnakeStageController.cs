@@ -151,7 +151,7 @@ public class SnakeStageController : StageController
                 stageManager.StartTransition();
                 // On hitting the transition door, the stage stops at the hit point and hands over
                 // to the stage manager.
-                newPosition = hit2D[0].point;                   //移动到碰撞位置
+                position = hit2D[0].point;                      //移动到碰撞位置
                 if (mTransf != null)
                 {
                     mTransf.position = hit2D[0].point;
@@ -203,7 +203,7 @@ public class SnakeStageController : StageController
         inputCount = 0;
         // The mask must be set before the first Move, since OnActive runs before updates.
         raycastLayerMask = LayerMask.GetMask("SnakeStage");
-        float pross = (clipTimeCount - startTimePoint) / clipLen;
+        float pross = (clipTimeCount - 0.2f - startTimePoint) / clipLen;
         UpdateLineMaterial(pross);
     }
 

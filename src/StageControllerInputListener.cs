@@ -35,7 +35,7 @@ public class StageControllerInputListener : MonoBehaviour
 
                 }
             }
-            else if (Input.GetTouch(0).phase == TouchPhase.Ended)
+            else if (Input.GetTouch(0).phase == TouchPhase.Ended || Input.GetTouch(0).phase == TouchPhase.Canceled)
             {
                 // End is only sent for a touch whose start was sent, so each end matches one
                 // start.

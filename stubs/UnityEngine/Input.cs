@@ -6,7 +6,7 @@ using UnityEngine.UI;
 
 namespace UnityEngine
 {
-    public enum TouchPhase { Began = 0, Ended = 3 }
+    public enum TouchPhase { Began = 0, Ended = 3, Canceled = 4 }
 
     public enum KeyCode { Escape = 27 }
 
