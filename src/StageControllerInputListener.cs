@@ -1,6 +1,9 @@
 using UnityEngine;
 using UnityEngine.EventSystems;
 
+// Runs after the default-order scripts, the EventSystem among them, so a touch has already moved
+// the selection (onto a pressed button, or off it for a press elsewhere) when Update reads it.
+[DefaultExecutionOrder(1)]
 public class StageControllerInputListener : MonoBehaviour
 {
     /// <summary>
@@ -32,7 +35,7 @@ public class StageControllerInputListener : MonoBehaviour
 
                 }
             }
-            else if (Input.GetTouch(0).phase == TouchPhase.Ended)
+            else if (Input.GetTouch(0).phase == TouchPhase.Ended || Input.GetTouch(0).phase == TouchPhase.Canceled)
             {
                 // End is only sent for a touch whose start was sent, so each end matches one
                 // start.
