@@ -39,7 +39,7 @@ public static class Vibration
             return;
         if (!inited)
             Init();
-        // Android's vibrator takes a duration; half a second, as Unity's own Handheld.Vibrate.
+        // Android's vibrator has no vibrate without a duration: half a second.
         vibrator.Call(vibrate, 500L);
     }
 

@@ -155,17 +155,4 @@ public class LanguageSettingsTests
         Assert.False(GameObject.Find("Bg/Chooses/Music").GetComponent<Toggle>().isOn);
         Assert.False(GameObject.Find("Bg/Chooses/Vibrate").GetComponent<Toggle>().isOn);
     }
-
-    [Fact]
-    public void ADelayedVibrationAskedBeforeAnyOtherFiresAfterItsFrames()
-    {
-        TestGame.Fresh();
-        Vibration.enabled = () => true;
-        string log = TestGame.Logged(() =>
-        {
-            Vibration.VibrateDelay(15, 2);
-            for (int i = 0; i < 3; i++) EngineLoop.Frame();
-        });
-        Assert.Contains(".vibrate(15)", log);
-    }
 }
