@@ -122,7 +122,6 @@ public class BreakLineStageController : StageController
         }
        
         turnXPath = moveParam.TurnXPath;
-        var len = turnXPath.Evaluate(1f);
         pathLenX = moveParam.PathLenX;
         sprintAngle = moveParam.SprintAngle;
         pathRunTime = moveParam.PathRunTime;
@@ -150,10 +149,10 @@ public class BreakLineStageController : StageController
         // order is the beat order beatPointIndex walks through.
         for (int i = 0; i != count; i++)
         {
-            var groups = beatPointsParent.GetChild(i).GetComponent<IBeatPointFinder>();
-            if (groups != null)
+            var finder = beatPointsParent.GetChild(i).GetComponent<IBeatPointFinder>();
+            if (finder != null)
             {
-                var points = groups.FindBeatPoints();
+                var points = finder.FindBeatPoints();
                 for (int j = 0; j < points.Length; j++)
                 {
                     // The point is reset to an unhit state at height 0 before being registered.
@@ -310,7 +309,7 @@ public class BreakLineStageController : StageController
             }
         }
 
-        position.y -= (-1 * upSpeed * deltaTime);
+        position.y += upSpeed * deltaTime;
         position.x = turnXPath.Evaluate(pathTimeCount / pathRunTime) * l_r * pathLenX + xOffset;
         mHitCount = Physics2D.LinecastNonAlloc(this.transform.position, position, tmpRaycastHit2D, layerMask);
         if (mHitCount > 0 && tmpRaycastHit2D[0].collider.CompareTag("StageTransition"))
@@ -354,13 +353,13 @@ public class BreakLineStageController : StageController
             // - t, is passed on to the following move.
             var t = (xOffset - position.x) / (sprintDirection.x * sprintSpeed * l_r);
             position.x = position.x + sprintDirection.x * sprintSpeed * t * l_r;
-            position.y = position.y - sprintDirection.y * -1 * upSpeed * t;
+            position.y = position.y + sprintDirection.y * upSpeed * t;
             mSprintDirection.x = sprintDirection.x * l_r;
             mSprintDirection.y = sprintDirection.y;
             // The probe is limited to 10 units and to layerMask, so a beat point farther along the
             // dash line counts as nothing hit.
-            int c = Physics2D.RaycastNonAlloc(transform.position, mSprintDirection, tmpRaycastHit2D, 10f, layerMask);
-            if (c > 0)
+            int hitCount = Physics2D.RaycastNonAlloc(transform.position, mSprintDirection, tmpRaycastHit2D, 10f, layerMask);
+            if (hitCount > 0)
             {
                 Collider2D col = tmpRaycastHit2D[0].collider;
                 if (col.CompareTag("StageTransition"))
@@ -403,8 +402,7 @@ public class BreakLineStageController : StageController
                                 }
                             }
                         }
-                        var rt = MoveTurn(deltaTime - t);
-                        return rt;
+                        return MoveTurn(deltaTime - t);
                     }
                     else
                     {
@@ -427,13 +425,13 @@ public class BreakLineStageController : StageController
                             var finalCol = tex.color;
                             // Seven 0.15 s steps alternate visible and hidden, ending visible, so
                             // the blink lasts about 1.05 s.
-                            var colors = new[] { true, false, true, false, true, false, true, };
-                            var colors2 = new[]
+                            var visibleSteps = new[] { true, false, true, false, true, false, true, };
+                            var stepColors = new[]
                             {
                             finalCol,noColor,finalCol,noColor,finalCol,noColor,finalCol,
 
                         };
-                            var colorLen = colors.Length;
+                            var colorLen = visibleSteps.Length;
                             var interval = 0.15f;
                             if (tabArray != null)
                             {
@@ -454,15 +452,15 @@ public class BreakLineStageController : StageController
                                 colorIndex = (int)(timeCount4Anim / interval);
                                 if (colorIndex >= colorLen)
                                 {
-                                    currentBeatPoint.sr.enabled = colors[colorLen - 1];
-                                    tex.color = colors2[colorLen - 1];
+                                    currentBeatPoint.sr.enabled = visibleSteps[colorLen - 1];
+                                    tex.color = stepColors[colorLen - 1];
                                     missPlayEnd = true;
                                     return true;
                                 }
                                 else
                                 {
-                                    currentBeatPoint.sr.enabled = colors[colorIndex];
-                                    tex.color = colors2[colorIndex];
+                                    currentBeatPoint.sr.enabled = visibleSteps[colorIndex];
+                                    tex.color = stepColors[colorIndex];
                                     return false;
                                 }
                             });
@@ -497,7 +495,7 @@ public class BreakLineStageController : StageController
 
         // This is the frame without a crossing. sprintDirection.y is 1, so y climbs at upSpeed
         // while x moves at sprintSpeed scaled by the angle.
-        position = new Vector2(position.x + sprintDirection.x * sprintSpeed * deltaTime * l_r, position.y - sprintDirection.y * -1 * upSpeed * deltaTime);
+        position = new Vector2(position.x + sprintDirection.x * sprintSpeed * deltaTime * l_r, position.y + sprintDirection.y * upSpeed * deltaTime);
         if (beatPointIndex < beatPointList.Count && beatPointList[beatPointIndex].IsMiss(this, position.y))
         {
             return MoveResult.Miss;
@@ -603,7 +601,6 @@ public class BreakLineStageController : StageController
 
     private bool UpdateStage(float deltaTime)
     {
-        int n = beatPointList.Count;
         var result = MoveResult.Success;
         // After a miss, movement continues only within waitMissPlayMoveableTime.
         if (!isMiss || (Time.time - missStartTime) < waitMissPlayMoveableTime)
@@ -662,13 +659,13 @@ public class BreakLineStageController : StageController
             var timeCount4Anim = 0f;
             var noColor = new Color(0f, 0f, 0f, 0f);
             var finalCol = tex.color;
-            var colors = new[] { true, false, true, false, true, false, true, };
-            var colors2 = new[]
+            var visibleSteps = new[] { true, false, true, false, true, false, true, };
+            var stepColors = new[]
             {
                 finalCol,noColor,finalCol,noColor,finalCol,noColor,finalCol,
 
             };
-            var colorLen = colors.Length;
+            var colorLen = visibleSteps.Length;
             var interval = 0.15f;
             if (tabArray != null)
             {
@@ -687,15 +684,15 @@ public class BreakLineStageController : StageController
                 colorIndex = (int)(timeCount4Anim / interval);
                 if (colorIndex >= colorLen)
                 {
-                    currentBeatPoint.sr.enabled = colors[colorLen - 1];
-                    tex.color = colors2[colorLen - 1];
+                    currentBeatPoint.sr.enabled = visibleSteps[colorLen - 1];
+                    tex.color = stepColors[colorLen - 1];
                     missPlayEnd = true;
                     return true;
                 }
                 else
                 {
-                    currentBeatPoint.sr.enabled = colors[colorIndex];
-                    tex.color = colors2[colorIndex];
+                    currentBeatPoint.sr.enabled = visibleSteps[colorIndex];
+                    tex.color = stepColors[colorIndex];
                     return false;
                 }
             });
@@ -826,15 +823,15 @@ public class BreakLineStageController : StageController
 
         int id = 0;
 
-        var cs = rootNode.ChildNodes;
+        var childNodes = rootNode.ChildNodes;
         Vector2[] uv = null;
         Vector3[] ver = null;
         Color[] colors = null;
         int[] tri = null;
         List<BeatPoint> bpList = new List<BeatPoint>();
-        for (int i = 0; i != cs.Count; i++)
+        for (int i = 0; i != childNodes.Count; i++)
         {
-            var node = cs.Item(i) as XmlElement;
+            var node = childNodes.Item(i) as XmlElement;
             switch (node.Name)
             {
                 case "BP":
@@ -854,12 +851,12 @@ public class BreakLineStageController : StageController
                     for (int j = 0; j != count; j++)
                     {
                         var bpNode = bpNodeLsit.Item(j) as XmlElement;
-                        var xxx = Instantiate(s_pfbBP, new Vector3(float.Parse(bpNode.GetAttribute("x"), CultureInfo.InvariantCulture), float.Parse(bpNode.GetAttribute("y"), CultureInfo.InvariantCulture)), Quaternion.identity, bpg.transform);
-                        xxx.SetLen(float.Parse(bpNode.GetAttribute("l"), CultureInfo.InvariantCulture));
-                        xxx.HitDir = int.Parse(bpNode.GetAttribute("d"));
-                        xxx.name = id.ToString();
+                        var groupPoint = Instantiate(s_pfbBP, new Vector3(float.Parse(bpNode.GetAttribute("x"), CultureInfo.InvariantCulture), float.Parse(bpNode.GetAttribute("y"), CultureInfo.InvariantCulture)), Quaternion.identity, bpg.transform);
+                        groupPoint.SetLen(float.Parse(bpNode.GetAttribute("l"), CultureInfo.InvariantCulture));
+                        groupPoint.HitDir = int.Parse(bpNode.GetAttribute("d"));
+                        groupPoint.name = id.ToString();
                         id++;
-                        bpList.Add(xxx);
+                        bpList.Add(groupPoint);
                     }
                     bpg.AddComponent<BeatPointGroup>();
                     break;
@@ -867,21 +864,21 @@ public class BreakLineStageController : StageController
                     reviveMoveType = new MoveType[node.ChildNodes.Count];
                     for (int j = 0; j != reviveMoveType.Length; j++)
                     {
-                        reviveMoveType[j] = (MoveType)int.Parse((((XmlNode)node.ChildNodes[j]) as XmlElement).GetAttribute("mt"));
+                        reviveMoveType[j] = (MoveType)int.Parse((node.ChildNodes[j] as XmlElement).GetAttribute("mt"));
                     }
                     break;
                 case "REVIVE_PATH_TIME":
                     revivePathTimeCount = new float[node.ChildNodes.Count];
                     for (int j = 0; j != revivePathTimeCount.Length; j++)
                     {
-                        revivePathTimeCount[j] = float.Parse((((XmlNode)node.ChildNodes[j]) as XmlElement).GetAttribute("ptc"), CultureInfo.InvariantCulture);
+                        revivePathTimeCount[j] = float.Parse((node.ChildNodes[j] as XmlElement).GetAttribute("ptc"), CultureInfo.InvariantCulture);
                     }
                     break;
                 case "REVIVE_DIR":
                     reviveDir = new int[node.ChildNodes.Count];
                     for (int j = 0; j != reviveDir.Length; j++)
                     {
-                        reviveDir[j] = int.Parse((((XmlNode)node.ChildNodes[j]) as XmlElement).GetAttribute("d"));
+                        reviveDir[j] = int.Parse((node.ChildNodes[j] as XmlElement).GetAttribute("d"));
                     }
                     break;
                 case "MESH_VER":
@@ -932,9 +929,9 @@ public class BreakLineStageController : StageController
         // index throws.
         for (int i = 0; i != tabArray.Length; i++)
         {
-            var id2 = int.Parse(tabArray[i].name);
+            var pointId = int.Parse(tabArray[i].name);
             var tabGO = tabArray[i];
-            bpList[id2].onHitAction.AddListener(() =>
+            bpList[pointId].onHitAction.AddListener(() =>
             {
                 tabGO.SetActive(false);
             });
