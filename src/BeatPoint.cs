@@ -172,21 +172,21 @@ public class BeatPoint : MonoBehaviour, IBeatPointFinder
 
 	public static int delay4Vibration = 3;
 
-	public bool OnHitPoint(BreakLineStageController blsc, float y, bool inited = false)
+	public bool OnHitPoint(BreakLineStageController blsc, float y, bool init = false)
 	{
 		if (blsc == null)
 		{
 			return false;
 		}
-		// With inited set, this scores zero and plays the perfect effect at z -1000 without
+		// With init set, this scores zero and plays the perfect effect at z -1000 without
 		// marking the marker finished or touching the combo.
-		if (inited)
+		if (init)
 		{
 			blsc.ScoreUp(0, new Vector3(blsc.xOffset - blsc.l_r * blsc.pathLenX * .8f, y + .3f, 0), 
 				Quaternion.Euler(0, 0, -4 * blsc.l_r),
 				ScoreHintType.NORMAL);
 
-			Facade.Instance.PlayLineStageHitLineEffectPerfect(new Vector3(0, 0, -1000), this.sr.color, inited);
+			Facade.Instance.PlayLineStageHitLineEffectPerfect(new Vector3(0, 0, -1000), this.sr.color, init);
 
 			return false;
 		}
@@ -202,10 +202,9 @@ public class BeatPoint : MonoBehaviour, IBeatPointFinder
 		{
 			dotSr.enabled = false;
 		}
-		var realY = y;
 		// rat is the hit's height as a fraction of the marker, 0 at its lower edge and 1 at the
 		// upper; with m_ly 2 and the hit 0.4 above the lower edge, rat is 0.2.
-		var rat = (realY - (this.transform.position.y - m_ly * .5f)) / m_ly;
+		var rat = (y - (this.transform.position.y - m_ly * .5f)) / m_ly;
 		int score = 0;
 		mHitType = ScoreHintType.NORMAL;
 		if (rat >= .35 && rat <= .65)
@@ -239,7 +238,7 @@ public class BeatPoint : MonoBehaviour, IBeatPointFinder
 
 		// The state before this hit is kept so a repeat hit on a finished marker neither advances
 		// beatPointIndex again nor scores twice.
-		var inFinished = finish;
+		var wasFinished = finish;
 		if (!finish) {
 			blsc.beatPointIndex++;
 		}
@@ -247,7 +246,7 @@ public class BeatPoint : MonoBehaviour, IBeatPointFinder
 
 		if (group == null)
 		{
-			if (inFinished) {
+			if (wasFinished) {
 				return false;
 			}
 			// A nonzero combo adds 2 per combo step above the first, the step count capped at 20:
