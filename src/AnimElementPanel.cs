@@ -59,28 +59,28 @@ public class AnimElementPanel : MonoBehaviour {
     /// <returns></returns>
     public ActionQueue.Node GetFlyDiamondNode(Vector3 targetPos, Vector3 startPos, int diamondCount, Transform targetTransf)
 	{
-		int a = diamondCount % 4;
-		int[] diamondCountPerFly = new[] {diamondCount/4, diamondCount/4, diamondCount/4, diamondCount/4 + a};
+		int remainder = diamondCount % 4;
+		int[] diamondCountPerFly = new[] {diamondCount/4, diamondCount/4, diamondCount/4, diamondCount/4 + remainder};
 
 		ActionQueue.Node retNode = new ActionQueue.Node();
 
 		for(int i=0;i!=4;i++){
 			
-			GameObject tempFlyDiamond = flyDiamondPool.AllocateDontActive();
-			tempFlyDiamond.transform.localScale = diamondSize[i];
+			GameObject flyDiamond = flyDiamondPool.AllocateDontActive();
+			flyDiamond.transform.localScale = diamondSize[i];
 
-			MoveAction tempMa0 = new MoveAction();
+			MoveAction disperseMove = new MoveAction();
 
 			Vector3 start = startPos;
 			Vector3 end = startPos + disperseOffset[i];
-			tempMa0.Init(tempFlyDiamond.transform, flyDiamondDisperseTime, start, end, false, null, false);
+			disperseMove.Init(flyDiamond.transform, flyDiamondDisperseTime, start, end, false, null, false);
 
 			ActionQueue.Node moveNode0 = new ActionQueue.Node();
-			moveNode0.PushAction (tempMa0.Update);
+			moveNode0.PushAction (disperseMove.Update);
 
 			retNode.Attacth2SelfNextNode (moveNode0);
 
-			MoveAction tempMa = new MoveAction ();
+			MoveAction flyMove = new MoveAction ();
 			// Duration is distance over speed, so flyDiamondMoveSpeed must be positive. A 300-unit
 			// trip at 600 per second takes 0.5s.
 			float timeCount = Vector3.Distance (end, targetPos) / flyDiamondMoveSpeed;
@@ -88,24 +88,24 @@ public class AnimElementPanel : MonoBehaviour {
 			// Copied into a local because the lambda would otherwise capture the shared loop
 			// variable i and read it after the loop has ended.
 			int gotRewardCount = diamondCountPerFly [i];
-			tempMa.Init (tempFlyDiamond.transform, timeCount, end, targetPos, false, () => {
+			flyMove.Init (flyDiamond.transform, timeCount, end, targetPos, false, () => {
 
 				Facade.Instance.DiamondUP(gotRewardCount);
 
-				flyDiamondPool.Recycle(tempFlyDiamond);
+				flyDiamondPool.Recycle(flyDiamond);
 
 				Facade.Instance.PlaySound ("ManyDiamond");
 
 			}, false, flyMove2PlayerItemDelay[i] * 0.2f);
 
 			ActionQueue.Node moveNode = new ActionQueue.Node();
-			moveNode.PushAction(tempMa.Update);
+			moveNode.PushAction(flyMove.Update);
 			moveNode0.Attacth2SelfNextNode(moveNode);
 
-			ScaleAction tempSa = new ScaleAction ();
-			tempSa.Init (0.15f, diamondAnimCurve, diamondAnimCurve, null, targetTransf);
+			ScaleAction scaleAction = new ScaleAction ();
+			scaleAction.Init (0.15f, diamondAnimCurve, diamondAnimCurve, null, targetTransf);
 
-			moveNode.Attacth2SelfNextNode (new ActionQueue.Node ().PushAction (tempSa.Update));
+			moveNode.Attacth2SelfNextNode (new ActionQueue.Node ().PushAction (scaleAction.Update));
 		}
 
 		return retNode;
@@ -115,52 +115,52 @@ public class AnimElementPanel : MonoBehaviour {
     /// <summary>
     /// 飞激情框rp
     /// </summary>
-    public ActionQueue.Node GetFlyReviveNode(Vector3 targetPos, Vector3 startPos, int diamondCount, Transform targetTransf)
+    public ActionQueue.Node GetFlyReviveNode(Vector3 targetPos, Vector3 startPos, int reviveCount, Transform targetTransf)
     {
-        int a = diamondCount % 4;
-        int[] diamondCountPerFly = new[] { diamondCount / 4, diamondCount / 4, diamondCount / 4, diamondCount / 4 + a };
+        int remainder = reviveCount % 4;
+        int[] countPerFly = new[] { reviveCount / 4, reviveCount / 4, reviveCount / 4, reviveCount / 4 + remainder };
 
         ActionQueue.Node retNode = new ActionQueue.Node();
 
         for (int i = 0; i != 4; i++)
         {
 
-            GameObject tempFlyDiamond = flyRevivePool.AllocateDontActive();
-            tempFlyDiamond.transform.localScale = diamondSize[i];
+            GameObject flyRevive = flyRevivePool.AllocateDontActive();
+            flyRevive.transform.localScale = diamondSize[i];
 
-            MoveAction tempMa0 = new MoveAction();
+            MoveAction disperseMove = new MoveAction();
 
             Vector3 start = startPos;
             Vector3 end = startPos + disperseOffset[i];
-            tempMa0.Init(tempFlyDiamond.transform, flyDiamondDisperseTime, start, end, false, null, false);
+            disperseMove.Init(flyRevive.transform, flyDiamondDisperseTime, start, end, false, null, false);
 
             ActionQueue.Node moveNode0 = new ActionQueue.Node();
-            moveNode0.PushAction(tempMa0.Update);
+            moveNode0.PushAction(disperseMove.Update);
 
             retNode.Attacth2SelfNextNode(moveNode0);
 
-            MoveAction tempMa = new MoveAction();
+            MoveAction flyMove = new MoveAction();
             float timeCount = Vector3.Distance(end, targetPos) / flyDiamondMoveSpeed;
 
-            int gotRewardCount = diamondCountPerFly[i];
-            tempMa.Init(tempFlyDiamond.transform, timeCount, end, targetPos, false, () => {
+            int gotRewardCount = countPerFly[i];
+            flyMove.Init(flyRevive.transform, timeCount, end, targetPos, false, () => {
 
                 Facade.Instance.ReviveUP(gotRewardCount);
 
-                flyRevivePool.Recycle(tempFlyDiamond);
+                flyRevivePool.Recycle(flyRevive);
 
                 Facade.Instance.PlaySound("ManyDiamond");
 
             }, false, flyMove2PlayerItemDelay[i] * 0.2f);
 
             ActionQueue.Node moveNode = new ActionQueue.Node();
-            moveNode.PushAction(tempMa.Update);
+            moveNode.PushAction(flyMove.Update);
             moveNode0.Attacth2SelfNextNode(moveNode);
 
-            ScaleAction tempSa = new ScaleAction();
-            tempSa.Init(0.15f, diamondAnimCurve, diamondAnimCurve, null, targetTransf);
+            ScaleAction scaleAction = new ScaleAction();
+            scaleAction.Init(0.15f, diamondAnimCurve, diamondAnimCurve, null, targetTransf);
 
-            moveNode.Attacth2SelfNextNode(new ActionQueue.Node().PushAction(tempSa.Update));
+            moveNode.Attacth2SelfNextNode(new ActionQueue.Node().PushAction(scaleAction.Update));
         }
 
         return retNode;
@@ -171,52 +171,52 @@ public class AnimElementPanel : MonoBehaviour {
     /// <summary>
     /// 飞Energy
     /// </summary>
-    public ActionQueue.Node GetFlyEnergyNode(Vector3 targetPos, Vector3 startPos, int diamondCount, Transform targetTransf)
+    public ActionQueue.Node GetFlyEnergyNode(Vector3 targetPos, Vector3 startPos, int energyCount, Transform targetTransf)
     {
-        int a = diamondCount % 4;
-        int[] diamondCountPerFly = new[] { diamondCount / 4, diamondCount / 4, diamondCount / 4, diamondCount / 4 + a };
+        int remainder = energyCount % 4;
+        int[] countPerFly = new[] { energyCount / 4, energyCount / 4, energyCount / 4, energyCount / 4 + remainder };
 
         ActionQueue.Node retNode = new ActionQueue.Node();
 
         for (int i = 0; i != 4; i++)
         {
 
-            GameObject tempFlyDiamond = flyHeartPool.AllocateDontActive();
-            tempFlyDiamond.transform.localScale = diamondSize[i];
+            GameObject flyHeart = flyHeartPool.AllocateDontActive();
+            flyHeart.transform.localScale = diamondSize[i];
 
-            MoveAction tempMa0 = new MoveAction();
+            MoveAction disperseMove = new MoveAction();
 
             Vector3 start = startPos;
             Vector3 end = startPos + disperseOffset[i];
-            tempMa0.Init(tempFlyDiamond.transform, flyDiamondDisperseTime, start, end, false, null, false);
+            disperseMove.Init(flyHeart.transform, flyDiamondDisperseTime, start, end, false, null, false);
 
             ActionQueue.Node moveNode0 = new ActionQueue.Node();
-            moveNode0.PushAction(tempMa0.Update);
+            moveNode0.PushAction(disperseMove.Update);
 
             retNode.Attacth2SelfNextNode(moveNode0);
 
-            MoveAction tempMa = new MoveAction();
+            MoveAction flyMove = new MoveAction();
             float timeCount = Vector3.Distance(end, targetPos) / flyDiamondMoveSpeed;
 
-            int gotRewardCount = diamondCountPerFly[i];
-            tempMa.Init(tempFlyDiamond.transform, timeCount, end, targetPos, false, () => {
+            int gotRewardCount = countPerFly[i];
+            flyMove.Init(flyHeart.transform, timeCount, end, targetPos, false, () => {
 
                 Facade.Instance.EnergyUP(gotRewardCount);
 
-                flyHeartPool.Recycle(tempFlyDiamond);
+                flyHeartPool.Recycle(flyHeart);
 
                 Facade.Instance.PlaySound("ManyDiamond");
 
             }, false, flyMove2PlayerItemDelay[i] * 0.2f);
 
             ActionQueue.Node moveNode = new ActionQueue.Node();
-            moveNode.PushAction(tempMa.Update);
+            moveNode.PushAction(flyMove.Update);
             moveNode0.Attacth2SelfNextNode(moveNode);
 
-            ScaleAction tempSa = new ScaleAction();
-            tempSa.Init(0.15f, diamondAnimCurve, diamondAnimCurve, null, targetTransf);
+            ScaleAction scaleAction = new ScaleAction();
+            scaleAction.Init(0.15f, diamondAnimCurve, diamondAnimCurve, null, targetTransf);
 
-            moveNode.Attacth2SelfNextNode(new ActionQueue.Node().PushAction(tempSa.Update));
+            moveNode.Attacth2SelfNextNode(new ActionQueue.Node().PushAction(scaleAction.Update));
         }
 
         return retNode;
