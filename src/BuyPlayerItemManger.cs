@@ -65,26 +65,26 @@ public class BuyPlayerItemManger : MonoBehaviour
 
     void Start()
     {
-        m_DiamondToggle.onValueChanged.AddListener((b) =>
+        m_DiamondToggle.onValueChanged.AddListener((isOn) =>
         {
             // Each toggle logs a page view only when it turns on, not when it turns off.
-            if (b)
+            if (isOn)
             {
                 PushEventButton.PushEvent("Show_204", new Dictionary<string, string> { { "p", "1" } });
                 PushEventButton.PushEvent(PushEventButton.PushEventType.ad_buttonshow.ToString(), new Dictionary<string, string> { { "p", "store_diamond" } });
                 PushEventButton.PushEvent(PushEventButton.PushEventType.ad_shouldshow.ToString(), new Dictionary<string, string> { { "p", "store_diamond" } });
             }
         });
-        m_ReviveToggle.onValueChanged.AddListener((b) =>
+        m_ReviveToggle.onValueChanged.AddListener((isOn) =>
         {
-            if (b)
+            if (isOn)
             {
                 PushEventButton.PushEvent("Show_204", new Dictionary<string, string> { { "p", "2" } });
             }
         });
-        m_EnergyToggle.onValueChanged.AddListener((b) =>
+        m_EnergyToggle.onValueChanged.AddListener((isOn) =>
         {
-            if (b)
+            if (isOn)
             {
                 PushEventButton.PushEvent("Show_204", new Dictionary<string, string> { { "p", "0" } });
                 PushEventButton.PushEvent(PushEventButton.PushEventType.ad_buttonshow.ToString(), new Dictionary<string, string> { { "p", "store_heart" } });
@@ -125,10 +125,9 @@ public class BuyPlayerItemManger : MonoBehaviour
     {
 
         Debug.Log("移除");
-        var wait = new WaitForEndOfFrame();
         // Waits until the end of the frame so the purchase handling in that frame finishes before
         // the event fires.
-        yield return wait;
+        yield return new WaitForEndOfFrame();
 
         firstPurchaseEvent.Invoke();
     }

@@ -31,9 +31,9 @@ public class ComebackPanelUnlockedStageButton : MonoBehaviour
         // The panel is closed before starting play; the result of OnMenuSceneClickPlay is not used
         // here.
         Facade.Instance.CloseOldComebackPanel();
-        bool freeLevelSelected = Facade.Instance.OnMenuSceneClickPlay(id, true, "PLAY");
+        Facade.Instance.OnMenuSceneClickPlay(id, true, "PLAY");
         // The event records the old-user source tag, the stage id and the user info.
-        PushEventButton.PushEvent(PushEventButton.PushEventType.NewPlay.ToString(), new System.Collections.Generic.Dictionary<string, string> { { "p", "oldUserP" }, { "sid", id.ToString() }, { "u", (Facade.Instance as Facade).GetUserInfo } });
+        PushEventButton.PushEvent(PushEventButton.PushEventType.NewPlay.ToString(), new Dictionary<string, string> { { "p", "oldUserP" }, { "sid", id.ToString() }, { "u", Facade.Instance.GetUserInfo } });
     }
 
     public void Show(int id, string stageName, string author, Sprite musicImage)

@@ -13,12 +13,12 @@ public static class ConfigRead2DictHelper
         Dictionary<string, string> dict = new Dictionary<string, string>();
         // Splitting on both '\n' and '\r' yields empty entries for "\r\n" endings, which are
         // skipped below.
-        string[] words = text.Split(new char[] { '\n', '\r' });
-        for (int i = 0; i < words.Length; i++)
+        string[] lines = text.Split(new char[] { '\n', '\r' });
+        for (int i = 0; i < lines.Length; i++)
         {
-            if (words[i] == string.Empty) continue;
-            string[] par = words[i].Split(new char[] { '\t' });
-            dict.Add(par[0], par[1]);
+            if (lines[i] == string.Empty) continue;
+            string[] fields = lines[i].Split(new char[] { '\t' });
+            dict.Add(fields[0], fields[1]);
         }
         return dict;
     }

@@ -43,10 +43,10 @@ public class Crown : MonoBehaviour
         death = false;
     }
 
-    public void Change(bool b)
+    public void Change(bool canEat)
     {
-        canEat = b;
-        sr.sprite = (b ? defaultSpr : disableSpr);
+        this.canEat = canEat;
+        sr.sprite = (canEat ? defaultSpr : disableSpr);
     }
 
     private void Update()

@@ -38,9 +38,9 @@ public class Diamond : MonoBehaviour
     private void LateUpdate()
     {
         if (death) return;
-        Vector2 dis = this.transform.position;
+        Vector2 pos = this.transform.position;
         // Squared distance avoids a square root; inside radius r counts as eaten.
-        if (Vector2.SqrMagnitude(sc.position - dis) < sqrR)
+        if (Vector2.SqrMagnitude(sc.position - pos) < sqrR)
         {
             if (sc is BreakLineStageController && ((BreakLineStageController)sc).isMiss) return;//如果为失败状态，不能获取菱形了。
             // Set before disabling so no second pickup happens before the next enable resets it.
