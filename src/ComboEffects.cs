@@ -83,8 +83,8 @@ public class ComboEffects : LocalizationComponent
                 // start colour is kept.
                 if (sm != null && sm.nextStageColorIndex < colors.Length)
                 {
-                    ParticleSystem.MainModule m = playingPs.main;
-                    m.startColor = colors[sm.nextStageColorIndex];
+                    ParticleSystem.MainModule main = playingPs.main;
+                    main.startColor = colors[sm.nextStageColorIndex];
                 }
                 playingPs.Play();
             }
