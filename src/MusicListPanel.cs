@@ -466,8 +466,7 @@ public class MusicListPanel : MonoBehaviour
                     {
                         HomePanelStageButtonPool.unlockedByADPool.Recycle(element.stageButtonUI as StageButtonUnlockByAD);
                     }
-                    StageButtonUI ui = null;
-                    ui = HomePanelStageButtonPool.unlockedUIPool.Allocate();
+                    StageButtonUI ui = HomePanelStageButtonPool.unlockedUIPool.Allocate();
                     ui.InitUI(element, contentNode, new Vector2(0f, element.top), panelName);
                 }
 
@@ -494,8 +493,7 @@ public class MusicListPanel : MonoBehaviour
                 }
                 element.stageButtonUI.transform.localPosition = new Vector3(2000f, 0f);
                 HomePanelStageButtonPool.unlockedByVIPPool.Recycle(element.stageButtonUI as StageButtonUnlockByVIPUI);
-                StageButtonUI ui = null;
-                ui = HomePanelStageButtonPool.unlockedVIPUIPool.Allocate();
+                StageButtonUI ui = HomePanelStageButtonPool.unlockedVIPUIPool.Allocate();
                 ui.InitUI(element, contentNode, new Vector2(0f, element.top), panelName);
                 break;
             }
@@ -516,8 +514,7 @@ public class MusicListPanel : MonoBehaviour
                 {
                     element.stageButtonUI.transform.localPosition = new Vector3(2000f, 0f);
                     HomePanelStageButtonPool.unlockedVIPUIPool.Recycle(element.stageButtonUI as StageButtonUnlockedUI);
-                    StageButtonUI ui = null;
-                    ui = HomePanelStageButtonPool.unlockedByVIPPool.Allocate();
+                    StageButtonUI ui = HomePanelStageButtonPool.unlockedByVIPPool.Allocate();
                     ui.InitUI(element, contentNode, new Vector2(0f, element.top), panelName);
                 }
                 break;
@@ -545,8 +542,7 @@ public class MusicListPanel : MonoBehaviour
                     {
                         element.stageButtonUI.transform.localPosition = new Vector3(2000f, 0f);
                         HomePanelStageButtonPool.unlockedUIPool.Recycle(element.stageButtonUI as StageButtonUnlockedUI);
-                        StageButtonUI ui = null;
-                        ui = HomePanelStageButtonPool.unlockByDiamondUIPool.Allocate();
+                        StageButtonUI ui = HomePanelStageButtonPool.unlockByDiamondUIPool.Allocate();
                         ui.InitUI(element, contentNode, new Vector2(0f, element.top), panelName);
                     }
                     else
