@@ -183,7 +183,7 @@ public class NetTime : MonoBehaviour
                             success = true;
                             // The millisecond timestamp is divided as a long before conversion, so
                             // sub-second precision is dropped.
-                            NowDate = TimeZone.CurrentTimeZone.ToLocalTime(new System.DateTime(1970, 1, 1)).AddSeconds((double)(long.Parse(td.data.t) / 1000));
+                            NowDate = TimeZone.CurrentTimeZone.ToLocalTime(new System.DateTime(1970, 1, 1)).AddSeconds(long.Parse(td.data.t) / 1000);
                             if (!timeOffsetInited)
                             {
                                 if (PlayerPrefs.GetString("TimeOffset") == string.Empty)
