@@ -64,18 +64,17 @@ public class NotificationTest : MonoBehaviour
         Debug.Log("Focus : " + focus);
 
         int delay = Facade.Instance.GetPushNotificationDelay;
-        string tmp = playerData.InstallTime;
         // "0" means no energy notice has ever counted, so the install time serves as the starting
         // mark.
         if (playerData.EnergyPushFinishTime == "0")
-            playerData.EnergyPushFinishTime = tmp;
+            playerData.EnergyPushFinishTime = playerData.InstallTime;
 
-        DateTime di = new DateTime(long.Parse(playerData.EnergyPushFinishTime));
+        DateTime lastPushTime = new DateTime(long.Parse(playerData.EnergyPushFinishTime));
         if (!focus)
         {
             // On leaving the app: -1 delay disables the notice, and at most one is scheduled per
             // calendar day since the last counted one.
-            if (delay == -1 || di.Date == now.Date)
+            if (delay == -1 || lastPushTime.Date == now.Date)
             {
                 Debug.Log("break energyPush");
                 playerData.EnergyExpectPushFinishTime = "0";
@@ -100,7 +99,7 @@ public class NotificationTest : MonoBehaviour
 
             // On return the notice counts as delivered only if its fire time has passed and no
             // other counted notice landed on the same day; the pending mark is cleared either way.
-            if (di.Date != now.Date && now > expect)
+            if (lastPushTime.Date != now.Date && now > expect)
             {
                 playerData.EnergyPushFinishTime = playerData.EnergyExpectPushFinishTime;
                 Debug.Log("上一次的满心push 成功");
@@ -119,7 +118,7 @@ public class NotificationTest : MonoBehaviour
         Debug.Log("PushWelcomeLogic");
 
         // Parsed but not used below; it still throws if InstallTime is not a number.
-        DateTime data = new DateTime(long.Parse(playerData.InstallTime));
+        DateTime installTime = new DateTime(long.Parse(playerData.InstallTime));
         
 
         if (!focus)
