@@ -288,14 +288,14 @@ public class PlayerItemPanel : MonoBehaviour
             itemList[4].gameObject.SetActive(false);
         }
 
-        Vector3 addIconEuler = new Vector3(82, 0, 0);
+        Vector3 addIconPosition = new Vector3(82, 0, 0);
         Vector2 spacing = new Vector2(66.2f, 0);
         Vector2 size = new Vector2(200, 60);
         // Three visible items get wider cells (270) and spacing (89.7) and the add icons move to x
         // 104; any other count uses 200, 66.2 and 82.
         if (count == 3)
         {
-            addIconEuler.x = 104;
+            addIconPosition.x = 104;
             size = new Vector2(270, 60);
             spacing = new Vector2(89.7f, 0);
         }
@@ -303,7 +303,7 @@ public class PlayerItemPanel : MonoBehaviour
         gridLayoutGroup.spacing = spacing;
         foreach (var item in addIconArray)
         {
-            item.localPosition = addIconEuler;
+            item.localPosition = addIconPosition;
         }
     }
 

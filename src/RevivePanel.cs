@@ -71,15 +71,15 @@ public class RevivePanel : MonoBehaviour
         // succeeded, and this one always reports "a" as "1".
         continueByDiamondButton.GetComponent<Button>().onClick.AddListener(() =>
         {
-            bool b = Facade.Instance.OnClickReviveAtRevivePanelWithDiamond();
-            if (b)
+            bool revived = Facade.Instance.OnClickReviveAtRevivePanelWithDiamond();
+            if (revived)
             {
                 string eventStr = PushEventButton.PushEventType.Revive.ToString();
-                var dick = new Dictionary<string, string>();
-                dick.Add("sid", Facade.Instance.NowStageID.ToString());
-                dick.Add("rt", "diamond");
-                dick.Add("wt", this.time().ToString());
-                PushEventButton.PushEvent(eventStr, dick);
+                var reviveDict = new Dictionary<string, string>();
+                reviveDict.Add("sid", Facade.Instance.NowStageID.ToString());
+                reviveDict.Add("rt", "diamond");
+                reviveDict.Add("wt", this.time().ToString());
+                PushEventButton.PushEvent(eventStr, reviveDict);
 
             }
             var pushEventType = PushEventButton.PushEventType.DiamondRevive.ToString();
@@ -99,22 +99,22 @@ public class RevivePanel : MonoBehaviour
     }
     void OnClickContinueButton()
     {
-        var b = Facade.Instance.OnClickReviveAtRevivePanel();
-        if (b)
+        var revived = Facade.Instance.OnClickReviveAtRevivePanel();
+        if (revived)
         {
             string eventStr = PushEventButton.PushEventType.Revive.ToString();
-            var dick = new Dictionary<string, string>();
-            dick.Add("sid", Facade.Instance.NowStageID.ToString());
-            dick.Add("rt", "coin");
-            dick.Add("wt", this.time().ToString());
-            PushEventButton.PushEvent(eventStr, dick);
+            var reviveDict = new Dictionary<string, string>();
+            reviveDict.Add("sid", Facade.Instance.NowStageID.ToString());
+            reviveDict.Add("rt", "coin");
+            reviveDict.Add("wt", this.time().ToString());
+            PushEventButton.PushEvent(eventStr, reviveDict);
 
         }
         var pushEventType = PushEventButton.PushEventType.CoinRevive.ToString();
         var dict = new Dictionary<string, string>();
         dict.Add("p", "206");
         // Unlike the diamond handler, "a" here records whether the coin revive succeeded.
-        dict.Add("a", b ? "1" : "0");
+        dict.Add("a", revived ? "1" : "0");
         dict.Add("id", Facade.Instance.NowStageID.ToString());
         dict.Add("u", Facade.Instance.GetUserInfo);
         dict.Add("wt", this.time().ToString());
