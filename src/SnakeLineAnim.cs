@@ -6,12 +6,12 @@ using UnityEngine;
 /// </summary>
 public class SnakeLineAnim : MonoBehaviour
 {
-    private SnakeStageController s;
-    private Material m;
+    private SnakeStageController stageController;
+    private Material material;
     private void Start()
     {
-        s = transform.parent.GetComponent<SnakeStageController>();
+        stageController = transform.parent.GetComponent<SnakeStageController>();
         // sharedMaterial is the asset shared by every renderer using it.
-        m = transform.GetComponent<MeshRenderer>().sharedMaterial;
+        material = transform.GetComponent<MeshRenderer>().sharedMaterial;
     }
 }

@@ -74,11 +74,11 @@ public class SnakeStageController : StageController
 
         // Beat point sprites alternate 0,1,0,1; the last point of the final stage adds 2 so it
         // uses a distinct end sprite.
-        bool f = true;
+        bool evenPoint = true;
         foreach (SnakeBeatPoint s in pathPoints)
         {
-            s.sprIndex = f ? 0 : 1;
-            f = !f;
+            s.sprIndex = evenPoint ? 0 : 1;
+            evenPoint = !evenPoint;
         }
         if (finalController)
         {

@@ -251,11 +251,11 @@ public class StageButtonUnlockByCrownUI : StageButtonUI
         localizationTextV2.Refresh();
     }
 
-    private string GetUnlockHintText(string x)
+    private string GetUnlockHintText(string format)
     {
         if (myStageElement != null)
         {
-            return string.Format(x, myStageElement.unlockCrownNum);
+            return string.Format(format, myStageElement.unlockCrownNum);
         }
         return "NULL";
     }

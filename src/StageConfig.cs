@@ -278,10 +278,10 @@ public class StageConfig
                 return stage;
             }
             PushEventButton.PushEventType ev = PushEventButton.PushEventType.GetStageFailed;
-            string tab = ev.ToString();
+            string eventName = ev.ToString();
             var pv = new Dictionary<string, string>();
             pv.Add("sid", value.ToString());
-            PushEventButton.PushEvent(tab, pv);
+            PushEventButton.PushEvent(eventName, pv);
             return null;
         }
     }

@@ -179,16 +179,16 @@ public abstract class StageController : MonoBehaviour
         }
         {//doors
 
-            XmlElement bg = triggerChildNodes.Item(6) as XmlElement;
+            XmlElement door = triggerChildNodes.Item(6) as XmlElement;
             // An "f" of "0" marks the final stage, which gets no transition door.
-            finalController = bg.GetAttribute("f") == "0";
+            finalController = door.GetAttribute("f") == "0";
 
             if (!finalController)
             {
-                Vector2 v1 = new Vector2(float.Parse(bg.GetAttribute("x"), CultureInfo.InvariantCulture), float.Parse(bg.GetAttribute("y"), CultureInfo.InvariantCulture));
-                Vector3 eulerAngle = new Vector3(0, 0, float.Parse(bg.GetAttribute("ez"), CultureInfo.InvariantCulture));
+                Vector2 v1 = new Vector2(float.Parse(door.GetAttribute("x"), CultureInfo.InvariantCulture), float.Parse(door.GetAttribute("y"), CultureInfo.InvariantCulture));
+                Vector3 eulerAngle = new Vector3(0, 0, float.Parse(door.GetAttribute("ez"), CultureInfo.InvariantCulture));
                 Vector3 scale = new Vector3(
-                        float.Parse(bg.GetAttribute("sx"), CultureInfo.InvariantCulture), float.Parse(bg.GetAttribute("sy"), CultureInfo.InvariantCulture),
+                        float.Parse(door.GetAttribute("sx"), CultureInfo.InvariantCulture), float.Parse(door.GetAttribute("sy"), CultureInfo.InvariantCulture),
                         1);
                 if (s_pfbTransitionDoor == null)
                 {

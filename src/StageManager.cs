@@ -172,9 +172,9 @@ public class StageManager : MonoBehaviour
             physicsController.SetActive(false);
 
         string button_name = "Show_201";
-        Dictionary<string, string> ctexts222 = new Dictionary<string, string>();
-        ctexts222.Add("u", Facade.Instance.GetUserInfo);
-        PushEventButton.PushEvent(button_name, ctexts222);
+        Dictionary<string, string> eventValue = new Dictionary<string, string>();
+        eventValue.Add("u", Facade.Instance.GetUserInfo);
+        PushEventButton.PushEvent(button_name, eventValue);
     }
 
     private static Transform startButton = null;
@@ -565,11 +565,11 @@ public class StageManager : MonoBehaviour
             if (nowControllerIndex + 1 != controllers.Length && controllers[nowControllerIndex + 1].startTimePoint < clipTimeCount)
             {
                 var die = false;
-                // temp is the share of this frame that falls before the next section starts. For
+                // deltaBeforeNext is the share of this frame that falls before the next section. For
                 // example, deltaTime 0.02 with the clock at 10.01 and the next start at 10.00
-                // gives temp 0.01. The remaining 0.01 is passed to the next section by the
+                // gives deltaBeforeNext 0.01. The remaining 0.01 is passed to the next section by the
                 // recursive call below.
-                var temp = deltaTime - (clipTimeCount - controllers[nowControllerIndex + 1].startTimePoint);
+                var deltaBeforeNext = deltaTime - (clipTimeCount - controllers[nowControllerIndex + 1].startTimePoint);
                 if (stageController.transition)
                 {
                     stageController.OnTransition(deltaTime, clipTimeCount);
@@ -578,7 +578,7 @@ public class StageManager : MonoBehaviour
                 {
                     //:因為關卡是逐個切換的，所以控制器在運作的時候會切換到下一個控制器，這個下一個控制器的時間就會重複進去，導致執行了兩次deltaTime。
                     //:所以計算有多少deltaTime是消耗在另外一個控制器上。OnUpdate會返回<是否>.
-                    die = stageController.OnUpdate(temp, clipTimeCount, auto);
+                    die = stageController.OnUpdate(deltaBeforeNext, clipTimeCount, auto);
                 }
                 //复活中途判断
                 var ctReviveIndex = stageController.UpdateRevivePoint();
@@ -602,7 +602,7 @@ public class StageManager : MonoBehaviour
                     Active(controllers[++nowControllerIndex]);
                     // The recursion handles one section per call. A long frame can cross several
                     // section starts in turn.
-                    UpdateController(deltaTime - temp);
+                    UpdateController(deltaTime - deltaBeforeNext);
                 }
             }
             else

@@ -113,19 +113,19 @@ public class StageMenuPanel : MonoBehaviour
                 closeAction = Facade.Instance.CloseMusicListPanel;
                 {
                     PushEventButton.PushEventType ev = PushEventButton.PushEventType.Show_209;
-                    string tab = ev.ToString();
+                    string eventName = ev.ToString();
                     var pv = new Dictionary<string, string>();
                     pv.Add("u", Facade.Instance.GetUserInfo);
-                    PushEventButton.PushEvent(tab, pv);
+                    PushEventButton.PushEvent(eventName, pv);
                 }
                 {
                     PushEventButton.PushEventType ev = PushEventButton.PushEventType.Show_209;
                     // A second event is sent with the panel name appended, so views are counted
                     // both overall and per list panel.
-                    string tab = ev.ToString() + "_" + musicListPanel.panelName;
+                    string eventName = ev.ToString() + "_" + musicListPanel.panelName;
                     var pv = new Dictionary<string, string>();
                     pv.Add("u", Facade.Instance.GetUserInfo);
-                    PushEventButton.PushEvent(tab, pv);
+                    PushEventButton.PushEvent(eventName, pv);
                 }
             }
             else
@@ -149,24 +149,24 @@ public class StageMenuPanel : MonoBehaviour
                 closeAction = Facade.Instance.CloseHomePanel;
                 {
                     PushEventButton.PushEventType ev = PushEventButton.PushEventType.Show_201;
-                    string tab = ev.ToString();
+                    string eventName = ev.ToString();
                     var pv = new Dictionary<string, string>();
                     pv.Add("u", Facade.Instance.GetUserInfo);
-                    PushEventButton.PushEvent(tab, pv);
+                    PushEventButton.PushEvent(eventName, pv);
                 }
                 {
                     PushEventButton.PushEventType ev = PushEventButton.PushEventType.ad_shouldshow;
-                    string tab = ev.ToString();
+                    string eventName = ev.ToString();
                     var pv = new Dictionary<string, string>();
                     pv.Add("p", "home_diamond");
-                    PushEventButton.PushEvent(tab, pv);
+                    PushEventButton.PushEvent(eventName, pv);
                 }
                 {
                     PushEventButton.PushEventType ev = PushEventButton.PushEventType.ad_buttonshow;
-                    string tab = ev.ToString();
+                    string eventName = ev.ToString();
                     var pv = new Dictionary<string, string>();
                     pv.Add("p", "home_diamond");
-                    PushEventButton.PushEvent(tab, pv);
+                    PushEventButton.PushEvent(eventName, pv);
                 }
             }
             else
@@ -193,24 +193,24 @@ public class StageMenuPanel : MonoBehaviour
                 StoretabRedenabled();
                 {
                     PushEventButton.PushEventType ev = PushEventButton.PushEventType.Show_202;
-                    string tab = ev.ToString();
+                    string eventName = ev.ToString();
                     var pv = new Dictionary<string, string>();
                     pv.Add("u", Facade.Instance.GetUserInfo);
-                    PushEventButton.PushEvent(tab, pv);
+                    PushEventButton.PushEvent(eventName, pv);
                 }
                 {
                     PushEventButton.PushEventType ev = PushEventButton.PushEventType.ad_shouldshow;
-                    string tab = ev.ToString();
+                    string eventName = ev.ToString();
                     var pv = new Dictionary<string, string>();
                     pv.Add("p", "skin_diamond");
-                    PushEventButton.PushEvent(tab, pv);
+                    PushEventButton.PushEvent(eventName, pv);
                 }
                 {
                     PushEventButton.PushEventType ev = PushEventButton.PushEventType.ad_buttonshow;
-                    string tab = ev.ToString();
+                    string eventName = ev.ToString();
                     var pv = new Dictionary<string, string>();
                     pv.Add("p", "skin_diamond");
-                    PushEventButton.PushEvent(tab, pv);
+                    PushEventButton.PushEvent(eventName, pv);
                 }
             }
             else
@@ -236,10 +236,10 @@ public class StageMenuPanel : MonoBehaviour
                 closeAction = Facade.Instance.CloseSettingPanel;
                 {
                     PushEventButton.PushEventType ev = PushEventButton.PushEventType.Show_203;
-                    string tab = ev.ToString();
+                    string eventName = ev.ToString();
                     var pv = new Dictionary<string, string>();
                     pv.Add("u", Facade.Instance.GetUserInfo);
-                    PushEventButton.PushEvent(tab, pv);
+                    PushEventButton.PushEvent(eventName, pv);
                 }
             }
             else
