@@ -5,7 +5,7 @@ public class ShowLiwu : MonoBehaviour
     public Transform liwu;
     public Transform toshow;
     [ContextMenu("Show")]
-    public void test()
+    public void Show()
     {
         // Acts on children 0, 5, 10, and so on, of those there before the first gift joins them.
         int count = toshow.childCount;

@@ -149,11 +149,11 @@ public class SimpleLocalization : MonoBehaviour
         if (channel < fontChannelList.Count)
         {
             var fontChannel = fontChannelList[channel];
-            foreach (var fsnfInfo in fontChannel.fontInfoList)
+            foreach (var fontInfo in fontChannel.fontInfoList)
             {
-                if (fsnfInfo.Language == tempLanguage)
+                if (fontInfo.Language == tempLanguage)
                 {
-                    return fsnfInfo.font;
+                    return fontInfo.font;
                 }
             }
         }

@@ -21,10 +21,10 @@ public class SoundEffcts : MonoBehaviour
     {
         Facade.Instance.PlaySound(AudioClip);
     }
-    public void PlaySound(bool arg0)
+    public void PlaySound(bool isOn)
     {
         // Only the switch to on plays the clip, so turning a toggle off stays silent.
-        if (arg0)
+        if (isOn)
             Facade.Instance.PlaySound(AudioClip);
     }
 

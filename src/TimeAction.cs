@@ -71,7 +71,7 @@ public struct CanvasGroupAlphaAction
 {
     AnimationCurve m_Curve;
 
-    CanvasGroup m_Image;
+    CanvasGroup m_CanvasGroup;
 
     float m_Time;
 
@@ -79,9 +79,9 @@ public struct CanvasGroupAlphaAction
 
     float m_Delay;
 
-    public CanvasGroupAlphaAction(CanvasGroup image, AnimationCurve curve, float time, float delay = 0f)
+    public CanvasGroupAlphaAction(CanvasGroup canvasGroup, AnimationCurve curve, float time, float delay = 0f)
     {
-        m_Image = image;
+        m_CanvasGroup = canvasGroup;
         m_Curve = curve;
         m_Delay = delay;
         m_Time = time;
@@ -97,7 +97,7 @@ public struct CanvasGroupAlphaAction
 
         var t = (m_TimeCount - m_Delay) / m_Time;
 
-        m_Image.alpha = m_Curve.Evaluate(t);
+        m_CanvasGroup.alpha = m_Curve.Evaluate(t);
 
         return t >= 1;
     }

@@ -17,9 +17,9 @@ public class UpdateHintPanel : MonoBehaviour {
         // only shows the panel.
         if (msg != string.Empty)
         {
-            string[] m = msg.Split('|');
-            labelText.text = m[0];
-            contentText.text = m[1];
+            string[] parts = msg.Split('|');
+            labelText.text = parts[0];
+            contentText.text = parts[1];
         }
 
         gameObject.SetActive(true);

@@ -123,10 +123,10 @@ public class ZENMETROGameCenter : MonoBehaviour
         Debug.Log(saveLog);
         EventHandler.ExecuteEvent<string>("OnSaveDataStateUpdate", saveLog);
         var saveData = data;
-        var data2 = PlayGamesPlatform.Instance.SavedGame;
+        var savedGameClient = PlayGamesPlatform.Instance.SavedGame;
         // UseLongestPlaytime matters here because the played time is written as time since
         // install. The copy from the longest-installed device wins a conflict.
-        data2.OpenWithAutomaticConflictResolution(
+        savedGameClient.OpenWithAutomaticConflictResolution(
             saveFileName,
             DataSource.ReadCacheOrNetwork,
             ConflictResolutionStrategy.UseLongestPlaytime,
@@ -158,7 +158,7 @@ public class ZENMETROGameCenter : MonoBehaviour
                 EventHandler.ExecuteEvent<string>("OnSaveDataStateUpdate", saveLog);
                 var data = Encoding.UTF8.GetBytes(saveData);
 
-                var data2 = PlayGamesPlatform.Instance.SavedGame;
+                var savedGameClient = PlayGamesPlatform.Instance.SavedGame;
 
                 // The description is the local time as text. The played time is measured from
                 // Facade's InstallTime.
@@ -167,9 +167,9 @@ public class ZENMETROGameCenter : MonoBehaviour
                     new SavedGameMetadataUpdate.Builder().WithUpdatedDescription(now.ToString())
                     .WithUpdatedPlayedTime(now - Facade.Instance.InstallTime).Build();
 
-                data2.CommitUpdate(game, update, data, (_1, _2) =>
+                savedGameClient.CommitUpdate(game, update, data, (commitStatus, savedGame) =>
                 {
-                    SaveFileCallback(from, _1, _2);
+                    SaveFileCallback(from, commitStatus, savedGame);
                 });
             }
             else
@@ -207,11 +207,11 @@ public class ZENMETROGameCenter : MonoBehaviour
     /// The same guards as SaveFile. Here the Fail state is only set if this task is still the
     /// current one.
     /// </summary>
-    void LoadFile(DataHandleTask form)
+    void LoadFile(DataHandleTask from)
     {
         if (Application.internetReachability == NetworkReachability.NotReachable)
         {
-            if (form == nowTask)
+            if (from == nowTask)
             {
                 nowDataHandleTaskState = DataHandleTaskState.Fail;
             }
@@ -220,7 +220,7 @@ public class ZENMETROGameCenter : MonoBehaviour
 
         if (connectState != ConnectState.Login)
         {
-            if (form == nowTask)
+            if (from == nowTask)
             {
                 nowDataHandleTaskState = DataHandleTaskState.Fail;
             }
@@ -240,7 +240,7 @@ public class ZENMETROGameCenter : MonoBehaviour
             ConflictResolutionStrategy.UseLongestPlaytime,
             (SavedGameRequestStatus status, ISavedGameMetadata game) =>
             {
-                if (form == nowTask)
+                if (from == nowTask)
                 {
                     saveLog = "LoadFileCallback :" + status;
                     EventHandler.ExecuteEvent<string>("OnSaveDataStateUpdate", saveLog);
@@ -248,9 +248,9 @@ public class ZENMETROGameCenter : MonoBehaviour
                     if (status == SavedGameRequestStatus.Success)
                     {
                         savedGameClient.ReadBinaryData(game,
-                            (_1, _2) =>
+                            (readStatus, data) =>
                             {
-                                OnReadFileFinishCallback(form, _1, _2);
+                                OnReadFileFinishCallback(from, readStatus, data);
                             }
                             );
                     }

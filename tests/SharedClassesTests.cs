@@ -102,7 +102,7 @@ public class SharedClassesTests
         show.liwu = liwu;
         show.toshow = toshow;
 
-        show.test();
+        show.Show();
 
         Assert.Equal((1, 6), (liwu.childCount, toshow.childCount));
     }
