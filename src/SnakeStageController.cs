@@ -618,8 +618,8 @@ public class SnakeStageController : StageController
         }
         GameObject go = new GameObject("StageLine");
         go.transform.position = Vector3.zero;
-        go.gameObject.AddComponent<MeshFilter>().mesh = mesh1;
-        mr = go.gameObject.AddComponent<MeshRenderer>();
+        go.AddComponent<MeshFilter>().mesh = mesh1;
+        mr = go.AddComponent<MeshRenderer>();
         // The line uses the shared material, so the _Cutoff value written each frame drives every
         // stage line at once.
         mr.sharedMaterial = lineMaterial;

@@ -171,10 +171,9 @@ public class StageManager : MonoBehaviour
         foreach (var physicsController in physicsControllers)
             physicsController.SetActive(false);
 
-        string button_name = "Show_201";
         Dictionary<string, string> eventValue = new Dictionary<string, string>();
         eventValue.Add("u", Facade.Instance.GetUserInfo);
-        PushEventButton.PushEvent(button_name, eventValue);
+        PushEventButton.PushEvent("Show_201", eventValue);
     }
 
     private static Transform startButton = null;
@@ -978,7 +977,7 @@ public class StageManager : MonoBehaviour
 
     void OnDisable()
     {
-        if ((bool)Facade.Instance)
+        if (Facade.Instance)
         {
             Facade.Instance.SetStagePlayerListenerPanel(false);
             EventHandler.ExecuteEvent("EndRecordFPS");
@@ -987,7 +986,7 @@ public class StageManager : MonoBehaviour
 
     void OnEnable()
     {
-        if ((bool)Facade.Instance)
+        if (Facade.Instance)
         {
             Facade.Instance.SetStagePlayerListenerPanel(true);
             EventHandler.ExecuteEvent("StartRecordFPS");

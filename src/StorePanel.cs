@@ -74,7 +74,7 @@ public class StorePanel : MonoBehaviour {
             skinRect.anchoredPosition3D = new Vector3(24f, 270f * (skinConfig.Length + 1 - i), 0);
 
             Image EquippedImage = skin.transform.Find("Having/Equipped").GetComponent<Image>();
-            Text equippedText = skin.transform.Find("Having/Equipped").transform.GetChild(0).GetComponent<Text>();
+            Text equippedText = skin.transform.Find("Having/Equipped").GetChild(0).GetComponent<Text>();
 
             //把皮肤给外边统一管理  给Facade那边用 
             skinParentNode.GetChild(i+4).gameObject.name = skinConfig[i].name;
@@ -103,7 +103,7 @@ public class StorePanel : MonoBehaviour {
                 if (Facade.Instance.GetSeleSkin() == skinConfig[i].name)
                 {
                     //所有拥有的皮肤显示该UI  被选中的皮肤再显示装备框
-                    skinParentNode.transform.GetChild(i + 4).Find("Having").gameObject.SetActive(true);
+                    skinParentNode.GetChild(i + 4).Find("Having").gameObject.SetActive(true);
                     EquippedImage.sprite = Facade.Instance.GetSprite("Rectangle 8");
                     equippedText.GetComponent<LocalizationText>().key = "Equipped";
                     equippedText.text = SimpleLocalization.Instance.GetTextFixArabic("Equipped");

@@ -122,7 +122,6 @@ public class ZENMETROGameCenter : MonoBehaviour
         saveLog = "OpenSaveFile";
         Debug.Log(saveLog);
         EventHandler.ExecuteEvent<string>("OnSaveDataStateUpdate", saveLog);
-        var saveData = data;
         var savedGameClient = PlayGamesPlatform.Instance.SavedGame;
         // UseLongestPlaytime matters here because the played time is written as time since
         // install. The copy from the longest-installed device wins a conflict.
@@ -136,7 +135,7 @@ public class ZENMETROGameCenter : MonoBehaviour
                 // newer task's state.
                 if (from == nowTask)
                 {
-                    OpenSaveFileCallback(from, saveData, status, game);
+                    OpenSaveFileCallback(from, data, status, game);
                 }
             });
     }
