@@ -65,7 +65,7 @@ public class ZENMETROGameCenter : MonoBehaviour
         EventHandler.RegisterEvent("ShowRank", TryShowLeaderboardUI);
         EventHandler.RegisterEvent<int, string, int>("SendStageScore2Rank", PostStageScore2Leaderboard);
         EventHandler.RegisterEvent<int, string>("ShowStageRankByName", TryShowStageLeaderboardUI);
-        EventHandler.RegisterEvent<int>("PostCrown2Rank", (a) => { PostStageScore2Leaderboard(0, "crown", a); });
+        EventHandler.RegisterEvent<int>("PostCrown2Rank", (crownNum) => { PostStageScore2Leaderboard(0, "crown", crownNum); });
         EventHandler.RegisterEvent("LoadCrownRank", LoadCrownRank);
         // The data string, the waitSync flag and the callback go into paramArray in that order.
         // RunDataHandleTask casts them back by position.
@@ -87,9 +87,9 @@ public class ZENMETROGameCenter : MonoBehaviour
                 paramArray = null
             });
         });
-        EventHandler.RegisterEvent<GameCenterStateListener>("PostData2GameCenterListener", (a) =>
+        EventHandler.RegisterEvent<GameCenterStateListener>("PostData2GameCenterListener", (listener) =>
         {
-            a.UpdateSaveLog(saveLog);
+            listener.UpdateSaveLog(saveLog);
         });
     }
 
