@@ -65,7 +65,7 @@ public class ZENMETROGameCenter : MonoBehaviour
         EventHandler.RegisterEvent("ShowRank", TryShowLeaderboardUI);
         EventHandler.RegisterEvent<int, string, int>("SendStageScore2Rank", PostStageScore2Leaderboard);
         EventHandler.RegisterEvent<int, string>("ShowStageRankByName", TryShowStageLeaderboardUI);
-        EventHandler.RegisterEvent<int>("PostCrown2Rank", (a) => { PostStageScore2Leaderboard(0, "crown", a); });
+        EventHandler.RegisterEvent<int>("PostCrown2Rank", (crownNum) => { PostStageScore2Leaderboard(0, "crown", crownNum); });
         EventHandler.RegisterEvent("LoadCrownRank", LoadCrownRank);
         // The data string, the waitSync flag and the callback go into paramArray in that order.
         // RunDataHandleTask casts them back by position.
@@ -87,9 +87,9 @@ public class ZENMETROGameCenter : MonoBehaviour
                 paramArray = null
             });
         });
-        EventHandler.RegisterEvent<GameCenterStateListener>("PostData2GameCenterListener", (a) =>
+        EventHandler.RegisterEvent<GameCenterStateListener>("PostData2GameCenterListener", (listener) =>
         {
-            a.UpdateSaveLog(saveLog);
+            listener.UpdateSaveLog(saveLog);
         });
     }
 
@@ -122,11 +122,10 @@ public class ZENMETROGameCenter : MonoBehaviour
         saveLog = "OpenSaveFile";
         Debug.Log(saveLog);
         EventHandler.ExecuteEvent<string>("OnSaveDataStateUpdate", saveLog);
-        var saveData = data;
-        var data2 = PlayGamesPlatform.Instance.SavedGame;
+        var savedGameClient = PlayGamesPlatform.Instance.SavedGame;
         // UseLongestPlaytime matters here because the played time is written as time since
         // install. The copy from the longest-installed device wins a conflict.
-        data2.OpenWithAutomaticConflictResolution(
+        savedGameClient.OpenWithAutomaticConflictResolution(
             saveFileName,
             DataSource.ReadCacheOrNetwork,
             ConflictResolutionStrategy.UseLongestPlaytime,
@@ -136,7 +135,7 @@ public class ZENMETROGameCenter : MonoBehaviour
                 // newer task's state.
                 if (from == nowTask)
                 {
-                    OpenSaveFileCallback(from, saveData, status, game);
+                    OpenSaveFileCallback(from, data, status, game);
                 }
             });
     }
@@ -158,7 +157,7 @@ public class ZENMETROGameCenter : MonoBehaviour
                 EventHandler.ExecuteEvent<string>("OnSaveDataStateUpdate", saveLog);
                 var data = Encoding.UTF8.GetBytes(saveData);
 
-                var data2 = PlayGamesPlatform.Instance.SavedGame;
+                var savedGameClient = PlayGamesPlatform.Instance.SavedGame;
 
                 // The description is the local time as text. The played time is measured from
                 // Facade's InstallTime.
@@ -167,9 +166,9 @@ public class ZENMETROGameCenter : MonoBehaviour
                     new SavedGameMetadataUpdate.Builder().WithUpdatedDescription(now.ToString())
                     .WithUpdatedPlayedTime(now - Facade.Instance.InstallTime).Build();
 
-                data2.CommitUpdate(game, update, data, (_1, _2) =>
+                savedGameClient.CommitUpdate(game, update, data, (commitStatus, savedGame) =>
                 {
-                    SaveFileCallback(from, _1, _2);
+                    SaveFileCallback(from, commitStatus, savedGame);
                 });
             }
             else
@@ -207,11 +206,11 @@ public class ZENMETROGameCenter : MonoBehaviour
     /// The same guards as SaveFile. Here the Fail state is only set if this task is still the
     /// current one.
     /// </summary>
-    void LoadFile(DataHandleTask form)
+    void LoadFile(DataHandleTask from)
     {
         if (Application.internetReachability == NetworkReachability.NotReachable)
         {
-            if (form == nowTask)
+            if (from == nowTask)
             {
                 nowDataHandleTaskState = DataHandleTaskState.Fail;
             }
@@ -220,7 +219,7 @@ public class ZENMETROGameCenter : MonoBehaviour
 
         if (connectState != ConnectState.Login)
         {
-            if (form == nowTask)
+            if (from == nowTask)
             {
                 nowDataHandleTaskState = DataHandleTaskState.Fail;
             }
@@ -240,7 +239,7 @@ public class ZENMETROGameCenter : MonoBehaviour
             ConflictResolutionStrategy.UseLongestPlaytime,
             (SavedGameRequestStatus status, ISavedGameMetadata game) =>
             {
-                if (form == nowTask)
+                if (from == nowTask)
                 {
                     saveLog = "LoadFileCallback :" + status;
                     EventHandler.ExecuteEvent<string>("OnSaveDataStateUpdate", saveLog);
@@ -248,9 +247,9 @@ public class ZENMETROGameCenter : MonoBehaviour
                     if (status == SavedGameRequestStatus.Success)
                     {
                         savedGameClient.ReadBinaryData(game,
-                            (_1, _2) =>
+                            (readStatus, data) =>
                             {
-                                OnReadFileFinishCallback(form, _1, _2);
+                                OnReadFileFinishCallback(from, readStatus, data);
                             }
                             );
                     }
