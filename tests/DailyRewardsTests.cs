@@ -5,7 +5,7 @@ using System.Text.Json.Nodes;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Issue 8: the daily popups (sign-in, lottery, welcome back, comeback, missions, rating) and the daily
+/// <summary>The daily popups (sign-in, lottery, welcome back, comeback, missions, rating) and the daily
 /// resets, tried through the host; a later day is reached by moving the saved times back.</summary>
 public class DailyRewardsTests
 {

@@ -7,7 +7,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Issue 7: hearts, items, unlocking songs, the song lists, the store, purchases and VIP, through the host.</summary>
+/// <summary>Hearts, items, unlocking songs, the song lists, the store, purchases and VIP, through the host.</summary>
 public class EconomyTests
 {
     const string PlayerItems = "pfb_NewPlayerItemPanel(Clone)/Root/List/";

@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-/// <summary>Issue 6: a stage is started from the menu and played through the host, as a player taps.</summary>
+/// <summary>A stage is started from the menu and played through the host, as a player taps.</summary>
 public class StageTests
 {
     const string LineStageButton = "pfb_StageButtonUnlockedHot(Clone)/playButton";    // Line Dance, id 1
