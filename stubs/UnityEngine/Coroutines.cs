@@ -109,7 +109,7 @@ namespace UnityEngine
         {
             co.m_Done = true;
             foreach (var waiting in s_Running.ToArray())
-                if (!waiting.m_Done && waiting.m_Wait == (object)co) Step(waiting);
+                if (!waiting.m_Done && waiting.m_Wait == co) Step(waiting);
         }
 
         static void Step(Coroutine co)

@@ -47,8 +47,7 @@ namespace UnityEngine
 
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
         {
-            T clone = Instantiate(original, parent, false, position, rotation);
-            return clone;
+            return Instantiate(original, parent, false, position, rotation);
         }
 
         public static T Instantiate<T>(T original, Transform parent, bool instantiateInWorldSpace) where T : Object =>
