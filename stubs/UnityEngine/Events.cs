@@ -16,12 +16,12 @@ namespace UnityEngine.Events
     public abstract class UnityEventBase
     {
         List<Delegate> listeners;
-        List<Delegate> L => listeners ??= new List<Delegate>();
+        List<Delegate> Listeners => listeners ??= new List<Delegate>();
 
-        protected void Add(Delegate call) { L.Add(call); }
-        protected void Remove(Delegate call) { L.RemoveAll(d => d.Equals(call)); }
+        protected void Add(Delegate call) { Listeners.Add(call); }
+        protected void Remove(Delegate call) { Listeners.RemoveAll(d => d.Equals(call)); }
 
-        protected Delegate[] Snapshot() => L.ToArray();
+        protected Delegate[] Snapshot() => Listeners.ToArray();
 
         // Calls set in the inspector (prefab files): a public method of a target in the prefab, run before the
         // listeners added in code, with the call's own argument or the event's.
@@ -54,7 +54,7 @@ namespace UnityEngine.Events
         // Used by Object.Instantiate: the clone's event gets the same listeners.
         internal void CopyListenersFrom(UnityEventBase other)
         {
-            listeners = new List<Delegate>(other.L);
+            listeners = new List<Delegate>(other.Listeners);
         }
     }
 
