@@ -22,7 +22,6 @@ public static class TestGame
     // collections that were empty at launch (their count is read then: the launch value is the same object)
     static HashSet<FieldInfo> emptyAtLaunch;
 
-    /// <summary>Ends the running game and puts every static of the game back as it was at launch, keeping the data folder.</summary>
     [ModuleInitializer]
     internal static void TakeLaunchValues()
     {
@@ -40,6 +39,7 @@ public static class TestGame
         }
     }
 
+    /// <summary>Ends the running game and puts every static of the game back as it was at launch, keeping the data folder.</summary>
     public static void Restart()
     {
         EngineLoop.Reset();
