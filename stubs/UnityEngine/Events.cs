@@ -50,12 +50,6 @@ namespace UnityEngine.Events
                 m.Invoke(p.target, ps.Length == 0 ? null : new[] { a });
             }
         }
-
-        // Used by Object.Instantiate: the clone's event gets the same listeners.
-        internal void CopyListenersFrom(UnityEventBase other)
-        {
-            listeners = new List<Delegate>(other.Listeners);
-        }
     }
 
     [Serializable]
