@@ -2823,8 +2823,7 @@ public class Facade : MonoBehaviour {
     // 记录此时的最新颜色
     public void SetNowBGColor()
     {
-        int color = stageConfig[playerData.LastMusicID].StartColor;
-        playerData.NowBGColor = color;
+        playerData.NowBGColor = stageConfig[playerData.LastMusicID].StartColor;
     }
 
     public int GetNowBGColor()

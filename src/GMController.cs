@@ -164,16 +164,10 @@ public class GMController : MonoBehaviour,IPointerDownHandler
                 });
                 break;
             case "iosp":
-                System.DateTime dt = System.DateTime.Now;
-                System.TimeSpan ts = System.TimeSpan.FromSeconds(5);
-                System.DateTime dt2 = dt + ts;
-                Debug.LogWarning(dt2);
+                Debug.LogWarning(System.DateTime.Now + System.TimeSpan.FromSeconds(5));
                 break;
             case "iospp":
-                System.DateTime dt1 = System.DateTime.Now;
-                System.TimeSpan ts1 = System.TimeSpan.FromSeconds(5);
-                System.DateTime dt21 = dt1 + ts1;
-                Debug.LogWarning(dt21);
+                Debug.LogWarning(System.DateTime.Now + System.TimeSpan.FromSeconds(5));
                 break;
             case "saveData":
             case "sd":

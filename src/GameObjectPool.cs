@@ -32,8 +32,7 @@ public class GameObjectPool : ObjectPool<GameObject>
     /// </summary>
     public GameObject AllocateDontActive()
     {
-        var obj = base.Allocate();
-        return obj;
+        return base.Allocate();
     }
 
     /// <summary>

@@ -484,9 +484,7 @@ public class HomePanelStageButtonPool : MonoBehaviour
                     {
                         state.stageButtonUI.transform.localPosition = new Vector3(2000, 0);
                         unlockedUIPool.Recycle(state.stageButtonUI as StageButtonUnlockedUI);
-                        StageButtonUI sb = null;
-                        sb = unlockByDiamondUIPool.Allocate();
-                        sb.InitUI(state, contentNode, new Vector2(0, state.top), "201");
+                        unlockByDiamondUIPool.Allocate().InitUI(state, contentNode, new Vector2(0, state.top), "201");
                     }
                     else
                     {
@@ -511,9 +509,7 @@ public class HomePanelStageButtonPool : MonoBehaviour
                 {
                     state.stageButtonUI.transform.localPosition = new Vector3(2000, 0);
                     unlockedVIPUIPool.Recycle(state.stageButtonUI as StageButtonUnlockedUI);
-                    StageButtonUI sb = null;
-                    sb = unlockedByVIPPool.Allocate();
-                    sb.InitUI(state, contentNode, new Vector2(0, state.top), "201");
+                    unlockedByVIPPool.Allocate().InitUI(state, contentNode, new Vector2(0, state.top), "201");
                 }
                 break;
             }
@@ -531,9 +527,7 @@ public class HomePanelStageButtonPool : MonoBehaviour
                 {
                     state.stageButtonUI.transform.localPosition = new Vector3(2000, 0);
                     unlockedByVIPPool.Recycle(state.stageButtonUI as StageButtonUnlockByVIPUI);
-                    StageButtonUI sb = null;
-                    sb = unlockedVIPUIPool.Allocate();
-                    sb.InitUI(state, contentNode, new Vector2(0, state.top), "201");
+                    unlockedVIPUIPool.Allocate().InitUI(state, contentNode, new Vector2(0, state.top), "201");
                 }
                 break;
             }
@@ -570,9 +564,7 @@ public class HomePanelStageButtonPool : MonoBehaviour
                     {
                         unlockedByADPool.Recycle(state.stageButtonUI as StageButtonUnlockByAD);
                     }
-                    StageButtonUI sb = null;
-                    sb = unlockedUIPool.Allocate();
-                    sb.InitUI(state, contentNode, new Vector2(0, state.top), "201");
+                    unlockedUIPool.Allocate().InitUI(state, contentNode, new Vector2(0, state.top), "201");
                 }
             }
         }

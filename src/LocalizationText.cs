@@ -89,7 +89,7 @@ public class LocalizationText : LocalizationComponent
         defaultFont = textComponent.font;
         // Captured at startup but only stored here; the branches below place the text at fixed
         // positions instead.
-        currenty = (((Component)textComponent).transform as RectTransform).anchoredPosition;
+        currenty = (textComponent.transform as RectTransform).anchoredPosition;
         defaultFontSize = textComponent.fontSize;
         defaultFontStyle = textComponent.fontStyle;
         if (localizationSp != null)
@@ -363,12 +363,12 @@ public class LocalizationText : LocalizationComponent
                     { proportion = 2.27f; }
                     if (language == SystemLanguage.German || language == SystemLanguage.Russian)
                     {
-                        (((Component)textComponent).transform as RectTransform).anchoredPosition = new Vector2(126f, 0);
+                        (textComponent.transform as RectTransform).anchoredPosition = new Vector2(126f, 0);
                     }
                     else
                     {
 
-                        (((Component)textComponent).transform as RectTransform).anchoredPosition = new Vector2(136f, 0);
+                        (textComponent.transform as RectTransform).anchoredPosition = new Vector2(136f, 0);
                     }
 
                     break;
@@ -395,15 +395,15 @@ public class LocalizationText : LocalizationComponent
                     {
                         textComponent.lineSpacing = 1f;
                     }
-                    var v = (((Component)textComponent).transform as RectTransform).anchoredPosition;
+                    var v = (textComponent.transform as RectTransform).anchoredPosition;
                     if (language == SystemLanguage.Arabic)
                     {
-                        (((Component)textComponent).transform as RectTransform).anchoredPosition = new Vector2(v.x, 10);
+                        (textComponent.transform as RectTransform).anchoredPosition = new Vector2(v.x, 10);
                         proportion = 0.75f;
                     }
                     else
                     {
-                        (((Component)textComponent).transform as RectTransform).anchoredPosition = new Vector2(v.x, 0);
+                        (textComponent.transform as RectTransform).anchoredPosition = new Vector2(v.x, 0);
                     }
                     if (language == SystemLanguage.German)
                     {
@@ -452,15 +452,15 @@ public class LocalizationText : LocalizationComponent
                     {
                         textComponent.lineSpacing = 1f;
                     }
-                    var v1 = (((Component)textComponent).transform as RectTransform).anchoredPosition;
+                    var v1 = (textComponent.transform as RectTransform).anchoredPosition;
                     if (language == SystemLanguage.Arabic)
                     {
-                      (((Component)textComponent).transform as RectTransform).anchoredPosition = new Vector2(v1.x,10);
+                      (textComponent.transform as RectTransform).anchoredPosition = new Vector2(v1.x,10);
                         proportion = 0.75f;
                     }
                     else
                     {
-                        (((Component)textComponent).transform as RectTransform).anchoredPosition = new Vector2(v1.x, 0);
+                        (textComponent.transform as RectTransform).anchoredPosition = new Vector2(v1.x, 0);
                     }
                     if (language == SystemLanguage.German)
                     {

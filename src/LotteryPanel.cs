@@ -139,8 +139,7 @@ public class LotteryPanel : MonoBehaviour {
         // t cycles through the three probability groups. The first call lands on group 2 (t
         // becomes 1, and 1 % 3 = 1), then 3, then 1.
         t++;
-        int t2 = t % 3;
-        switch (t2) {
+        switch (t % 3) {
             case 0:
                 Facade.Instance.ChanggeLotteryPercent(Facade.Instance.SetLotteryFirstDayCycle());
                 RotateLottery(Facade.Instance.SetLotteryFirstDayCycle());
@@ -330,8 +329,7 @@ public class LotteryPanel : MonoBehaviour {
     public void IniteLottery(LotteryConfig lotteryConfig, int newnumber) {
         // If the slots already hold gift objects, they are destroyed immediately so that
         // GetChild(0) refers to the new prefab within this same frame.
-        int a = giftparents.GetChild(0).childCount;
-        if (a >= 1) {
+        if (giftparents.GetChild(0).childCount >= 1) {
             giftUIs = new List<GiftUI>();
             for (int i = 0; i < 8; i++) {
                 DestroyImmediate(giftparents.GetChild(i).GetChild(0).transform.gameObject);
@@ -372,15 +370,13 @@ public class LotteryPanel : MonoBehaviour {
                 // factory runs.
                 giftpool = new PureObjectPool<GiftUI>(
                     (pool) => {
-                        GiftUI t = giftUIs[i];
-                        return t;
+                        return giftUIs[i];
                     },
                     (pool, obj) => {
                         obj.OnRecyle();
                     }
                     );
-                GiftUI gift = null;
-                gift = giftpool.Allocate();
+                GiftUI gift = giftpool.Allocate();
                 log.number = lotteryConfig.lotterieslist[i + 8 * (newnumber - 1)].number;
                 gift.InitUI(log);
                 log.showimage = Facade.Instance.GetSprite(("Lottery0" + log.nameid));
