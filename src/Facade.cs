@@ -1584,7 +1584,7 @@ public class Facade : MonoBehaviour {
 
 	bool b4OpenGameCount = false;
 
-    int t;
+    int gmLanguageIndex;
     #region Gift抽奖部分
     public int GetLotteryCount1Day()
     {
@@ -3655,9 +3655,9 @@ public class Facade : MonoBehaviour {
         // choice back to report "C" or "D".
         if (playerData.OldUserInsIntervalTime == 0)
         {
-            int value2 = UnityEngine.Random.Range(0, 2);
-            Debug.Log(value2);
-            playerData.OldUserInsIntervalTime = value2 == 0 ? 90 : 120;
+            int intervalGroup = UnityEngine.Random.Range(0, 2);
+            Debug.Log(intervalGroup);
+            playerData.OldUserInsIntervalTime = intervalGroup == 0 ? 90 : 120;
         }
 
         if (playerData.InsMaxTimeEnabled == -1)
@@ -3985,8 +3985,8 @@ public class Facade : MonoBehaviour {
         Debug.Log("CreateShortCut" + shortcut);
         if (shortcut && !Application.isEditor)
         {
-            AndroidJavaClass jo = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-            AndroidJavaObject currentActivity = jo.GetStatic<AndroidJavaObject>("currentActivity");
+            AndroidJavaClass unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
+            AndroidJavaObject currentActivity = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
             currentActivity.Call("creatShortCut");
             shortcut = false;
         }
@@ -4128,8 +4128,8 @@ public class Facade : MonoBehaviour {
         signInManager = Instantiate(ResourcesLoad<SignInManager>("pfb_DailyRewardCanvas"));
         DontDestroyOnLoad(signInManager.gameObject);
         signInManager.Init(() => playerData.SignInCount,
-            (int a) => { playerData.SignInCount = a; },
-            () => finalSignInTime, (DateTime a) => { finalSignInTime = a; });
+            (int count) => { playerData.SignInCount = count; },
+            () => finalSignInTime, (DateTime time) => { finalSignInTime = time; });
 
         resourceManager.PreLoadClip();
 
@@ -4215,9 +4215,8 @@ public class Facade : MonoBehaviour {
             SystemLanguage language = settingManager.LanguagesPanel.transform.GetChild(0).GetChild(i).GetChild(0).GetComponent<LanguageChangeButton>().language;
             alllanguages.Add(language);
         }
-        t++;
-        int l = t % 15;
-        ChangeLanguage(alllanguages[l],null);
+        gmLanguageIndex++;
+        ChangeLanguage(alllanguages[gmLanguageIndex % 15],null);
     }
 
     public void AddPopoutDailyRewardPanel()

@@ -733,11 +733,11 @@ public sealed class GameOverPanel : MonoBehaviour
             GameObjectPool flyDiamondPool = Facade.Instance.GetFlyDiamondPool();
             // The offset from rewardBeginIdx relies on the indices in list being consecutive.
             int getRewardCount = StageManager.rewardDiamond[list[i - rewardBeginIdx]];
-            int p = getRewardCount % 4;
+            int remainder = getRewardCount % 4;
             // The reward is split across four flying diamonds, with the remainder going to the
             // last one. For example, 10 becomes 2, 2, 2, 4. The sum always equals the reward, so
             // DiamondUP adds the exact total.
-            int[] allocateDiamondCount = new int[] { getRewardCount / 4, getRewardCount / 4, getRewardCount / 4, (getRewardCount / 4) + p };
+            int[] allocateDiamondCount = new int[] { getRewardCount / 4, getRewardCount / 4, getRewardCount / 4, (getRewardCount / 4) + remainder };
             for (int j = 0; j != 4; j++)
             {
                GameObject fD1 = flyDiamondPool.AllocateDontActive();

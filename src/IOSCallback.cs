@@ -40,22 +40,19 @@ public class IOSCallback : MonoBehaviour
         switch (eventId)
         {
             case "HeartReply":
-                string str2 = PushEventButton.PushEventType.new_pushpop_heart.ToString();
-                Dictionary<string, string> dic2 = new Dictionary<string, string>();
-                dic2.Add("HeartReply", Application.systemLanguage.ToString());
-                PushEventButton.PushEvent(str2, dic2);
+                Dictionary<string, string> heartParameters = new Dictionary<string, string>();
+                heartParameters.Add("HeartReply", Application.systemLanguage.ToString());
+                PushEventButton.PushEvent(PushEventButton.PushEventType.new_pushpop_heart.ToString(), heartParameters);
                 break;
             case "Music":
-                string str3 = PushEventButton.PushEventType.new_pushpop_loginreward.ToString();
-                Dictionary<string, string> dic3 = new Dictionary<string, string>();
-                dic3.Add("Type", "Music");
-                PushEventButton.PushEvent(str3, dic3);
+                Dictionary<string, string> musicParameters = new Dictionary<string, string>();
+                musicParameters.Add("Type", "Music");
+                PushEventButton.PushEvent(PushEventButton.PushEventType.new_pushpop_loginreward.ToString(), musicParameters);
                 break;
             case "Reward":
-                string str4 = PushEventButton.PushEventType.new_pushpop_loginreward.ToString();
-                Dictionary<string, string> dic4 = new Dictionary<string, string>();
-                dic4.Add("Type", "Reward");
-                PushEventButton.PushEvent(str4, dic4);
+                Dictionary<string, string> rewardParameters = new Dictionary<string, string>();
+                rewardParameters.Add("Type", "Reward");
+                PushEventButton.PushEvent(PushEventButton.PushEventType.new_pushpop_loginreward.ToString(), rewardParameters);
                 break;
         }
     }
@@ -68,29 +65,25 @@ public class IOSCallback : MonoBehaviour
         switch (eventId)
         {
             case "HeartReply":
-                string str2 = PushEventButton.PushEventType.new_pushclick_heart.ToString();
-                Dictionary<string, string> dic = new Dictionary<string, string>();
+                Dictionary<string, string> heartParameters = new Dictionary<string, string>();
                 // The parameter value is the device language name, not a reply payload.
-                dic.Add("HeartReply", Application.systemLanguage.ToString());
-                PushEventButton.PushEvent(str2, dic);
+                heartParameters.Add("HeartReply", Application.systemLanguage.ToString());
+                PushEventButton.PushEvent(PushEventButton.PushEventType.new_pushclick_heart.ToString(), heartParameters);
                 break;
             case "DailyReward":
-                string str = PushEventButton.PushEventType.new_pushclick_loginreward.ToString();
-                Dictionary<string, string> dic1 = new Dictionary<string, string>();
-                dic1.Add("DailyReward", Application.systemLanguage.ToString());
-                PushEventButton.PushEvent(str, dic1);
+                Dictionary<string, string> dailyRewardParameters = new Dictionary<string, string>();
+                dailyRewardParameters.Add("DailyReward", Application.systemLanguage.ToString());
+                PushEventButton.PushEvent(PushEventButton.PushEventType.new_pushclick_loginreward.ToString(), dailyRewardParameters);
                 break;
             case "Music":
-                string str3 = PushEventButton.PushEventType.new_pushclick_loginreward.ToString();
-                Dictionary<string, string> dic3 = new Dictionary<string, string>();
-                dic3.Add("Type", "Music");
-                PushEventButton.PushEvent(str3, dic3);
+                Dictionary<string, string> musicParameters = new Dictionary<string, string>();
+                musicParameters.Add("Type", "Music");
+                PushEventButton.PushEvent(PushEventButton.PushEventType.new_pushclick_loginreward.ToString(), musicParameters);
                 break;
             case "Reward":
-                string str4 = PushEventButton.PushEventType.new_pushclick_loginreward.ToString();
-                Dictionary<string, string> dic4 = new Dictionary<string, string>();
-                dic4.Add("Type", "Reward");
-                PushEventButton.PushEvent(str4, dic4);
+                Dictionary<string, string> rewardParameters = new Dictionary<string, string>();
+                rewardParameters.Add("Type", "Reward");
+                PushEventButton.PushEvent(PushEventButton.PushEventType.new_pushclick_loginreward.ToString(), rewardParameters);
                 break;
         }
     }

@@ -46,9 +46,9 @@ public class LoadStagePanel : MonoBehaviour
 
         quitButton.SetActive(false);
         timeCount4CancelLoadButton = 0;
-        foreach (var VARIABLE in tips)
+        foreach (var tip in tips)
         {
-            VARIABLE.gameObject.SetActive(false);
+            tip.gameObject.SetActive(false);
         }
         gameObject.SetActive(true);
     }

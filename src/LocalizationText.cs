@@ -722,8 +722,8 @@ public class LocalizationText : LocalizationComponent
         }
         // Reads the text only after loading has finished, applying func and the Arabic fix in the
         // same order as UpdateText.
-        var kkk = (func == null ? SimpleLocalization.Instance.GetText(key) : func(SimpleLocalization.Instance.GetText(key)));
-        textComponent.text = SimpleLocalization.Instance.Language == SystemLanguage.Arabic ? ArabicFixer.Fix(kkk) : kkk;
+        var text = (func == null ? SimpleLocalization.Instance.GetText(key) : func(SimpleLocalization.Instance.GetText(key)));
+        textComponent.text = SimpleLocalization.Instance.Language == SystemLanguage.Arabic ? ArabicFixer.Fix(text) : text;
         waitUpdate = false;
     }
 

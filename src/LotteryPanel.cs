@@ -338,33 +338,33 @@ public class LotteryPanel : MonoBehaviour {
         for (int i = 0; i < 8; i++) {
             // lotterieslist is stored as groups of eight. Group newnumber starts at 8 * (newnumber
             // - 1), so group 2 covers entries 8 to 15. newnumber must therefore be at least 1.
-            Lottery log = lotteryConfig.lotterieslist[i + 8 * (newnumber - 1)];
-            GiftUI gifts = Facade.Instance.ResourcesLoad<GiftUI>("pfb_Gift" + log.nameid);
+            Lottery lottery = lotteryConfig.lotterieslist[i + 8 * (newnumber - 1)];
+            GiftUI giftPrefab = Facade.Instance.ResourcesLoad<GiftUI>("pfb_Gift" + lottery.nameid);
             //设置预制件数量
-            switch (log.type) {
+            switch (lottery.type) {
                 case "0":
-                    gifts.number.text = "x" + log.number;
+                    giftPrefab.number.text = "x" + lottery.number;
                     break;
                 case "1":
-                    gifts.number.text = "x" + log.number;
+                    giftPrefab.number.text = "x" + lottery.number;
                     break;
                 case "2":
-                    gifts.number.text = "x" + log.number;
+                    giftPrefab.number.text = "x" + lottery.number;
                     break;
                 case "3":
-                    gifts.number.text = log.number + "H";
+                    giftPrefab.number.text = lottery.number + "H";
                     break;
                 case "4":
-                    gifts.number.text = log.number + "H";
+                    giftPrefab.number.text = lottery.number + "H";
                     break;
             }
-            GiftUI t = GameObject.Instantiate(gifts, giftparents.GetChild(i)).GetComponent<GiftUI>();
-            t.name = log.nameid;
-            giftUIs.Add(t);
+            GiftUI giftUI = GameObject.Instantiate(giftPrefab, giftparents.GetChild(i));
+            giftUI.name = lottery.nameid;
+            giftUIs.Add(giftUI);
         }
         if (giftUIs.Count == 8) {
             for (int i = 0; i < 8; i++) {
-                Lottery log = lotteryConfig.lotterieslist[i + 8 * (newnumber - 1)];
+                Lottery lottery = lotteryConfig.lotterieslist[i + 8 * (newnumber - 1)];
                 // A new pool is built for each slot, and its factory returns giftUIs[i]. Allocate
                 // is called inside the same iteration, so i still refers to this slot when the
                 // factory runs.
@@ -377,9 +377,9 @@ public class LotteryPanel : MonoBehaviour {
                     }
                     );
                 GiftUI gift = giftpool.Allocate();
-                log.number = lotteryConfig.lotterieslist[i + 8 * (newnumber - 1)].number;
-                gift.InitUI(log);
-                log.showimage = Facade.Instance.GetSprite(("Lottery0" + log.nameid));
+                lottery.number = lotteryConfig.lotterieslist[i + 8 * (newnumber - 1)].number;
+                gift.InitUI(lottery);
+                lottery.showimage = Facade.Instance.GetSprite("Lottery0" + lottery.nameid);
             }
         }
     }
