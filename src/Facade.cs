@@ -4339,7 +4339,7 @@ public class Facade : MonoBehaviour {
                     LocalNotification.SendRepeatingNotification(
                         "AndroidCallback",
                         "Reward",
-                        6,
+                        NotificationTest.UniversalPushID,
                         delayTime,
                         TimeSpan.FromDays(1),
                         rewardTitle,
@@ -4361,7 +4361,7 @@ public class Facade : MonoBehaviour {
                     LocalNotification.SendNotification(
                    "AndroidCallback",
                    "Reward",
-                   6,
+                   NotificationTest.UniversalPushID,
                    delayTime,
                    rewardTitle,
                    rewardDes,
@@ -4380,7 +4380,7 @@ public class Facade : MonoBehaviour {
                     LocalNotification.SendRepeatingNotification(
                      "AndroidCallback",
                      "Reward",
-                     6,
+                     NotificationTest.UniversalPushID,
                      delayTime,
                      TimeSpan.FromDays(1),
                      rewardTitle,
@@ -4397,12 +4397,12 @@ public class Facade : MonoBehaviour {
             {
                 // Clears notification IDs 6 and 5 before scheduling ID 6 again, so only one daily
                 // reward reminder repeats.
-                LocalNotification.CancelNotification(6);
-                LocalNotification.CancelNotification(5);
+                LocalNotification.CancelNotification(NotificationTest.UniversalPushID);
+                LocalNotification.CancelNotification(NotificationTest.MusicPushID);
                 LocalNotification.SendRepeatingNotification(
                     "AndroidCallback",
                     "Reward",
-                    6,
+                    NotificationTest.UniversalPushID,
                     delayTime,
                     TimeSpan.FromDays(1),
                     rewardTitle,
@@ -4429,7 +4429,7 @@ public class Facade : MonoBehaviour {
                         LocalNotification.SendRepeatingNotification(
                        "AndroidCallback",
                        "Reward",
-                       6,
+                       NotificationTest.UniversalPushID,
                        delayTime,
                        TimeSpan.FromDays(1),
                        rewardTitle,
@@ -4447,7 +4447,7 @@ public class Facade : MonoBehaviour {
                         LocalNotification.SendNotification(
                         "AndroidCallback",
                        "Music",
-                       6,
+                       NotificationTest.UniversalPushID,
                        delayTime,
                        musicTitle,
                        musicDes,
@@ -4463,7 +4463,7 @@ public class Facade : MonoBehaviour {
                     LocalNotification.SendNotification(
                          "AndroidCallback",
                       "Music",
-                      6,
+                      NotificationTest.UniversalPushID,
                       delayTime,
                       musicTitle,
                       musicDes,
@@ -4477,12 +4477,12 @@ public class Facade : MonoBehaviour {
             }
             else
             {
-                LocalNotification.CancelNotification(6);
-                LocalNotification.CancelNotification(5);
+                LocalNotification.CancelNotification(NotificationTest.UniversalPushID);
+                LocalNotification.CancelNotification(NotificationTest.MusicPushID);
                 LocalNotification.SendRepeatingNotification(
                     "AndroidCallback",
                     "Reward",
-                    6,
+                    NotificationTest.UniversalPushID,
                     delayTime,
                     TimeSpan.FromDays(1),
                     rewardTitle,
@@ -4962,10 +4962,10 @@ public class Facade : MonoBehaviour {
             {
                 playerData.SetStageUnlocked(stage.id.ToString(), 1);
             }
-            if (count > 3)
+            if (count > Stage.crownMaxNum)
             {
-                playerData.SetCrown(stage.id.ToString(), 3);
-                count -= 3;
+                playerData.SetCrown(stage.id.ToString(), Stage.crownMaxNum);
+                count -= Stage.crownMaxNum;
             }
             else
             {

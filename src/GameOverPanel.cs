@@ -593,7 +593,7 @@ public sealed class GameOverPanel : MonoBehaviour
       {
          // At most three crowns are animated, matching three images. Each one is delayed by
          // crownAnimTime times its index, so they pop in one after another, with a sound for each.
-         for (int i = 0; i != crown && i != 3; i++)
+         for (int i = 0; i != crown && i != Stage.crownMaxNum; i++)
          {
             ScaleAction scaleAction = new ScaleAction();
             scaleAction.Init(crownAnimTime, crownAnimCurve, crownAnimCurve, null, crownImage[i].transform, crownAnimTime * i);
@@ -609,7 +609,7 @@ public sealed class GameOverPanel : MonoBehaviour
             targetNode.Attacth2SelfNextNode(new ActionQueue.Node().PushAction(new ImageColorAction(crownImage[i], crownShowGradient, crownAnimTime, crownAnimTime * i).Update));
             targetNode.Attacth2SelfNextNode(new ActionQueue.Node().PushAction(scaleAction.Update));
          }
-         if (crown >= 3)
+         if (crown >= Stage.crownMaxNum)
          {
             // The fanfare for a full set of three fires just after the third crown finishes.
             ActionQueue.Node delayNode = new ActionQueue.Node().PushAction(new DelayAction(crownAnimTime * 3f + .55f).Update);
