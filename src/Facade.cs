@@ -1584,7 +1584,7 @@ public class Facade : MonoBehaviour {
 
 	bool b4OpenGameCount = false;
 
-    int t;
+    int gmLanguageIndex;
     #region Gift抽奖部分
     public int GetLotteryCount1Day()
     {
@@ -2823,8 +2823,7 @@ public class Facade : MonoBehaviour {
     // 记录此时的最新颜色
     public void SetNowBGColor()
     {
-        int color = stageConfig[playerData.LastMusicID].StartColor;
-        playerData.NowBGColor = color;
+        playerData.NowBGColor = stageConfig[playerData.LastMusicID].StartColor;
     }
 
     public int GetNowBGColor()
@@ -3656,9 +3655,9 @@ public class Facade : MonoBehaviour {
         // choice back to report "C" or "D".
         if (playerData.OldUserInsIntervalTime == 0)
         {
-            int value2 = UnityEngine.Random.Range(0, 2);
-            Debug.Log(value2);
-            playerData.OldUserInsIntervalTime = value2 == 0 ? 90 : 120;
+            int intervalGroup = UnityEngine.Random.Range(0, 2);
+            Debug.Log(intervalGroup);
+            playerData.OldUserInsIntervalTime = intervalGroup == 0 ? 90 : 120;
         }
 
         if (playerData.InsMaxTimeEnabled == -1)
@@ -3986,8 +3985,8 @@ public class Facade : MonoBehaviour {
         Debug.Log("CreateShortCut" + shortcut);
         if (shortcut && !Application.isEditor)
         {
-            AndroidJavaClass jo = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-            AndroidJavaObject currentActivity = jo.GetStatic<AndroidJavaObject>("currentActivity");
+            AndroidJavaClass unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
+            AndroidJavaObject currentActivity = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
             currentActivity.Call("creatShortCut");
             shortcut = false;
         }
@@ -4129,8 +4128,8 @@ public class Facade : MonoBehaviour {
         signInManager = Instantiate(ResourcesLoad<SignInManager>("pfb_DailyRewardCanvas"));
         DontDestroyOnLoad(signInManager.gameObject);
         signInManager.Init(() => playerData.SignInCount,
-            (int a) => { playerData.SignInCount = a; },
-            () => finalSignInTime, (DateTime a) => { finalSignInTime = a; });
+            (int count) => { playerData.SignInCount = count; },
+            () => finalSignInTime, (DateTime time) => { finalSignInTime = time; });
 
         resourceManager.PreLoadClip();
 
@@ -4216,9 +4215,8 @@ public class Facade : MonoBehaviour {
             SystemLanguage language = settingManager.LanguagesPanel.transform.GetChild(0).GetChild(i).GetChild(0).GetComponent<LanguageChangeButton>().language;
             alllanguages.Add(language);
         }
-        t++;
-        int l = t % 15;
-        ChangeLanguage(alllanguages[l],null);
+        gmLanguageIndex++;
+        ChangeLanguage(alllanguages[gmLanguageIndex % 15],null);
     }
 
     public void AddPopoutDailyRewardPanel()
@@ -4341,7 +4339,7 @@ public class Facade : MonoBehaviour {
                     LocalNotification.SendRepeatingNotification(
                         "AndroidCallback",
                         "Reward",
-                        6,
+                        NotificationTest.UniversalPushID,
                         delayTime,
                         TimeSpan.FromDays(1),
                         rewardTitle,
@@ -4363,7 +4361,7 @@ public class Facade : MonoBehaviour {
                     LocalNotification.SendNotification(
                    "AndroidCallback",
                    "Reward",
-                   6,
+                   NotificationTest.UniversalPushID,
                    delayTime,
                    rewardTitle,
                    rewardDes,
@@ -4382,7 +4380,7 @@ public class Facade : MonoBehaviour {
                     LocalNotification.SendRepeatingNotification(
                      "AndroidCallback",
                      "Reward",
-                     6,
+                     NotificationTest.UniversalPushID,
                      delayTime,
                      TimeSpan.FromDays(1),
                      rewardTitle,
@@ -4399,12 +4397,12 @@ public class Facade : MonoBehaviour {
             {
                 // Clears notification IDs 6 and 5 before scheduling ID 6 again, so only one daily
                 // reward reminder repeats.
-                LocalNotification.CancelNotification(6);
-                LocalNotification.CancelNotification(5);
+                LocalNotification.CancelNotification(NotificationTest.UniversalPushID);
+                LocalNotification.CancelNotification(NotificationTest.MusicPushID);
                 LocalNotification.SendRepeatingNotification(
                     "AndroidCallback",
                     "Reward",
-                    6,
+                    NotificationTest.UniversalPushID,
                     delayTime,
                     TimeSpan.FromDays(1),
                     rewardTitle,
@@ -4431,7 +4429,7 @@ public class Facade : MonoBehaviour {
                         LocalNotification.SendRepeatingNotification(
                        "AndroidCallback",
                        "Reward",
-                       6,
+                       NotificationTest.UniversalPushID,
                        delayTime,
                        TimeSpan.FromDays(1),
                        rewardTitle,
@@ -4449,7 +4447,7 @@ public class Facade : MonoBehaviour {
                         LocalNotification.SendNotification(
                         "AndroidCallback",
                        "Music",
-                       6,
+                       NotificationTest.UniversalPushID,
                        delayTime,
                        musicTitle,
                        musicDes,
@@ -4465,7 +4463,7 @@ public class Facade : MonoBehaviour {
                     LocalNotification.SendNotification(
                          "AndroidCallback",
                       "Music",
-                      6,
+                      NotificationTest.UniversalPushID,
                       delayTime,
                       musicTitle,
                       musicDes,
@@ -4479,12 +4477,12 @@ public class Facade : MonoBehaviour {
             }
             else
             {
-                LocalNotification.CancelNotification(6);
-                LocalNotification.CancelNotification(5);
+                LocalNotification.CancelNotification(NotificationTest.UniversalPushID);
+                LocalNotification.CancelNotification(NotificationTest.MusicPushID);
                 LocalNotification.SendRepeatingNotification(
                     "AndroidCallback",
                     "Reward",
-                    6,
+                    NotificationTest.UniversalPushID,
                     delayTime,
                     TimeSpan.FromDays(1),
                     rewardTitle,
@@ -4964,10 +4962,10 @@ public class Facade : MonoBehaviour {
             {
                 playerData.SetStageUnlocked(stage.id.ToString(), 1);
             }
-            if (count > 3)
+            if (count > Stage.crownMaxNum)
             {
-                playerData.SetCrown(stage.id.ToString(), 3);
-                count -= 3;
+                playerData.SetCrown(stage.id.ToString(), Stage.crownMaxNum);
+                count -= Stage.crownMaxNum;
             }
             else
             {

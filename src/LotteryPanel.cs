@@ -139,8 +139,7 @@ public class LotteryPanel : MonoBehaviour {
         // t cycles through the three probability groups. The first call lands on group 2 (t
         // becomes 1, and 1 % 3 = 1), then 3, then 1.
         t++;
-        int t2 = t % 3;
-        switch (t2) {
+        switch (t % 3) {
             case 0:
                 Facade.Instance.ChanggeLotteryPercent(Facade.Instance.SetLotteryFirstDayCycle());
                 RotateLottery(Facade.Instance.SetLotteryFirstDayCycle());
@@ -330,8 +329,7 @@ public class LotteryPanel : MonoBehaviour {
     public void IniteLottery(LotteryConfig lotteryConfig, int newnumber) {
         // If the slots already hold gift objects, they are destroyed immediately so that
         // GetChild(0) refers to the new prefab within this same frame.
-        int a = giftparents.GetChild(0).childCount;
-        if (a >= 1) {
+        if (giftparents.GetChild(0).childCount >= 1) {
             giftUIs = new List<GiftUI>();
             for (int i = 0; i < 8; i++) {
                 DestroyImmediate(giftparents.GetChild(i).GetChild(0).transform.gameObject);
@@ -340,50 +338,48 @@ public class LotteryPanel : MonoBehaviour {
         for (int i = 0; i < 8; i++) {
             // lotterieslist is stored as groups of eight. Group newnumber starts at 8 * (newnumber
             // - 1), so group 2 covers entries 8 to 15. newnumber must therefore be at least 1.
-            Lottery log = lotteryConfig.lotterieslist[i + 8 * (newnumber - 1)];
-            GiftUI gifts = Facade.Instance.ResourcesLoad<GiftUI>("pfb_Gift" + log.nameid);
+            Lottery lottery = lotteryConfig.lotterieslist[i + 8 * (newnumber - 1)];
+            GiftUI giftPrefab = Facade.Instance.ResourcesLoad<GiftUI>("pfb_Gift" + lottery.nameid);
             //设置预制件数量
-            switch (log.type) {
+            switch (lottery.type) {
                 case "0":
-                    gifts.number.text = "x" + log.number;
+                    giftPrefab.number.text = "x" + lottery.number;
                     break;
                 case "1":
-                    gifts.number.text = "x" + log.number;
+                    giftPrefab.number.text = "x" + lottery.number;
                     break;
                 case "2":
-                    gifts.number.text = "x" + log.number;
+                    giftPrefab.number.text = "x" + lottery.number;
                     break;
                 case "3":
-                    gifts.number.text = log.number + "H";
+                    giftPrefab.number.text = lottery.number + "H";
                     break;
                 case "4":
-                    gifts.number.text = log.number + "H";
+                    giftPrefab.number.text = lottery.number + "H";
                     break;
             }
-            GiftUI t = GameObject.Instantiate(gifts, giftparents.GetChild(i)).GetComponent<GiftUI>();
-            t.name = log.nameid;
-            giftUIs.Add(t);
+            GiftUI giftUI = GameObject.Instantiate(giftPrefab, giftparents.GetChild(i));
+            giftUI.name = lottery.nameid;
+            giftUIs.Add(giftUI);
         }
         if (giftUIs.Count == 8) {
             for (int i = 0; i < 8; i++) {
-                Lottery log = lotteryConfig.lotterieslist[i + 8 * (newnumber - 1)];
+                Lottery lottery = lotteryConfig.lotterieslist[i + 8 * (newnumber - 1)];
                 // A new pool is built for each slot, and its factory returns giftUIs[i]. Allocate
                 // is called inside the same iteration, so i still refers to this slot when the
                 // factory runs.
                 giftpool = new PureObjectPool<GiftUI>(
                     (pool) => {
-                        GiftUI t = giftUIs[i];
-                        return t;
+                        return giftUIs[i];
                     },
                     (pool, obj) => {
                         obj.OnRecyle();
                     }
                     );
-                GiftUI gift = null;
-                gift = giftpool.Allocate();
-                log.number = lotteryConfig.lotterieslist[i + 8 * (newnumber - 1)].number;
-                gift.InitUI(log);
-                log.showimage = Facade.Instance.GetSprite(("Lottery0" + log.nameid));
+                GiftUI gift = giftpool.Allocate();
+                lottery.number = lotteryConfig.lotterieslist[i + 8 * (newnumber - 1)].number;
+                gift.InitUI(lottery);
+                lottery.showimage = Facade.Instance.GetSprite("Lottery0" + lottery.nameid);
             }
         }
     }
